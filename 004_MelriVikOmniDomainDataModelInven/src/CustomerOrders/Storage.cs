@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders
+{
+    /// <summary>
+    /// The trailing comma after Freezer has no effect.
+    /// </summary>
+    [DataContract(Namespace = "http://melrivik.example/DordaViaService/Inv/2020")]
+	public enum Storage
+	{
+		[EnumMember]
+		DryGoods,
+		[EnumMember]
+		Cooler,
+		[EnumMember]
+		Freezer,
+	}
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
+{
+    /// <summary>
+    /// Undetermined is the default value.
+    /// </summary>
+    [DataContract(Namespace = "http://melrivik.example/DordaViaService/Inv/2017")]
+    public enum DocumentInputType
+    {
+        [EnumMember]
+        Undetermined,
+        [EnumMember]
+        Blind,
+        [EnumMember]
+        List,
+        [EnumMember]
+        Create
+    }
+}

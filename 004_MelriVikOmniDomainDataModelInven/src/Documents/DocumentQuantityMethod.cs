@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
+{
+    /// <summary>
+    /// Ask is the default value.
+    /// </summary>
+    [DataContract(Namespace = "http://melrivik.example/DordaViaService/Inv/2017")]
+    public enum DocumentQuantityMethod
+    {
+        [EnumMember]
+        Ask,
+        [EnumMember]
+        QuickScan,
+        [EnumMember]
+        SuggestiveQuickScan
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Masks
+{
+    [Flags]
+    [DataContract(Namespace = "http://melrivik.com/DordaViaService/Inv/2019")]
+    public enum MaskLineField
+    {
+        /// <summary>
+        /// Each value is a distinct bit so fields combine, e.g. Id|Quantity|LotNumber gives 1+4+64
+        /// = 69.
+        /// </summary>
+        [EnumMember]Id = 1,
+        [EnumMember]Description = 2,
+        [EnumMember]Quantity = 4,
+        [EnumMember]Variant = 8,
+        [EnumMember]UnitOfMeasure = 16,
+        [EnumMember]SerialNumber = 32,
+        [EnumMember]LotNumber = 64,
+        [EnumMember]ExpirationDate = 128
+    }
+}

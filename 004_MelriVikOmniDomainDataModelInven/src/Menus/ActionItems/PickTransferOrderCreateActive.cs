@@ -1,0 +1,12 @@
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems
+{
+    /// <summary>
+    /// Menu action distinguished only by its type; the location code goes to the base.
+    /// </summary>
+    public class PickTransferOrderCreateActive : DocumentActionItem
+    {
+        public PickTransferOrderCreateActive(string locationCode) : base(locationCode)
+        {
+        }
+    }
+}
