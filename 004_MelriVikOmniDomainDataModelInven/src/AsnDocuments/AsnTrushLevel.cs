@@ -15,6 +15,12 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.AsnDocuments
         [EnumMember]
         Box,
         [EnumMember]
-        Item
+        Item,
+        [EnumMember]
+        Full,
+        [EnumMember]
+        Revised,
+        [EnumMember]
+        ScanAsReceived
     }
 }

@@ -7,6 +7,6 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Barcode
     {
         Unknown,
         Barcode,
-        ItemId
+        Item
     }
 }

@@ -35,13 +35,16 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Barcode
             LotNumber,
             ExpirationDate,
             SerialNumber,
-            WeightKg,
-            WeightG,
+            WeightKilograms,
+            WeightGrams,
             ProductionDate,
             PackingDate,
             BestBeforeDate,
-            WeightLbs,
-            WeightLbs3Decimals
+            WeightPounds,
+            WeightLbs3Decimals,
+            ItemNumber,
+            LocalItemNumber,
+            WeightOunces
         }
 
         /// <summary>

@@ -1,5 +1,3 @@
-using MelriVik.Omni.Domain.DataModel.Inventory.Journals;
-using MelriVik.Omni.Domain.DataModel.Inventory.WmsLocations;
 using System.Runtime.Serialization;
 
 namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders

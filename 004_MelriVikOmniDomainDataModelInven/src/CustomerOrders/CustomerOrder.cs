@@ -1,6 +1,4 @@
 using MelriVik.Omni.Domain.DataModel.Base.Base;
-using MelriVik.Omni.Domain.DataModel.Inventory.Journals;
-using MelriVik.Omni.Domain.DataModel.Inventory.WmsLocations;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

@@ -11,6 +11,10 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders
 		[EnumMember]
 		Alphabetical,
 		[EnumMember]
-		ExpectedDate
+		ExpectedDate,
+		[EnumMember]
+		Number,
+		[EnumMember]
+		Weight
 	}
 }

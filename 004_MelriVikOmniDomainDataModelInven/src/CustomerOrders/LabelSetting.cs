@@ -6,6 +6,7 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders
     public enum LabelSetting
     {
         PrintLabels,
-        ScanLabels
+        ScanLabels,
+        List
     }
 }

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders
 {
     /// <summary>
-    /// The trailing comma after Freezer has no effect.
+    /// The trailing comma after Frozen has no effect.
     /// </summary>
     [DataContract(Namespace = "http://melrivik.example/DordaViaService/Inv/2020")]
 	public enum Storage
@@ -11,8 +11,10 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders
 		[EnumMember]
 		DryGoods,
 		[EnumMember]
-		Cooler,
+		Chilled,
 		[EnumMember]
-		Freezer,
+		Frozen,
+		[EnumMember]
+		Unknown
 	}
 }

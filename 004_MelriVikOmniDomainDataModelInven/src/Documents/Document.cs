@@ -163,20 +163,20 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
             BlindTotalNumberOfRecounts = 0;
             BlindRecountCounter = 0;
             InputType = DocumentInputType.Undetermined;
-            ProcessType = DocumentProcessType.Pick;
+            ProcessType = DocumentProcessType.PickUp;
             IsReceivePO = false;
             AllowAddingLines = true; // allow by default, false in places where not wanted.
             // Flags combine, so every listed field starts enabled and callers can mask some out.
-            DocumentLineFields = DocumentLineField.Description
-                                 | DocumentLineField.Quantity
-                                 | DocumentLineField.ExpectedQuantity
-                                 | DocumentLineField.Variant
+            DocumentLineFields = DocumentLineField.ItemDescription
+                                 | DocumentLineField.ItemCurrentQty
+                                 | DocumentLineField.ItemTotalQty
+                                 | DocumentLineField.ItemVariantCode
                                  | DocumentLineField.UnitOfMeasure
-                                 | DocumentLineField.SerialNumber
-                                 | DocumentLineField.LotNumber
-                                 | DocumentLineField.ExpirationDate;
-            EntryType = EntryType.AddToQty; // default state
-            QuantityMethod = DocumentQuantityMethod.Ask; // default state
+                                 | DocumentLineField.ItemSerialNumber
+                                 | DocumentLineField.ItemLotNumber
+                                 | DocumentLineField.ItemExpirationDate;
+            EntryType = EntryType.AddItemToQuantity; // default state
+            QuantityMethod = DocumentQuantityMethod.Prompt; // default state
             QuickScanQty = decimal.Zero;
         }
 

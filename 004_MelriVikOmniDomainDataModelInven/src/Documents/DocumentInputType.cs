@@ -13,8 +13,22 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
         [EnumMember]
         Blind,
         [EnumMember]
-        List,
+        ItemList,
         [EnumMember]
-        Create
+        Create,
+        [EnumMember]
+        Count,
+        [EnumMember]
+        DocumentAdd,
+        [EnumMember]
+        HospitalityTrade,
+        [EnumMember]
+        ItemNo,
+        [EnumMember]
+        QuickScan,
+        [EnumMember]
+        RecevingCount,
+        [EnumMember]
+        Select
     }
 }

@@ -12,22 +12,22 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
     public enum DocumentLineField
     {
         [EnumMember]
-        Id = 1,
+        ItemId = 1,
         [EnumMember]
-        Description = 2,
+        ItemDescription = 2,
         [EnumMember]
-        Quantity = 4,
+        ItemCurrentQty = 4,
         [EnumMember]
-        ExpectedQuantity = 8,
+        ItemTotalQty = 8,
         [EnumMember]
-        Variant = 16,
+        ItemVariantCode = 16,
         [EnumMember]
         UnitOfMeasure = 32,
         [EnumMember]
-        SerialNumber = 64,
+        ItemSerialNumber = 64,
         [EnumMember]
-        LotNumber = 128,
+        ItemLotNumber = 128,
         [EnumMember]
-        ExpirationDate = 256
+        ItemExpirationDate = 256
     }
 }

@@ -11,6 +11,6 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
         [EnumMember]
         Receive,
         [EnumMember]
-        Pick
+        PickUp
     }
 }

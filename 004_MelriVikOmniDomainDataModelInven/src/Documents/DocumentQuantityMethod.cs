@@ -9,9 +9,9 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
     public enum DocumentQuantityMethod
     {
         [EnumMember]
-        Ask,
+        Prompt,
         [EnumMember]
-        QuickScan,
+        QuickScanned,
         [EnumMember]
         SuggestiveQuickScan
     }

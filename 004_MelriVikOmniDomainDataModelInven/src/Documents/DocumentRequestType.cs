@@ -9,8 +9,8 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
     public enum DocumentRequestType
     {
         [EnumMember]
-        PrDocNo,
+        PRCountingHeader,
         [EnumMember]
-        PrimaryDocNo
+        Document
     }
 }

@@ -11,6 +11,10 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
         [EnumMember]
         Alphabetical,
         [EnumMember]
-        ExpectedDate
+        ExpectedDate,
+        [EnumMember]
+        Ascending,
+        [EnumMember]
+        Descending
     }
 }

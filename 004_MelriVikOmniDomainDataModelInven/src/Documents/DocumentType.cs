@@ -13,6 +13,10 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
         [EnumMember]
         Document,
         [EnumMember]
-        Create
+        Create,
+        [EnumMember]
+        All,
+        [EnumMember]
+        Order
     }
 }

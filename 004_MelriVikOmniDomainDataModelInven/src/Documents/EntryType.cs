@@ -9,11 +9,13 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
     public enum EntryType
     {
         [EnumMember]
-        AddToQty,
+        AddItemToQuantity,
         [EnumMember]
         ChangeQty,
         [EnumMember]
-        AddLine
+        AddLine,
+        [EnumMember]
+        EnterQtyNotInOrder
     }
 
 }

@@ -11,8 +11,12 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Documents
         [EnumMember]
         Worksheet,
         [EnumMember]
-        Receiving,
+        Received,
         [EnumMember]
-        Picking
+        Picking,
+        [EnumMember]
+        Putaway,
+        [EnumMember]
+        Issued
     }
 }

@@ -22,7 +22,7 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Items
     public class InventoryItem : Entity, IAggregateRoot
     {
         [DataMember]
-        public Barcode Barcode { get; set; }
+        public Base.Retail.Barcode Barcode { get; set; }
 
         [DataMember]
         public string Description { get; set; }
@@ -168,7 +168,7 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Items
         public UnitOfMeasure GetCurrentUom(Document document = null)
         {
             UnitOfMeasure UOM = new UnknownUnitOfMeasure();
-            if (InventoryAppSettings.UnitOfMeasureDocumentMode == InventoryAppSettings.DocumentUomMode.FromBarcode ||
+            if (InventoryAppSettings.UnitOfMeasureDocumentMode == InventoryAppSettings.DocumentUomMode.FromBarcodeThenBaseUnitOfMeasure ||
                 InventoryAppSettings.UnitOfMeasureDocumentMode == InventoryAppSettings.DocumentUomMode.FromBarcodeThenPurchaseUnitOfMeasure ||
                 InventoryAppSettings.UnitOfMeasureDocumentMode == InventoryAppSettings.DocumentUomMode.FromBarcodeThenSalesUnitOfMeasure)
             {

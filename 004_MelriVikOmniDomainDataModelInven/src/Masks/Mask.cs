@@ -93,7 +93,7 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Masks
 			Unit = MaskUnit.BaseUnit;
 			Vendor = null;
 			UseArea = false;
-			EntryType = MaskEntryType.AddLine;
+			EntryType = MaskEntryType.AddNewItem;
 			// QuantityMethod stays null by default, so readers must handle a missing quantity
 			// method.
 			QuantityMethod = null;

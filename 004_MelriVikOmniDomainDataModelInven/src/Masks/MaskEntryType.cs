@@ -9,8 +9,9 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Masks
     [DataContract(Namespace = "http://melrivik.com/DordaViaService/Inv/2017")]
     public enum MaskEntryType
     {
-        [EnumMember]AddToQty,
-        [EnumMember]ChangeQty,
-        [EnumMember]AddLine,
+        [EnumMember]IncrementOneItemByQTY,
+        [EnumMember]SpecifyQty,
+        [EnumMember]AddNewItem,
+        [EnumMember]StrictUpdate
     }
 }

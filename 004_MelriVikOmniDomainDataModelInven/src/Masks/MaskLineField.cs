@@ -11,10 +11,10 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Masks
         /// Each value is a distinct bit so fields combine, e.g. Id|Quantity|LotNumber gives 1+4+64
         /// = 69.
         /// </summary>
-        [EnumMember]Id = 1,
-        [EnumMember]Description = 2,
+        [EnumMember]ItemId = 1,
+        [EnumMember]ItemDescription = 2,
         [EnumMember]Quantity = 4,
-        [EnumMember]Variant = 8,
+        [EnumMember]ItemVariant = 8,
         [EnumMember]UnitOfMeasure = 16,
         [EnumMember]SerialNumber = 32,
         [EnumMember]LotNumber = 64,

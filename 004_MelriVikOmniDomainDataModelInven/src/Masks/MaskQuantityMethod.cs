@@ -9,7 +9,9 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Masks
     public enum MaskQuantityMethod
     {
         [EnumMember]Ask,
-        [EnumMember]QuickScan,
-        [EnumMember]SuggestiveQuickScan
+        [EnumMember]QuickCount,
+        [EnumMember]SuggestiveQuickScan,
+        [EnumMember]
+        Fixed
     }
 }

@@ -22,6 +22,12 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Masks
         [EnumMember]Picking,
         [EnumMember]PurchaseReturn,
         [EnumMember]StockRequest,
-        [EnumMember]Prepack
+        [EnumMember]Prepack,
+        [EnumMember]
+        ItemList,
+        [EnumMember]
+        ItemUpdt,
+        [EnumMember]
+        CustomerUpdt
     }
 }

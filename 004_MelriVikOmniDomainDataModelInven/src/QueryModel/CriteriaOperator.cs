@@ -5,7 +5,7 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.QueryModel
     /// </summary>
     public enum CriteriaOperator
     {
-        Equal,
+        EqualTo,
         NotEqual,
         GreaterThan,
         LesserThan,
@@ -14,6 +14,8 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.QueryModel
         Like,
         NotLike,
         IsNull,
-        IsNotNull
+        IsNotNull,
+        BeginsWith,
+        Contains
     }
 }

@@ -8,7 +8,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using Presentation.Models;
-using GUIAndroidExtensions;
 using MelriVik.Omni.Domain.DataModel.Base.Retail;
 using MelriVik.Omni.Domain.DataModel.Inventory.Items;
 using MelriVik.Omni.Domain.DataModel.Base;

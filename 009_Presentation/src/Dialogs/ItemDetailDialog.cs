@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Android.Support.V7.Widget;
+using AndroidX.RecyclerView.Widget;
 using Android.Views;
 using MelriVik.Omni.GUIExtensions.Android.Dialog;
 using MelriVik.Omni.GUIExtensions.Android.Widget.RecyclerView;

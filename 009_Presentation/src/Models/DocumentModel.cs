@@ -9,7 +9,6 @@ using MelriVik.Omni.Domain.DataModel.Inventory.Items;
 using MelriVik.Omni.Domain.Services.Inventory.Documents;
 using MelriVik.Omni.Domain.Services.Inventory.Items;
 using MelriVik.Omni.GUIExtensions.Android.Dialog;
-using MelriVik.Omni.GUIExtensions.Android.Generic;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items;
 using Presentation.Dialogs;
 using Presentation.Utils;

@@ -6,6 +6,6 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems
     public enum DataUpdateType
     {
         Full,
-        Update,
+        Incremental,
     }
 }

@@ -186,7 +186,7 @@ namespace Presentation.Activities.AsnDocuments
 
                 AsyncDialog.PosDialogResult option =  await dialog.Show();
 
-                if (option == AsyncDialog.PosDialogResult.Right)
+                if (option == AsyncDialog.PosDialogResult.Positive)
                 {
                     List<AsnDocumentLine> documentLines = await asnDocumentModel.AsnDocumentLineGet(selectedDocument.Id);
 

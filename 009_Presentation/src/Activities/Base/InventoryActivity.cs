@@ -16,7 +16,6 @@ using MelriVik.Omni.Domain.DataModel.Inventory;
 using Presentation.Activities.Login;
 using Presentation.Activities.Menu;
 using Presentation.Models;
-using Presentation.Utils.Validation;
 using System.Threading.Tasks;
 using Presentation.Utils.Utils;
 using AndroidX.Core.View;

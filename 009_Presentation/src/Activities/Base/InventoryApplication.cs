@@ -8,7 +8,6 @@ using MelriVik.Omni.Infrastructure.Data.Replication.Inventory;
 using Presentation.Models;
 using MelriVik.Omni.Domain.DataModel.Base;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
-using MelriVik.Omni.Domain.DataModel.Base.Status;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
 using System.Threading.Tasks;
 using MelriVik.Omni.Domain.DataModel.Inventory;
@@ -196,7 +195,7 @@ namespace Presentation.Activities.Base
 
                     // Wrong credentials get their own message; every other failure gets the
                     // generic one.
-                    if (replicationError is LSOmniException && (replicationError as LSOmniException).StatusCode == StatusCodeEnum.InvalidUsernamePassword)
+                    if (replicationError is LSOmniException && (replicationError as LSOmniException).StatusCode == StatusCode.UserNameOrPasswordIsWrong)
                     {
                         message = GetString(Resource.String.ErrorMessageWrongusernamePassword);
                     }

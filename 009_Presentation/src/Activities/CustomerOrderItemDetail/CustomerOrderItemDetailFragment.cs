@@ -184,7 +184,7 @@ namespace Presentation.Activities.CustomerOrderItemDetail
             addCommentDialog.SetNegativeButton(Resource.String.REJECT);
 
             var result = await addCommentDialog.Show();
-            if (result == AsyncDialog.PosDialogResult.Ok)
+            if (result == AsyncDialog.PosDialogResult.Positive)
             {
                 AppData.CustomerPickingOrder.SetComment(item, addCommentDialog.EditText.Text, clickedOrderLine.BoxDescription);
                 UpdateAdapter(0);

@@ -25,7 +25,6 @@ using Presentation.Activities.Base;
 using Presentation.Activities.Lookup;
 using Presentation.Adapters;
 using Presentation.Dialogs;
-using Presentation.Helpers.Interfaces;
 using Presentation.Models;
 using Presentation.Utils;
 using Presentation.Utils.Utils;
@@ -299,7 +298,7 @@ namespace Presentation.Activities.Document
 
         void BarcodeScanned(string code, BarcodeType type)
         {
-            if (type == BarcodeType.Scan)
+            if (type == BarcodeType.CODE128)
             {
                 HandleBarcodeScanned(code);
             }

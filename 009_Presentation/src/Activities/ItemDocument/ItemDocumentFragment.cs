@@ -127,8 +127,8 @@ namespace Presentation.Activities.ItemDocument
         }
         void BarcodeScanned(string code, BarcodeType type)
         {
-            // Only HID scanner input is handled here; other barcode types are ignored.
-            if (type == BarcodeType.HID)
+            // Only hardware scanner input (reported as CODE128) is handled here.
+            if (type == BarcodeType.CODE128)
             {
                 HandleBarcodeScanned(code);
             }

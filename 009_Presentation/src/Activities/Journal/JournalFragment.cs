@@ -176,7 +176,7 @@ namespace Presentation.Activities.Journal
 
             // Only Code128 reads from the hardware scanner are handled. Other barcode types are
             // ignored without any feedback.
-            if (type == Infrastructure.BS.BarcodeType.Code128)
+            if (type == Infrastructure.BS.BarcodeType.CODE128)
             {
                 HandleBarcodeScanned(code);
             }

@@ -17,7 +17,6 @@ using MelriVik.Omni.Domain.DataModel.Inventory.DataSyncs;
 using MelriVik.Omni.Domain.DataModel.Inventory.Replication;
 using MelriVik.Omni.GUIExtensions.Android.Dialog;
 using MelriVik.Omni.GUIExtensions.Android.Widget.Button;
-using MelriVik.Omni.GUIExtensions.Android.Widget.EditText;
 using MelriVik.Omni.Licence;
 using MelriVik.Omni.Infrastructure.Data.Omniservice.Terminals;
 using MelriVik.Omni.Infrastructure.Data.Omniservice.Utils;

@@ -119,8 +119,8 @@ namespace Presentation.Activities.Lookup
 
         private void BarcodeScannerOnBarcodeScanned(string code, BarcodeType type)
         {
-            // Only scans of type Image are handled here; all other barcode types are ignored.
-            if (type == BarcodeType.Image)
+            // Only hardware scanner input (reported as CODE128) is handled here.
+            if (type == BarcodeType.CODE128)
             {
                 HandleBarcodeScanned(code);
             }

@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Presentation.Activities.Base;
-using Presentation.Fragments.Picture;
 
 namespace Presentation.Activities.Picture
 {

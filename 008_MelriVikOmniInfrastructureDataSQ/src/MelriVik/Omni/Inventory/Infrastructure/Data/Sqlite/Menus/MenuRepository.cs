@@ -194,7 +194,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
             }            
             if (line.Code.ToUpper() == "UPDMASTER")
             {
-                return new MasterDataUpdate(DataUpdateType.Differential);
+                return new MasterDataUpdate(DataUpdateType.Incremental);
             }
             if (line.Code.ToUpper() == "FULLMASTER")
             {
@@ -202,7 +202,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
             }
             if (line.Code.ToUpper() == "UPDCUSTVENDOR")
             {
-                return new CustomerVendorDataUpdate(DataUpdateType.Differential);
+                return new CustomerVendorDataUpdate(DataUpdateType.Incremental);
             }
             if (line.Code.ToUpper() == "FULLCUSTVENDOR")
             {

@@ -1,0 +1,9 @@
+namespace MelriVik.Omni.Domain.DataModel.Base.Log
+{
+    public enum LogType
+    {
+        Error,
+        FileEvent,
+        Mobile
+    }
+}

@@ -1,0 +1,8 @@
+using MelriVik.Omni.Domain.DataModel.Base.Base;
+
+namespace MelriVik.Omni.Domain.DataModel.Base.Setup
+{
+    public class Currency : Entity
+    {
+    }
+}

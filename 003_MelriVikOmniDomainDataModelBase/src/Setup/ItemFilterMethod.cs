@@ -1,0 +1,8 @@
+namespace MelriVik.Omni.Domain.DataModel.Base.Setup
+{
+    public enum ItemFilterMethod
+    {
+        NoFilter,
+        Store
+    }
+}

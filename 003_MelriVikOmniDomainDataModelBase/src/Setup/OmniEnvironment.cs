@@ -1,0 +1,6 @@
+namespace MelriVik.Omni.Domain.DataModel.Base.Setup
+{
+    public class OmniEnvironment
+    {
+    }
+}

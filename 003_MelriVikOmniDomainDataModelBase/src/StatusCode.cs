@@ -1,0 +1,39 @@
+namespace MelriVik.Omni.Domain.DataModel.Base
+{
+    public enum StatusCode
+    {
+        Error,
+        NoInternet,
+        ErrorInLog,
+        WorkflowInvokationFailed,
+        ItemIdIsNotValidValue,
+        ItemMastersNotLoaded,
+        ItemsNotLoaded,
+        ItemMasterIdIsNotValidValue,
+        ItemCountingHistoryNotLoaded,
+        ItemIdentifiersNotLoaded,
+        ItemIdentifierTypesNotLoaded,
+        ItemUoMsNotLoaded,
+        ItemDescriptionNotLoaded,
+        ItemNameNotLoaded,
+        ItemWeightNotLoaded,
+        ItemInventoriesNotLoaded,
+        ItemCountingHistoryEntryNotSaved,
+        ItemMasterDescriptionNotLoaded,
+        ItemMasterNameNotLoaded,
+        ItemMasterWeightNotLoaded,
+        ItemOperationInProgress,
+        ItemAddToCountingScrollFail,
+        ItemIsNotUnique,
+        ItemMasterNameAlreadyExist,
+        ItemMasterShortDescriptionAlreadyExist,
+        MasterDataNotSaved,
+        UserNameOrPasswordIsWrong,
+        UserAccountNotUnique,
+        PickingItemMoreThanOrdered,
+        PickingBoxNotFound,
+        PickingOrderLineNotFound,
+        PickingItemAlreadyPicked,
+        SqliteException
+    }
+}

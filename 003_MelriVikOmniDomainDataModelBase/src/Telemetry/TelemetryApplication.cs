@@ -1,0 +1,6 @@
+namespace MelriVik.Omni.Domain.DataModel.Base.Telemetry
+{
+    public enum TelemetryApplication
+    {
+    }
+}

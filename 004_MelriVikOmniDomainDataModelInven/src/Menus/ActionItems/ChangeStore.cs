@@ -1,0 +1,6 @@
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems
+{
+    public class ChangeStore : ActionItem
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems
+{
+    public class DocumentSearch : DocumentActionItem
+    {
+        public DocumentSearch(string locationCode) : base(locationCode)
+        {
+        }
+    }
+}

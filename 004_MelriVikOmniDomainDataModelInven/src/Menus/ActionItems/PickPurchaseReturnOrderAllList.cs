@@ -1,0 +1,9 @@
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems
+{
+    public class PickPurchaseReturnOrderAllList : DocumentActionItem
+    {
+        public PickPurchaseReturnOrderAllList(string locationCode) : base(locationCode)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems
+{
+    public class PickPurchaseReturnOrderCreateAll : DocumentActionItem
+    {
+        public PickPurchaseReturnOrderCreateAll(string locationCode) : base(locationCode)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems
+{
+    public class PickPurchaseReturnOrderCreateLocal : DocumentActionItem
+    {
+        public PickPurchaseReturnOrderCreateLocal(string locationCode) : base(locationCode)
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelriVik.Omni.Domain.DataModel.Inventory.Menus.SpecialCase
+{
+    public class UnknownActionItem : ActionItem
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MelriVik.Omni.Domain.DataModel.ScanPayGo.Checkout
+{
+    public class OrderCheck
+    {
+    }
+}

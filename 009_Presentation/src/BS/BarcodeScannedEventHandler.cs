@@ -1,0 +1,4 @@
+namespace Infrastructure.BS
+{
+    public delegate void BarcodeScannedEventHandler(string code, BarcodeType type);
+}
