@@ -29,7 +29,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
         {
             // A run starts as Initial unless a stored sync record says the initial pass already
             // finished; a record without that flag keeps Initial but resumes from its key.
-            DataUpdateType dataUpdateType = DataUpdateType.Initial;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             int retryCount = 0;
@@ -41,7 +41,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 DataSync dataSync = LastDataSync(DataSyncCode.InvBarcodeMask);
                 if (dataSync != null && dataSync.InitialReplicationDone)
                 {
-                    dataUpdateType = DataUpdateType.Update;
+                    dataUpdateType = DataUpdateType.Incremental;
                 }
                 if (dataSync != null)
                 {
@@ -52,7 +52,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 {
                     // The table is wiped only on the first pass of a run with no stored sync
                     // record, so a resumed initial run keeps the rows it already has.
-                    if (dataUpdateType == DataUpdateType.Initial && retryCount == 0 && dataSync == null) //initial insert
+                    if (dataUpdateType == DataUpdateType.Full && retryCount == 0 && dataSync == null) //initial insert
                         DeleteAll();
 
                     List<ReplBarcodeMask> barcodeMasks = ReplicateBarCodeMasks(dataUpdateType, appId, storeId, terminalId, batchSize, ref lastRecordKey, ref recordsRemaining);
@@ -110,7 +110,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
         {
             // A full pull is requested only while the initial replication is incomplete. Otherwise
             // the service is asked for changes after lastRecordKey.
-            bool fullReplication = (dataUpdateType == DataUpdateType.Initial);
+            bool fullReplication = (dataUpdateType == DataUpdateType.Full);
             List<ReplBarcodeMask> barCodeMasks = new List<ReplBarcodeMask>();
 
             int i = 1;

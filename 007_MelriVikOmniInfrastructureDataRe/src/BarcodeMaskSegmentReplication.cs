@@ -29,7 +29,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
         {
             // A stored sync record without the initial-done flag keeps the run in Initial mode but
             // continues from its last key instead of starting over.
-            DataUpdateType dataUpdateType = DataUpdateType.Initial;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             int retryCount = 0;
@@ -41,7 +41,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 DataSync dataSync = LastDataSync(DataSyncCode.InvBarcodeMaskSegment);
                 if (dataSync != null && dataSync.InitialReplicationDone)
                 {
-                    dataUpdateType = DataUpdateType.Update;
+                    dataUpdateType = DataUpdateType.Incremental;
                 }
                 if (dataSync != null)
                 {
@@ -52,7 +52,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 {
                     // The table is cleared only when no sync record exists, and only before the
                     // first batch, so a resumed run does not lose saved rows.
-                    if (dataUpdateType == DataUpdateType.Initial && retryCount == 0 && dataSync == null) //initial insert
+                    if (dataUpdateType == DataUpdateType.Full && retryCount == 0 && dataSync == null) //initial insert
                         DeleteAll();
 
                     List<ReplBarcodeMaskSegment> barcodeMaskSegments = ReplicateBarcodeMaskSegments(dataUpdateType, appId, storeId, terminalId, batchSize, ref lastRecordKey, ref recordsRemaining);
@@ -106,7 +106,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         private List<ReplBarcodeMaskSegment> ReplicateBarcodeMaskSegments(DataUpdateType dataUpdateType, string appId, string storeId, string terminalId, int batchSize, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool fullReplication = (dataUpdateType == DataUpdateType.Initial);
+            bool fullReplication = (dataUpdateType == DataUpdateType.Full);
             List<ReplBarcodeMaskSegment> barcodeMaskSegments = new List<ReplBarcodeMaskSegment>();
 
             int i = 1;

@@ -27,7 +27,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
         
         public void Replicate(string appId, string storeId, string terminalId, int batchSize)
         {
-            DataUpdateType dataUpdateType = DataUpdateType.Initial;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             // This local variable counts batches and hides the inherited retryCounter, which is
@@ -41,7 +41,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 DataSync dataSync = LastDataSync(DataSyncCode.Barcode);
                 if (dataSync != null && dataSync.InitialReplicationDone)
                 {
-                    dataUpdateType = DataUpdateType.Update;
+                    dataUpdateType = DataUpdateType.Incremental;
                 }
                 if (dataSync != null)
                 {
@@ -52,7 +52,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 {
                     // The wipe happens only on a fresh initial run. A stored record, even one for
                     // an unfinished initial pass, resumes instead.
-                    if (dataUpdateType == DataUpdateType.Initial && retryCounter == 0 && dataSync == null) //initial insert
+                    if (dataUpdateType == DataUpdateType.Full && retryCounter == 0 && dataSync == null) //initial insert
                         DeleteAll();
 
                     List<ReplBarcode> barcodes = ReplicateBarCodes(dataUpdateType, appId, storeId, batchSize, ref lastRecordKey, ref recordsRemaining);
@@ -103,7 +103,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         private List<ReplBarcode> ReplicateBarCodes(DataUpdateType dataUpdateType, string appId, string storeId, int batchSize, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool fullReplication = (dataUpdateType == DataUpdateType.Initial);
+            bool fullReplication = (dataUpdateType == DataUpdateType.Full);
             List<ReplBarcode> barCodes = new List<ReplBarcode>();
 
             int i = 1;

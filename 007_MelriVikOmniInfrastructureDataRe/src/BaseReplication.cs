@@ -19,6 +19,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
     /// </summary>
     public abstract class BaseReplication
     {
+        protected const int FAILSAFE_LOOP_ITERATIONS = 500;
         protected ReplicationRepository replicationRepository;
         protected int retryCounter;
         protected int sqlRetryCounter;
@@ -51,7 +52,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
             dataSync.DataUpdateType = dataUpdateType;
             // The initial pass counts as done when the run is an Update or when the saved count
             // equals the total. For example, 1000 of 1000 sets the flag.
-            if (dataUpdateType == DataUpdateType.Update || count == totalCount)
+            if (dataUpdateType == DataUpdateType.Incremental || count == totalCount)
             {
                 dataSync.InitialReplicationDone = true;
             }
@@ -69,7 +70,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
             dataSync.DataUpdateType = dataUpdateType;
             // Update runs are always marked done. Initial runs are marked done only when the
             // caller reports nothing remaining.
-            dataSync.InitialReplicationDone = (dataUpdateType == DataUpdateType.Update) || initialReplicationDone;
+            dataSync.InitialReplicationDone = (dataUpdateType == DataUpdateType.Incremental) || initialReplicationDone;
             
             iDataSyncRepository.DataSyncSave(dataSync);
         }

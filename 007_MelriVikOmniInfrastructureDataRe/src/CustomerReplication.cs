@@ -29,7 +29,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
         {
             // The run becomes Update only when the stored record says the initial pass finished.
             // Any stored record still supplies the resume key.
-            DataUpdateType dataUpdateType = DataUpdateType.Initial;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             int retryCount = 0;
@@ -41,7 +41,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 DataSync dataSync = LastDataSync(DataSyncCode.Customer);
                 if (dataSync != null && dataSync.InitialReplicationDone)
                 {
-                    dataUpdateType = DataUpdateType.Update;
+                    dataUpdateType = DataUpdateType.Incremental;
                 }
                 if (dataSync != null)
                 {
@@ -52,7 +52,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 {
                     // Existing customers are deleted only before the first batch of a run with no
                     // sync history.
-                    if (dataUpdateType == DataUpdateType.Initial && retryCount == 0 && dataSync == null) //initial insert
+                    if (dataUpdateType == DataUpdateType.Full && retryCount == 0 && dataSync == null) //initial insert
                         DeleteAll();
 
                     List<ReplCustomer> customers = ReplicateCustomers(dataUpdateType, appId, storeId, batchSize, ref lastRecordKey, ref recordsRemaining);
@@ -102,7 +102,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         private List<ReplCustomer> ReplicateCustomers(DataUpdateType dataUpdateType, string appId, string storeId, int batchSize, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool fullReplication = (dataUpdateType == DataUpdateType.Initial);
+            bool fullReplication = (dataUpdateType == DataUpdateType.Full);
             List<ReplCustomer> customers = new List<ReplCustomer>();
 
             int i = 1;

@@ -28,7 +28,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         public void Replicate(string appId, string storeId, string terminalId, int batchSize)
         {
-            DataUpdateType dataUpdateType = DataUpdateType.FullReplication;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             int cnt = 0;
@@ -42,7 +42,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 DataSync dataSync = base.LastDataSync(DataSyncCode.ExtendedVariantValues);
                 if (dataSync != null && dataSync.InitialReplicationDone)
                 {
-                    dataUpdateType = DataUpdateType.DeltaReplication;
+                    dataUpdateType = DataUpdateType.Incremental;
                 }
                 if (dataSync != null)
                 {
@@ -54,7 +54,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                     // Local rows are wiped only on the first batch of a run with no sync record at
                     // all, so a full run that was interrupted resumes from its saved key without
                     // losing rows already stored.
-                    if (dataUpdateType == DataUpdateType.FullReplication && cnt == 0 && dataSync == null)
+                    if (dataUpdateType == DataUpdateType.Full && cnt == 0 && dataSync == null)
                         DeleteAll();
 
                     List<ExtendedVariant> data = ReplicateExtVariantValues(dataUpdateType, appId, storeId, batchSize, ref lastRecordKey, ref recordsRemaining);
@@ -101,7 +101,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         private List<ExtendedVariant> ReplicateExtVariantValues(DataUpdateType dataUpdateType, string appId, string storeId, int batchSize, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool fullReplication = dataUpdateType == DataUpdateType.FullReplication;
+            bool fullReplication = dataUpdateType == DataUpdateType.Full;
             List<ExtendedVariant> retVal = new List<ExtendedVariant>();
 
             // Each call is tried up to retryCounter times; XML errors are rethrown at once because

@@ -25,7 +25,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         public void Replicate(string appId, string appType, int batchSize)
         {
-            DataUpdateType dataUpdateType = DataUpdateType.FullReplication;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             int cnt = 0;
@@ -37,7 +37,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 DataSync dataSync = base.LastDataSync(DataSyncCode.Gs1BarcodeMask);
                 if (dataSync != null && dataSync.InitialReplicationDone)
                 {
-                    dataUpdateType = DataUpdateType.DeltaReplication;
+                    dataUpdateType = DataUpdateType.Incremental;
                 }
                 if (dataSync != null)
                 {
@@ -48,7 +48,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 {
                     // Wipes stored setups only on the first batch when no sync record exists, so a
                     // resumed full run keeps earlier batches.
-                    if (dataUpdateType == DataUpdateType.FullReplication && cnt == 0 && dataSync == null)
+                    if (dataUpdateType == DataUpdateType.Full && cnt == 0 && dataSync == null)
                         DeleteAll();
 
                     List<ReplGS1BarcodeSetup> data = ReplicateGs1BarcodeSetup(dataUpdateType, appId, appType, batchSize, ref lastRecordKey, ref recordsRemaining);
@@ -90,7 +90,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         private List<ReplGS1BarcodeSetup> ReplicateGs1BarcodeSetup(DataUpdateType dataUpdateType, string appId, string appType, int batchSize, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool fullReplication = dataUpdateType == DataUpdateType.FullReplication;
+            bool fullReplication = dataUpdateType == DataUpdateType.Full;
             List<ReplGS1BarcodeSetup> retVal = new List<ReplGS1BarcodeSetup>();
 
             // Retries the remote call up to retryCounter times; XML errors are thrown straight

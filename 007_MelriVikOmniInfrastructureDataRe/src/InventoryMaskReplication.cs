@@ -30,7 +30,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
         public void Replicate(string appId, string storeId, string terminalId, int batchSize)
         {
             // Always a full run starting from an empty key; no earlier sync record is read here.
-            DataUpdateType dataUpdateType = DataUpdateType.FullReplication;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             int cnt = 0;
@@ -45,7 +45,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 {
                     // Both masks and count areas are cleared on the first batch of every run,
                     // since each run is a full reload.
-                    if (dataUpdateType == DataUpdateType.FullReplication && cnt == 0)
+                    if (dataUpdateType == DataUpdateType.Full && cnt == 0)
                         DeleteAll();
 
                     List<ReplInvMask> data = ReplicateInventoryMasks(dataUpdateType, appId, storeId, batchSize, ref lastRecordKey, ref recordsRemaining);
@@ -90,7 +90,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         private List<ReplInvMask> ReplicateInventoryMasks(DataUpdateType dataUpdateType, string appId, string storeId, int batchSize, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool fullReplication = dataUpdateType == DataUpdateType.FullReplication;
+            bool fullReplication = dataUpdateType == DataUpdateType.Full;
             List<ReplInvMask> retVal = new List<ReplInvMask>();
 
             // Up to retryCounter attempts per batch; XML errors are not retried.

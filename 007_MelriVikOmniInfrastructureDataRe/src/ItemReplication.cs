@@ -26,7 +26,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         public void Replicate(string appId, string storeId, string terminalId, int batchSize)
         {
-            DataUpdateType dataUpdateType = DataUpdateType.FullReplication;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             int cnt = 0;
@@ -38,7 +38,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 DataSync dataSync = base.LastDataSync(DataSyncCode.Items);
                 if (dataSync != null && dataSync.InitialReplicationDone)
                 {
-                    dataUpdateType = DataUpdateType.DeltaReplication;
+                    dataUpdateType = DataUpdateType.Incremental;
                 }
                 if (dataSync != null)
                 {
@@ -49,7 +49,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 {
                     // Local items are cleared only on the first batch when no sync record exists,
                     // so resuming an unfinished full run keeps stored items.
-                    if (dataUpdateType == DataUpdateType.FullReplication && cnt == 0 && dataSync == null)
+                    if (dataUpdateType == DataUpdateType.Full && cnt == 0 && dataSync == null)
                         DeleteAll();
 
                     List<ReplItem> data = ReplicateItems(dataUpdateType, appId, storeId, terminalId, batchSize, ref lastRecordKey, ref recordsRemaining);
@@ -92,7 +92,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         private List<ReplItem> ReplicateItems(DataUpdateType dataUpdateType, string appId, string storeId, string terminalId, int batchSize, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool fullReplication = dataUpdateType == DataUpdateType.FullReplication;
+            bool fullReplication = dataUpdateType == DataUpdateType.Full;
             // Always sent empty, so item paging goes by the record key alone.
             string lastBarcode = "";
             List<ReplItem> retVal = new List<ReplItem>();

@@ -26,7 +26,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
         public void Replicate(string appId, int batchSize)
         {
             // No sync record is read, so every run is full and starts from an empty key.
-            DataUpdateType dataUpdateType = DataUpdateType.FullReplication;
+            DataUpdateType dataUpdateType = DataUpdateType.Full;
             string lastRecordKey = "";
             int recordsRemaining = 0;
             int cnt = 0;
@@ -38,7 +38,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 do
                 {
                     // Clears stored codes before the first batch of each run.
-                    if (dataUpdateType == DataUpdateType.FullReplication && cnt == 0)
+                    if (dataUpdateType == DataUpdateType.Full && cnt == 0)
                         DeleteAll();
 
                     List<ReplItemTrackingCode> data = ReplicateItemTrackingCodes(dataUpdateType, appId, batchSize, ref lastRecordKey, ref recordsRemaining);
@@ -77,7 +77,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         private List<ReplItemTrackingCode> ReplicateItemTrackingCodes(DataUpdateType dataUpdateType, string appId, int batchSize, ref string lastRecordKey, ref int recordsRemaining)
         {
-            bool fullReplication = dataUpdateType == DataUpdateType.FullReplication;
+            bool fullReplication = dataUpdateType == DataUpdateType.Full;
             List<ReplItemTrackingCode> retVal = new List<ReplItemTrackingCode>();
 
             // Up to retryCounter attempts; XML errors are not retried.

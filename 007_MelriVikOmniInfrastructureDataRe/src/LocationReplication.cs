@@ -1,3 +1,4 @@
+using MelriVik.Omni.Domain.DataModel.Base;
 using MelriVik.Omni.Domain.DataModel.Base.Replication;
 using MelriVik.Omni.Domain.DataModel.Inventory;
 using MelriVik.Omni.Domain.DataModel.Inventory.DataSyncs;

@@ -126,6 +126,10 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
             priceRepl.Replicate(appId, storeId, batchSize);
             ShowProgress();
 
+            OrderQuantityReplication orderQtyRepl = new OrderQuantityReplication();
+            orderQtyRepl.Replicate(storeId, batchSize);
+            ShowProgress();
+
             ExtendedVariantValuesReplication variantValuesRepl = new ExtendedVariantValuesReplication();
             variantValuesRepl.Replicate(appId, storeId, terminalId, batchSize);
             ShowProgress();
@@ -167,7 +171,10 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
         public enum ReplicationType
         {
-            Full, VendorCustomer, NoMasterData
+            Full, VendorCustomer, NoMasterData,
+            // The app's names: the first load and the master data menus run everything, the
+            // customer/vendor menus their group, the periodic timer all but master data.
+            InitialLoad = Full, Items = Full, CustomerVendor = VendorCustomer, fromFunctions = NoMasterData
         }
     }
 }

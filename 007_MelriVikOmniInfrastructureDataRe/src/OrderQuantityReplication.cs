@@ -48,7 +48,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
             try
             {
-                var lastSync = LastDataSync(DataSyncCode.ReplenishmentQuantity);
+                var lastSync = LastDataSync(DataSyncCode.OrderQuantity);
                 if (lastSync != null && lastSync.InitialReplicationDone)
                     dataUpdateType = DataUpdateType.Incremental;
 

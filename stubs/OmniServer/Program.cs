@@ -426,8 +426,8 @@ namespace OmniServer
                 SalesUOM = unit(item.SalseUnitOfMeasure),
                 ItemUOMs = units,
                 HasVariants = data.Variants.Any(v => v.ItemId == item.Id),
-                ScaleItem = item.ScaleItem,
-                Blocked = item.Blocked,
+                ScaleItem = item.ScaleItem == 1,
+                Blocked = item.Blocked == 1,
             };
         }
 

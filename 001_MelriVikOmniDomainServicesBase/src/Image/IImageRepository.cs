@@ -1,3 +1,5 @@
+using System.Threading;
+using System.Threading.Tasks;
 using MelriVik.Omni.Domain.DataModel.Base.Retail;
 
 namespace MelriVik.Omni.Domain.Services.Base.Image

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
 
 namespace MelriVik.Omni.Domain.Services.Base.Logs

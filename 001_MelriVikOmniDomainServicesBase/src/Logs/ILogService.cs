@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
 
 namespace MelriVik.Omni.Domain.Services.Base.Logs

@@ -1,5 +1,7 @@
 #nullable enable
 
+using System;
+using System.Collections.Generic;
 using MelriVik.Omni.Domain.DataModel.Base.Telemetry;
 
 namespace MelriVik.Omni.Domain.Services.Base.Telemetry

@@ -91,7 +91,7 @@ VALUES(@ITEMBARCODE,@ITEMID,@VARIANTCODE,@UNITOFMEASURECODE,@DESCRIPTION)
                                 p3.Value = barcode.VariantId;
                                 p4.Value = barcode.UnitOfMeasure;
                                 p5.Value = barcode.Description;
-                                cmd.ExecuteNonQuery();
+                                cmd.ExecuteNonQueryWithNulls();
                             }
                         }
                         // Reached only if every row succeeded; an exception leaves the using block

@@ -93,7 +93,7 @@ VALUES(@ID, @MASK, @DESCRIPTION, @TYPE, @PREFIX, @SYMBOLOGY, @NUMBER_SERIES)
                                 PREFIXParam.Value = item.Prefix;
                                 SYMBOLOGYParam.Value = item.Symbology;
                                 NUMBER_SERIESParam.Value = item.NumberSeries;
-                                cmd.ExecuteNonQuery();
+                                cmd.ExecuteNonQueryWithNulls();
                             }
                         }
                         // Rows are visible to other connections only after this commit. An

@@ -92,7 +92,7 @@ VALUES(@ID, @MASK_ID, @NUMBER, @LENGTH, @TYPE, @DECIMALS, @CHAR)
                                 TYPEParam.Value = item.SegmentType;
                                 DECIMALSParam.Value = item.Decimals;
                                 CHARParam.Value = item.Char;
-                                cmd.ExecuteNonQuery();
+                                cmd.ExecuteNonQueryWithNulls();
                             }
                         }
                         // Nothing from this batch is durable until this commit. An earlier

@@ -76,7 +76,7 @@ VALUES(@MASKID,@AREAID,@AREANAME,@COUNTEDBY)
                             AREAIDParam.Value = item.Area;
                             AREANAMEParam.Value = item.Name;
                             COUNTEDBYParam.Value = item.CountBy;
-                            cmd.ExecuteNonQuery();
+                            cmd.ExecuteNonQueryWithNulls();
                         }
                     }
                     // Committed after the command is disposed but while the transaction is still

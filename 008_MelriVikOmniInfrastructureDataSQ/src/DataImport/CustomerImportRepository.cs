@@ -84,7 +84,7 @@ INSERT OR REPLACE INTO CUSTOMERTABLE(CUSTOMERID,NAME,SEARCHTEXT) VALUES(@CUSTOME
                                 // upper-casing the same on every device locale, for example "ab"
                                 // becomes "AB".
                                 SEARCHTEXTParam.Value = item.Name.ToUpper(CultureInfo.InvariantCulture);
-                                cmd.ExecuteNonQuery();
+                                cmd.ExecuteNonQueryWithNulls();
                             }
                         }
                     }

@@ -149,9 +149,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
             try
             {
                 CountingAreaImportRepository countingAreaImportRepository = new CountingAreaImportRepository();
-                // This Save takes an extra true argument, as the menu line import does. The other
-                // data sets use the single-argument overload.
-                countingAreaImportRepository.Save(countingAreaList, true);
+                countingAreaImportRepository.Save(countingAreaList);
             }
             catch (Exception ex)
             {

@@ -84,7 +84,7 @@ VALUES(@FRAMEWORKCODE,@ITEMID,@DIMENSION,@CODE,@VALUE,@LOGICALORDER)
                             VALUEParam.Value = item.Value;
                             LOGICALORDERParam.Value = item.LogicalOrder;
 
-                            cmd.ExecuteNonQuery();
+                            cmd.ExecuteNonQueryWithNulls();
                         }
                         // Commit sits inside the command's using block. Any exception in the loop
                         // skips it, and disposing the transaction rolls the batch back.

@@ -83,7 +83,7 @@ VALUES(@STORENO,@LOCATIONCODE,@TYPE,@LOCATIONNAME)
                             TypeParam.Value = item.Type;
                             LocationNameParam.Value = item.Name;
 
-                            cmd.ExecuteNonQuery();
+                            cmd.ExecuteNonQueryWithNulls();
                         }
                     }
                     transaction.Commit();

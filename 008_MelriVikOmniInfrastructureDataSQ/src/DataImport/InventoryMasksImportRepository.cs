@@ -140,7 +140,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
                             pMAXLINESTOSEND.Value = mask.MaxLinesToSend;
                             pCYCLECOUNTING.Value = mask.CycleCounting;
 
-                            insertCommand.ExecuteNonQuery();
+                            insertCommand.ExecuteNonQueryWithNulls();
                         }
                     }
 

@@ -122,7 +122,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
                                 pBLOCKEDNEGADJ.Value = Convert.ToInt16(SqlMobileHelper.ToBool(item.BlockNegativeAdjustment));
                                 pBLOCKEDPURCHASERETURN.Value = Convert.ToInt16(SqlMobileHelper.ToBool(item.BlockPurchaseReturn));
                                 pITEMTRACKINGCODE.Value = item.ItemTrackingCode;
-                                insertCommand.ExecuteNonQuery();
+                                insertCommand.ExecuteNonQueryWithNulls();
                             }
                         }
 

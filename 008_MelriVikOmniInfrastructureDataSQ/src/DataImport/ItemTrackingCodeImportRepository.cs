@@ -81,7 +81,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
                                 pSerialNumberSpecificTracking.Value = itemTrackingCode.SNSpecificTracking;
                                 pLotSpecificTracking.Value = itemTrackingCode.LotSpecificTracking;
 
-                                insertCommand.ExecuteNonQuery();
+                                insertCommand.ExecuteNonQueryWithNulls();
                             }
                         }
                         // Commit only after every row. The explicit Dispose calls that follow

@@ -94,7 +94,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
                                 pVARIANTDIMENSION5.Value = itemVariantRegistration.VariantDimension5;
                                 pVARIANTDIMENSION6.Value = itemVariantRegistration.VariantDimension6;
 
-                                insertCommand.ExecuteNonQuery();
+                                insertCommand.ExecuteNonQueryWithNulls();
                             }
                         }
 

@@ -80,7 +80,7 @@ VALUES(@MENUID,@TITLE,@BITMAP)
                             TITLE.Value = menuheader.Text ?? string.Empty;
                             BITMAP.Value = menuheader.Bitmap ?? string.Empty;
 
-                            command.ExecuteNonQuery();
+                            command.ExecuteNonQueryWithNulls();
                         }
                     }
                     // All inserts commit together. An exception before this line rolls back every

@@ -121,7 +121,7 @@ VALUES(@MENUID,@LINEID,@TEXT,@CODETYPE,@CODE,@BITMAP,@STATUS,@ORIGINALCODETYPE,@
                                 ITEMID.Value = menuLine.ItemNo ?? string.Empty;
                                 WEBVIEWURL.Value = menuLine.WebViewUrl ?? string.Empty;
 
-                                command.ExecuteNonQuery();
+                                command.ExecuteNonQueryWithNulls();
                         }
                     }
                     // Every line in the batch commits together, or none do on failure.

@@ -68,7 +68,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
                                 VARIANTID.Value = orderqty.VariantNo;
                                 QUANTITY.Value = orderqty.Quantity;
 
-                                command.ExecuteNonQuery();
+                                command.ExecuteNonQueryWithNulls();
                             }
                         }
                         // Commit covers the upserts made through the prepared command.

@@ -102,7 +102,7 @@ VALUES(@STOREID,
                                 CURRENCYCODE.Value = price.CurrencyCode;
                                 UNITPRICE.Value = price.UnitPriceInclVat;
 
-                                command.ExecuteNonQuery();
+                                command.ExecuteNonQueryWithNulls();
                             }
                         }
                         transaction.Commit();

@@ -85,7 +85,7 @@ VALUES(@STAFFID,@STOREID,@PASSWORD,@FIRSTNAME,@LASTNAME,@INVENTORYACTIVE,@INVENT
                                 INVENTORYACTIVE.Value = Convert.ToInt16(staff.InventoryActive.ToBool());
                                 INVENTORYMAINMENUID.Value = staff.InventoryMainMenu;
 
-                                command.ExecuteNonQuery();
+                                command.ExecuteNonQueryWithNulls();
                         }
                     }
                     // All staff rows commit together.

@@ -61,7 +61,7 @@ INSERT OR REPLACE INTO STORETABLE(STOREID,NAME) VALUES(@STOREID,@NAME)
                             // Store Id is the key, and Description is stored in the NAME column.
                             STOREID.Value = store.Id;
                             NAME.Value = store.Description;
-                            command.ExecuteNonQuery();
+                            command.ExecuteNonQueryWithNulls();
                         }
                     }
                     transaction.Commit();

@@ -100,7 +100,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataSyncing
             DataSyncCode code = (DataSyncCode)Enum.Parse(typeof(DataSyncCode), dataSync.Id, true);
             DataSync existingDataSync = GetById(connection, code);
 
-            StatementType statementType = existingDataSync == null ? StatementType.Insert : StatementType.Update;
+            Statement.StatementType statementType = existingDataSync == null ? Statement.StatementType.Insert : Statement.StatementType.Update;
 
             var statement = new Statement(TableName, statementType);
             statement.AddField("CODE", dataSync.Id, SqliteType.Text);

@@ -7,6 +7,8 @@ using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items;
 
 namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Documents
 {
+    using Barcode = MelriVik.Omni.Domain.DataModel.Base.Retail.Barcode;
+
     /// <summary>
     /// Maps one document line row to a DocumentLine, pulling its item, vendor and variant from an
     /// ItemRepository.

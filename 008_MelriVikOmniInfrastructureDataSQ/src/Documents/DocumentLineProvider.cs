@@ -10,6 +10,8 @@ using Microsoft.Data.Sqlite;
 
 namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Documents
 {
+    using Barcode = MelriVik.Omni.Domain.DataModel.Base.Retail.Barcode;
+
     /// <summary>
     /// Reads and writes the lines of stock documents in DOCUMENTLINESTABLE.
     /// </summary>

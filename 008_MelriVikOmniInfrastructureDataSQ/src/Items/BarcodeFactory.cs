@@ -3,6 +3,8 @@ using System.Data;
 
 namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Items
 {
+    using Barcode = MelriVik.Omni.Domain.DataModel.Base.Retail.Barcode;
+
     /// <summary>
     /// Maps one barcode row to a Barcode; the reader must be positioned on a row that has every
     /// column in FieldNames.

@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Items
 {
+    using Barcode = MelriVik.Omni.Domain.DataModel.Base.Retail.Barcode;
+
     class BarcodeProvider : DataProvider
     {
         #region Property Populator

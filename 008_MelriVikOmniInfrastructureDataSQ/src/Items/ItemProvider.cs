@@ -142,7 +142,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Items
                         // row with a non-null column.
                         parameters.Add(new SqliteParameter(paramName, SqliteType.Text) { Value = Convert.ToString(criterion.Value) ?? string.Empty });
                     }
-                    else if (criterion.Operator == CriteriaOperator.Equals)
+                    else if (criterion.Operator == CriteriaOperator.EqualTo)
                     {
                         sql.Append(clause + criterion.PropertyName + " " + criterion.OperatorSql + " " + paramName);
                         parameters.Add(new SqliteParameter(paramName, SqliteType.Text) { Value = Convert.ToString(criterion.Value) ?? string.Empty });

@@ -119,12 +119,12 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Items
                     {
                         // Column and operator are validated before they are appended; only the
                         // value travels as a parameter.
-                        stmt.Append($" Where {SqlColumn(criterion.PropertyName)} {SqlOperator(criterion.Operator, ComparisonOperators)} {parameterName}");
+                        stmt.Append($" Where {SqlColumn(criterion.PropertyName)} {SqlOperator(criterion.OperatorSql, ComparisonOperators)} {parameterName}");
                         isFirstCriteria = false;
                     }
                     else
                     {
-                        stmt.Append($" {SqlOperator(query.Operator, LogicalOperators)} {SqlColumn(criterion.PropertyName)} {SqlOperator(criterion.Operator, ComparisonOperators)} {parameterName}");
+                        stmt.Append($" {SqlOperator(query.Operator, LogicalOperators)} {SqlColumn(criterion.PropertyName)} {SqlOperator(criterion.OperatorSql, ComparisonOperators)} {parameterName}");
                     }
                 }
             }

@@ -10,6 +10,8 @@ using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items;
 
 namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Masks
 {
+    using Barcode = MelriVik.Omni.Domain.DataModel.Base.Retail.Barcode;
+
     /// <summary>
     /// Reads and writes journal lines of a mask in JOURNALLINESTABLE and keeps their pictures in
     /// step through PictureInfoProvider.

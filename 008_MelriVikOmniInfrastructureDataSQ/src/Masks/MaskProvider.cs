@@ -104,7 +104,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Masks
                 foreach (Criterion criterion in query.Criteria)
                 {
                     var parameterName = "@CRITERION" + i;
-                    sql.Append(criterion.PropertyName + " " + criterion.Operator.ToString() + " " + parameterName);
+                    sql.Append(criterion.PropertyName + " " + criterion.OperatorSql + " " + parameterName);
                     parameters.Add(new SqliteParameter(parameterName, SqliteType.Text)
                     {
                         Value = criterion.Value?.ToString() ?? string.Empty,

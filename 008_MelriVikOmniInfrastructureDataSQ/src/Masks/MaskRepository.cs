@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using MelriVik.Omni.Domain.DataModel.Base.Utils;
 using MelriVik.Omni.Domain.DataModel.Inventory;
-using MelriVik.Omni.Domain.DataModel.Inventory.CountingJournal;
-using MelriVik.Omni.Domain.DataModel.Inventory.CountingJournal.Lines;
 using MelriVik.Omni.Domain.DataModel.Inventory.Masks;
 using MelriVik.Omni.Domain.DataModel.Inventory.Masks.SpecialCase;
 using MelriVik.Omni.Domain.DataModel.Inventory.QueryModel;

@@ -1,14 +1,11 @@
 using System;
 using Microsoft.Data.Sqlite;
 using MelriVik.Omni.Domain.DataModel.Inventory;
-using MelriVik.Omni.Domain.DataModel.Inventory.Settings;
-using MelriVik.Omni.Domain.DataModel.Inventory.Skus;
 using MelriVik.Omni.Domain.DataModel.Base.Replication;
 using MelriVik.Omni.Domain.DataModel.Base;
 using MelriVik.Omni.Infrastructure.Data.SQLite.DB;
 using MelriVik.Omni.Domain.DataModel.Base.Utils;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
-using MelriVik.Omni.Domain.DataModel.Base.Setup.KeyValues;
 
 namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Price
 {

@@ -3,7 +3,6 @@ using System;
 using MelriVik.Omni.Domain.Services.Inventory.Prices;
 using MelriVik.Omni.Infrastructure.Data.SQLite.DB;
 using MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Price;
-using MelriVik.Omni.Domain.DataModel.Inventory.Settings;
 
 
 namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Price

@@ -19,16 +19,16 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Terminals
         {
             Terminal terminal = new Terminal(dr["TERMINALID"].ToString());
             terminal.Description = dr["DESCRIPTION"].ToString();
-            terminal.Features.AddFlag(FeatureFlagName.ShowNumPad, dr["SHOWNUMPAD"].ToString());
+            terminal.Features.AddFlag(FeatureFlagName.ShowNumpad, dr["SHOWNUMPAD"].ToString());
             terminal.LicenseKey = dr["LICENSEKEY"].ToString();
-            terminal.Features.AddFlag(FeatureFlagName.AutoLogoffAfterMin, dr["AUTOLOGOFFAFTERMIN"].ToString());
+            terminal.Features.AddFlag(FeatureFlagName.AutoLogOffAfterMin, dr["AUTOLOGOFFAFTERMIN"].ToString());
             terminal.StoreInventory = SqlMobileHelper.ToBool(dr["STOREINVENTORY"].ToString());
                 // The stored integer is cast without a range check, so a value outside the enum is
                 // kept as is.
                 terminal.AsnQuantityMethod = (AsnQuantityMethod)Convert.ToInt32(dr["ASNQUANTITYMETHOD"]);
             // This column exists only after the upgrade script has run on older databases; before
             // that the read fails.
-            terminal.Features.AddFlag(FeatureFlagName.AllowFendaTixLogin, dr["ALLOWFENDATIXLOGIN"].ToString());
+            terminal.Features.AddFlag(FeatureFlagName.AllowCentralLogin, dr["ALLOWFENDATIXLOGIN"].ToString());
 
             return terminal;
         }

@@ -63,7 +63,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Terminals
         /// </summary>
         public Staff StaffGetById(string staffId)
         {
-            var unknown = new UnknownStaff("Unknown");
+            Staff unknown = new UnknownStaff("Unknown");
             try
             {                
                 using (var conn = new Connection())
@@ -84,7 +84,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Terminals
         /// </summary>
         public Store StoreGetById(string storeId)
         {
-            var unknown = new UnknownStore("Unknown");
+            Store unknown = new UnknownStore("Unknown");
             try
             {
                 using (var conn = new Connection())
@@ -106,7 +106,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Terminals
         /// </summary>
         public Terminal TerminalGetById(string terminalId)
         {
-            var unknown = new UnknownTerminal("Unknown");
+            Terminal unknown = new UnknownTerminal("Unknown");
             try
             {
                 using (var conn = new Connection())

@@ -621,7 +621,7 @@ namespace AndroidX.AppCompat.Widget
             var list = new LinearLayout(context) { Orientation = Orientation.Vertical };
             foreach (Android.Views.MenuItem item in menu.Items.Where(i => i.IsVisible))
             {
-                var row = new TextView(context) { Id = item.ItemId, Text = item.Title, Enabled = item.IsEnabled };
+                var row = new TextView(context) { Id = item.ItemId, Text = item.Title };
                 row.SetOnClickListener(new ClickListener(() =>
                 {
                     Dismiss();

@@ -357,23 +357,6 @@ namespace Android.App
             decor.AddView(view);
         }
 
-        public void SetContentView(int layoutResID)
-        {
-            var decor = (ViewGroup)Window.DecorView;
-            decor.RemoveAllViews();
-            LayoutInflater.From(Context).Inflate(layoutResID, decor, true);
-        }
-
-        public View FindViewById(int id)
-        {
-            return Window.DecorView.FindViewById(id);
-        }
-
-        public T FindViewById<T>(int id) where T : View
-        {
-            return Window.DecorView.FindViewById<T>(id);
-        }
-
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener)
         {
             onShow = listener;
@@ -483,11 +466,6 @@ namespace Android.App
                 p = new AlertParams(context);
             }
 
-            public Context Context
-            {
-                get { return p.Context; }
-            }
-
             public Builder SetTitle(int titleId)
             {
                 p.Title = p.Context.GetString(titleId);
@@ -566,21 +544,9 @@ namespace Android.App
                 return this;
             }
 
-            public Builder SetView(int layoutResId)
-            {
-                p.View = LayoutInflater.From(p.Context).Inflate(layoutResId, null);
-                return this;
-            }
-
             public Builder SetCancelable(bool cancelable)
             {
                 p.Cancelable = cancelable;
-                return this;
-            }
-
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener)
-            {
-                p.OnDismiss = listener;
                 return this;
             }
 
@@ -710,7 +676,6 @@ namespace Android.App
         internal string Message { get; set; }
         internal View View { get; set; }
         internal bool Cancelable { get; set; } = true;
-        internal IDialogInterfaceOnDismissListener OnDismiss { get; set; }
         readonly List<Tuple<DialogButtonType, string, EventHandler<DialogClickEventArgs>>> buttons = new List<Tuple<DialogButtonType, string, EventHandler<DialogClickEventArgs>>>();
         string[] items;
         int checkedItem;
@@ -743,8 +708,6 @@ namespace Android.App
             alert.SingleChoice = singleChoice;
             alert.ItemsHandler = itemsHandler;
             dialog.SetCancelable(Cancelable);
-            if (OnDismiss != null)
-                dialog.SetOnDismissListener(OnDismiss);
         }
     }
 

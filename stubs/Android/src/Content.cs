@@ -52,11 +52,6 @@ namespace Android.Content
             return Resources.GetString(resId);
         }
 
-        public string GetString(int resId, params Java.Lang.Object[] formatArgs)
-        {
-            return Resources.GetString(resId, formatArgs);
-        }
-
         public int GetColor(int id)
         {
             return Resources.GetColor(id);
@@ -70,11 +65,6 @@ namespace Android.Content
         public virtual void StartActivity(Intent intent)
         {
             Device.Launch(intent, null, -1, null);
-        }
-
-        public void StartActivity(Type type)
-        {
-            StartActivity(new Intent(this, type));
         }
 
         public virtual void SendBroadcast(Intent intent)
@@ -255,18 +245,6 @@ namespace Android.Content
         }
 
         public Intent PutExtra(string name, int value)
-        {
-            Values.Values[name] = value;
-            return this;
-        }
-
-        public Intent PutExtra(string name, long value)
-        {
-            Values.Values[name] = value;
-            return this;
-        }
-
-        public Intent PutExtra(string name, double value)
         {
             Values.Values[name] = value;
             return this;

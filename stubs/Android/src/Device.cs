@@ -1,5 +1,4 @@
-// The device under the Android stand-in: its storage folder, the app's resources and assembly, the activity stack, the windows
-// over it, broadcasts and the UI thread. A device host sets it up (Setup), boots the app (Boot) and drives it through the members below.
+// Stand-in for the Android device itself (the system under Mono.Android): storage folder, the app's resources, activity stack, windows, broadcasts and UI thread; a device host sets it up (Setup, Boot) and drives the app through it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -145,9 +144,9 @@ namespace Android.Stub
         public static bool SelectMenuItem(Activity activity, int itemId)
         {
             IMenuItem item = itemId == global::Android.Resource.Id.Home
-                ? new Views.Menu().Add(0, itemId, 0, "Home")
+                ? new Views.Menu().Add(itemId, "Home")
                 : activity.OptionsMenu?.FindItem(itemId);
-            return item != null && item.IsVisible && item.IsEnabled && activity.SelectOptionsItem(item);
+            return item != null && item.IsVisible && activity.SelectOptionsItem(item);
         }
 
         // A tap: the activity sees the touch, then the view (or its nearest clickable parent) is clicked if enabled.

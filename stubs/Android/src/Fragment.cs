@@ -592,11 +592,6 @@ namespace AndroidX.AppCompat.App
                 p = new AlertParams(context);
             }
 
-            public Context Context
-            {
-                get { return p.Context; }
-            }
-
             public Builder SetTitle(int titleId)
             {
                 p.Title = p.Context.GetString(titleId);
@@ -675,21 +670,9 @@ namespace AndroidX.AppCompat.App
                 return this;
             }
 
-            public Builder SetView(int layoutResId)
-            {
-                p.View = LayoutInflater.From(p.Context).Inflate(layoutResId, null);
-                return this;
-            }
-
             public Builder SetCancelable(bool cancelable)
             {
                 p.Cancelable = cancelable;
-                return this;
-            }
-
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener)
-            {
-                p.OnDismiss = listener;
                 return this;
             }
 

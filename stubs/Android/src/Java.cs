@@ -131,10 +131,6 @@ namespace Java.IO
         {
         }
 
-        public File(string parent, string name) : this(System.IO.Path.Combine(parent, name))
-        {
-        }
-
         public string Path { get; }
         public string AbsolutePath { get { return System.IO.Path.GetFullPath(Path); } }
         public string Name { get { return System.IO.Path.GetFileName(Path); } }

@@ -14,7 +14,7 @@ namespace Android.OS
     {
     }
 
-    public class Binder : Java.Lang.Object, IBinder
+    internal sealed class Binder : Java.Lang.Object, IBinder
     {
     }
 }
@@ -112,7 +112,6 @@ namespace Android.Util
 {
     public interface IAttributeSet
     {
-        int AttributeCount { get; }
         string GetAttributeValue(string namespaceUri, string name);
     }
 

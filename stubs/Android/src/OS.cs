@@ -1,4 +1,4 @@
-// Stand-in for Android.OS (Mono.Android): the UI thread's Looper with its SynchronizationContext, Handler, Bundle, Parcel, Build, Environment and Vibrator.
+// Stand-in for Android.OS (Mono.Android): Bundle, Parcel, Build, Environment, Vibrator, and the main Looper: the one UI thread, whose SynchronizationContext brings awaits back to it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,7 @@ using Android.Runtime;
 
 namespace Android.OS
 {
-    public sealed class Looper : Java.Lang.Object
+    internal sealed class Looper : Java.Lang.Object
     {
         readonly object gate = new object();
         readonly List<Message> queue = new List<Message>();
@@ -211,22 +211,6 @@ namespace Android.OS
         public Java.IO.FileDescriptor FileDescriptor { get; }
     }
 
-    public class Handler : Java.Lang.Object
-    {
-        readonly Looper looper;
-
-        public Handler(Looper looper)
-        {
-            this.looper = looper;
-        }
-
-        public bool Post(Action action)
-        {
-            looper.Post(action);
-            return true;
-        }
-    }
-
     public interface IParcelable
     {
         int DescribeContents();
@@ -339,11 +323,6 @@ namespace Android.OS
             return Get(key, defaultValue);
         }
 
-        public long GetLong(string key, long defaultValue = 0)
-        {
-            return Get(key, defaultValue);
-        }
-
         public bool GetBoolean(string key, bool defaultValue = false)
         {
             return Get(key, defaultValue);
@@ -357,16 +336,6 @@ namespace Android.OS
         public IParcelable GetParcelable(string key)
         {
             return Get<IParcelable>(key, null);
-        }
-
-        public void PutString(string key, string value)
-        {
-            Values[key] = value;
-        }
-
-        public void PutInt(string key, int value)
-        {
-            Values[key] = value;
         }
 
         public void PutBoolean(string key, bool value)

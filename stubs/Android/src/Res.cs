@@ -1,4 +1,4 @@
-// Stand-in for Android.Content.Res (Mono.Android) and the framework's Android.Resource ids: resources read from the app's Resources folder (values XML, layouts, menus, drawables) by the ids of its generated Resource class.
+// Stand-in for Android.Content.Res (Mono.Android) and _Microsoft.Android.Resource.Designer: resources read from the app's Resources folder (values XML, layouts, menus, drawables) by the ids of its generated Resource class.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,16 +20,6 @@ namespace Android.Content.Res
         public string GetString(int id)
         {
             return ResourceTable.Text(ResourceTable.Value(id));
-        }
-
-        public string GetString(int id, params object[] formatArgs)
-        {
-            return string.Format(GetString(id), formatArgs);
-        }
-
-        public string[] GetStringArray(int id)
-        {
-            return ResourceTable.Array(id).Select(ResourceTable.Text).ToArray();
         }
 
         public bool GetBoolean(int id)
@@ -115,9 +105,12 @@ namespace Android.Content.Res
             }
         }
 
-        static readonly Dictionary<int, Name> byId = new Dictionary<int, Name>();
-        static readonly Dictionary<string, int> byName = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-        static readonly Dictionary<string, XElement> values = new Dictionary<string, XElement>(StringComparer.OrdinalIgnoreCase);
+        // Names are exact ("YES" and "Yes" are two strings); a name the code spells in another case is found ignoring case.
+        static readonly Dictionary<int, List<Name>> byId = new Dictionary<int, List<Name>>();
+        static readonly Dictionary<string, int> byName = new Dictionary<string, int>();
+        static readonly Dictionary<string, int> byNameIgnoringCase = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<string, XElement> values = new Dictionary<string, XElement>();
+        static readonly Dictionary<string, XElement> valuesIgnoringCase = new Dictionary<string, XElement>(StringComparer.OrdinalIgnoreCase);
         static string folder;
 
         static readonly Dictionary<string, string> types = new Dictionary<string, string>
@@ -144,6 +137,7 @@ namespace Android.Content.Res
                     if (type == "string-array" || type == "integer-array")
                         type = "array";
                     values[type + "/" + (string)e.Attribute("name")] = e;
+                    valuesIgnoringCase[type + "/" + (string)e.Attribute("name")] = e;
                 }
             }
         }
@@ -161,19 +155,22 @@ namespace Android.Content.Res
                         continue;
                     int id = (int)field.GetValue(null);
                     var name = new Name { Type = prefix + type, Entry = field.Name };
-                    if (!byId.ContainsKey(id) || byId[id].Entry.ToLowerInvariant() == byId[id].Entry)
-                        byId[id] = name;
+                    List<Name> names;
+                    if (!byId.TryGetValue(id, out names))
+                        byId[id] = names = new List<Name>();
+                    names.Add(name);
                     byName[name.ToString()] = id;
+                    byNameIgnoringCase[name.ToString()] = id;
                 }
             }
         }
 
         internal static Name Entry(int id)
         {
-            Name name;
-            if (!byId.TryGetValue(id, out name))
+            List<Name> names;
+            if (!byId.TryGetValue(id, out names))
                 throw new Resources.NotFoundException("Resource ID #0x" + id.ToString("x"));
-            return name;
+            return names.FirstOrDefault(n => n.Entry.ToLowerInvariant() != n.Entry, names[0]);
         }
 
         // "@+id/name", "@string/name", "@android:id/text1" to an id; 0 when none.
@@ -183,21 +180,16 @@ namespace Android.Content.Res
                 return 0;
             string name = reference.Substring(1).TrimStart('+');
             int id;
-            return byName.TryGetValue(name, out id) ? id : 0;
+            return byName.TryGetValue(name, out id) || byNameIgnoringCase.TryGetValue(name, out id) ? id : 0;
         }
 
         internal static XElement Value(int id)
         {
-            Name name = Entry(id);
-            XElement value;
-            if (!values.TryGetValue(name.ToString(), out value))
-                throw new Resources.NotFoundException(name.ToString());
-            return value;
-        }
-
-        internal static IEnumerable<XElement> Array(int id)
-        {
-            return Value(id).Elements("item");
+            Entry(id);
+            XElement value = null;
+            if (byId[id].Any(n => values.TryGetValue(n.ToString(), out value)) || byId[id].Any(n => valuesIgnoringCase.TryGetValue(n.ToString(), out value)))
+                return value;
+            throw new Resources.NotFoundException(Entry(id).ToString());
         }
 
         // A value's text, following references to other values.
@@ -206,7 +198,7 @@ namespace Android.Content.Res
             for (int depth = 0; text != null && text.StartsWith("@") && !text.StartsWith("@null") && depth < 10; depth++)
             {
                 XElement value;
-                if (!values.TryGetValue(text.Substring(1), out value))
+                if (!values.TryGetValue(text.Substring(1), out value) && !valuesIgnoringCase.TryGetValue(text.Substring(1), out value))
                     break;
                 text = value.Value.Trim();
             }
@@ -310,7 +302,7 @@ namespace Android.Content.Res
             for (int depth = 0; style != null && depth < 10; depth++)
             {
                 XElement value;
-                if (!values.TryGetValue("style/" + style.Replace("@style/", ""), out value))
+                if (!values.TryGetValue("style/" + style.Replace("@style/", ""), out value) && !valuesIgnoringCase.TryGetValue("style/" + style.Replace("@style/", ""), out value))
                     return null;
                 XElement found = value.Elements("item").FirstOrDefault(i => (string)i.Attribute("name") == item || (string)i.Attribute("name") == "android:" + item);
                 if (found != null)

@@ -367,7 +367,7 @@ namespace Android.Views
     }
 
     // Builds views from the app's layout XML: each element by its class name (the framework's short names,
-    // AndroidX and Material names, the app's own views by their full name), with <include> and <merge>.
+    // AndroidX and Material names, the app's own views by their full name).
     public class LayoutInflater : Java.Lang.Object
     {
         static readonly string[] shortNamespaces = { "Android.Widget", "Android.Views", "Android.Webkit" };
@@ -392,14 +392,11 @@ namespace Android.Views
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            View view = Framework(resource) ?? Build(ResourceTable.Xml(resource), root, attachToRoot);
-            if (root != null && attachToRoot)
-            {
-                if (view != root)
-                    root.AddView(view);
-                return root;
-            }
-            return view;
+            View view = Framework(resource) ?? Create(ResourceTable.Xml(resource));
+            if (root == null || !attachToRoot)
+                return view;
+            root.AddView(view);
+            return root;
         }
 
         // The framework layouts the app names: android.R.layout.simple_spinner_item and simple_spinner_dropdown_item.
@@ -410,51 +407,20 @@ namespace Android.Views
             return new Android.Widget.TextView(Context) { Id = global::Android.Resource.Id.Text1 };
         }
 
-        View Build(XElement element, ViewGroup root, bool attachToRoot)
-        {
-            if (element.Name.LocalName == "merge")
-            {
-                if (root == null || !attachToRoot)
-                    throw new InflateException("<merge /> can be used only with a valid ViewGroup root and attachToRoot=true");
-                AddChildren(element, root);
-                return root;
-            }
-            return Create(element);
-        }
-
+        // An element and its children, each by its class name, built with the element's attributes.
         View Create(XElement element)
         {
-            if (element.Name.LocalName == "include")
-            {
-                View included = Build(ResourceTable.Xml(ResourceTable.Id((string)element.Attribute("layout"))), null, false);
-                var attrs = new Attributes(element);
-                int id = ResourceTable.Id(attrs.GetAttributeValue(View.AndroidNamespace, "id"));
-                if (id != 0)
-                    included.Id = id;
-                if (attrs.GetAttributeValue(View.AndroidNamespace, "visibility") == "gone")
-                    included.Visibility = ViewStates.Gone;
-                return included;
-            }
-            string name = element.Name.LocalName == "view" ? (string)element.Attribute("class") : element.Name.LocalName;
-            Type type = ViewType(name);
+            Type type = ViewType(element.Name.LocalName);
             ConstructorInfo withAttrs = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
             View view = withAttrs != null
                 ? (View)withAttrs.Invoke(new object[] { Context, new Attributes(element) })
                 : (View)Activator.CreateInstance(type, Context);
             if (view is ViewGroup group)
-                AddChildren(element, group);
-            return view;
-        }
-
-        void AddChildren(XElement element, ViewGroup group)
-        {
-            foreach (XElement child in element.Elements())
             {
-                if (child.Name.LocalName == "requestFocus")
-                    group.RequestFocus();
-                else
+                foreach (XElement child in element.Elements())
                     group.AddView(Create(child));
             }
+            return view;
         }
 
         static Type ViewType(string name)
@@ -513,11 +479,6 @@ namespace Android.Views
         public Attributes(XElement element)
         {
             this.element = element;
-        }
-
-        public int AttributeCount
-        {
-            get { return element.Attributes().Count(a => !a.IsNamespaceDeclaration); }
         }
 
         public string GetAttributeValue(string namespaceUri, string name)
@@ -699,45 +660,29 @@ namespace Android.Views
     {
         IMenuItem Add(string title);
         IMenuItem Add(int titleRes);
-        IMenuItem Add(int groupId, int itemId, int order, string title);
         IMenuItem FindItem(int id);
         IMenuItem GetItem(int index);
         int Size();
-        void Clear();
         void RemoveItem(int id);
-    }
-
-    public interface ISubMenu : IMenu
-    {
-        IMenuItem Item { get; }
     }
 
     public interface IMenuItem
     {
         int ItemId { get; }
-        int GroupId { get; }
         Java.Lang.ICharSequence TitleFormatted { get; }
         bool IsVisible { get; }
-        bool IsEnabled { get; }
-        bool IsChecked { get; }
-        bool HasSubMenu { get; }
-        ISubMenu SubMenu { get; }
         IMenuItem SetTitle(string title);
-        IMenuItem SetTitle(int title);
         IMenuItem SetVisible(bool visible);
-        IMenuItem SetEnabled(bool enabled);
-        IMenuItem SetChecked(bool isChecked);
-        IMenuItem SetIcon(int iconRes);
     }
 
-    // The menus of the options menu and popup menus: items in order, each holding its state.
-    internal class Menu : Java.Lang.Object, IMenu
+    // The items of an options menu or a popup menu, in order, each holding its title and visibility.
+    internal sealed class Menu : Java.Lang.Object, IMenu
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
 
         public IMenuItem Add(string title)
         {
-            return Add(0, 0, 0, title);
+            return Add(0, title);
         }
 
         public IMenuItem Add(int titleRes)
@@ -745,25 +690,16 @@ namespace Android.Views
             return Add(Resources.System.GetString(titleRes));
         }
 
-        public IMenuItem Add(int groupId, int itemId, int order, string title)
+        internal IMenuItem Add(int itemId, string title)
         {
-            var item = new MenuItem(this, groupId, itemId, order, title);
-            int index = Items.FindIndex(i => i.Order > order);
-            Items.Insert(index < 0 ? Items.Count : index, item);
+            var item = new MenuItem(itemId, title);
+            Items.Add(item);
             return item;
         }
 
         public IMenuItem FindItem(int id)
         {
-            foreach (MenuItem item in Items)
-            {
-                if (item.ItemId == id)
-                    return item;
-                IMenuItem found = item.SubMenu?.FindItem(id);
-                if (found != null)
-                    return found;
-            }
-            return null;
+            return Items.FirstOrDefault(i => i.ItemId == id);
         }
 
         public IMenuItem GetItem(int index)
@@ -776,66 +712,32 @@ namespace Android.Views
             return Items.Count;
         }
 
-        public void Clear()
-        {
-            Items.Clear();
-        }
-
         public void RemoveItem(int id)
         {
             Items.RemoveAll(i => i.ItemId == id);
         }
     }
 
-    internal sealed class SubMenu : Menu, ISubMenu
-    {
-        public IMenuItem Item { get; internal set; }
-    }
-
     internal sealed class MenuItem : Java.Lang.Object, IMenuItem
     {
-        internal MenuItem(Menu menu, int groupId, int itemId, int order, string title)
+        internal MenuItem(int itemId, string title)
         {
-            GroupId = groupId;
             ItemId = itemId;
-            Order = order;
             Title = title;
         }
 
         public int ItemId { get; }
-        public int GroupId { get; }
-        public int Order { get; }
         public string Title { get; private set; }
-        public int Icon { get; private set; }
         public bool IsVisible { get; private set; } = true;
-        public bool IsEnabled { get; private set; } = true;
-        public bool IsChecked { get; private set; }
-        internal SubMenu Sub { get; set; }
 
         public Java.Lang.ICharSequence TitleFormatted
         {
             get { return new Java.Lang.String(Title); }
         }
 
-        public bool HasSubMenu
-        {
-            get { return Sub != null; }
-        }
-
-        public ISubMenu SubMenu
-        {
-            get { return Sub; }
-        }
-
         public IMenuItem SetTitle(string title)
         {
             Title = title;
-            return this;
-        }
-
-        public IMenuItem SetTitle(int title)
-        {
-            Title = Resources.System.GetString(title);
             return this;
         }
 
@@ -845,31 +747,13 @@ namespace Android.Views
             return this;
         }
 
-        public IMenuItem SetEnabled(bool enabled)
-        {
-            IsEnabled = enabled;
-            return this;
-        }
-
-        public IMenuItem SetChecked(bool isChecked)
-        {
-            IsChecked = isChecked;
-            return this;
-        }
-
-        public IMenuItem SetIcon(int iconRes)
-        {
-            Icon = iconRes;
-            return this;
-        }
-
         public override string ToString()
         {
             return Title;
         }
     }
 
-    // Fills a menu from the app's menu XML: items (in groups or not) with their id, title, order and state; an item's own <menu> is its submenu.
+    // Fills a menu from the app's menu XML: its items, each with its id and title.
     public class MenuInflater : Java.Lang.Object
     {
         readonly Context context;
@@ -881,36 +765,9 @@ namespace Android.Views
 
         public void Inflate(int menuRes, IMenu menu)
         {
-            Fill(ResourceTable.Xml(menuRes), (Menu)menu, 0);
-        }
-
-        void Fill(XElement element, Menu menu, int groupId)
-        {
             XNamespace android = View.AndroidNamespace;
-            foreach (XElement e in element.Elements())
-            {
-                if (e.Name.LocalName == "group")
-                {
-                    Fill(e, menu, ResourceTable.Id((string)e.Attribute(android + "id")));
-                    continue;
-                }
-                if (e.Name.LocalName != "item")
-                    continue;
-                var item = (MenuItem)menu.Add(groupId, ResourceTable.Id((string)e.Attribute(android + "id")), (int?)e.Attribute(android + "orderInCategory") ?? 0,
-                    Attributes.Text(context, (string)e.Attribute(android + "title")) ?? "");
-                item.SetVisible((string)e.Attribute(android + "visible") != "false");
-                item.SetEnabled((string)e.Attribute(android + "enabled") != "false");
-                item.SetChecked((string)e.Attribute(android + "checked") == "true");
-                int icon = ResourceTable.Id((string)e.Attribute(android + "icon"));
-                if (icon != 0)
-                    item.SetIcon(icon);
-                XElement sub = e.Element("menu");
-                if (sub != null)
-                {
-                    item.Sub = new SubMenu { Item = item };
-                    Fill(sub, item.Sub, 0);
-                }
-            }
+            foreach (XElement item in ResourceTable.Xml(menuRes).Elements("item"))
+                ((Menu)menu).Add(ResourceTable.Id((string)item.Attribute(android + "id")), Attributes.Text(context, (string)item.Attribute(android + "title")) ?? "");
         }
     }
 }

@@ -254,10 +254,6 @@ namespace Android.Widget
         {
             Drawable = bm == null ? null : new BitmapDrawable(Context.Resources, bm);
         }
-
-        public void SetColorFilter(ColorFilter colorFilter)
-        {
-        }
     }
 
     public class ImageButton : ImageView
@@ -557,11 +553,6 @@ namespace Android.Widget
         public static Toast MakeText(Context context, string text, ToastLength duration)
         {
             return new Toast(text);
-        }
-
-        public static Toast MakeText(Context context, int resId, ToastLength duration)
-        {
-            return new Toast(context.GetString(resId));
         }
 
         public void Show()

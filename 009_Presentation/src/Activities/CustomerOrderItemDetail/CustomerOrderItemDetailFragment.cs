@@ -24,7 +24,6 @@ using MelriVik.Omni.GUIExtensions.Android.Dialog;
 using MelriVik.Omni.GUIExtensions.Android.Utils;
 using MelriVik.Omni.Infrastructure.Data.Omniservice.Shared;
 using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items;
-using MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Shared;
 using Presentation.Activities.Base;
 using Presentation.Activities.Lookup;
 using Presentation.Adapters;

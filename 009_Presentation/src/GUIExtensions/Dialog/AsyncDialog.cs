@@ -6,8 +6,9 @@ using AlertDialog = Android.App.AlertDialog;
 namespace MelriVik.Omni.GUIExtensions.Android.Dialog
 {
     /// <summary>
-    /// An alert dialog whose Show can be awaited: the task ends with the button the user pressed.
-    /// The dialog cannot be cancelled, so it always ends with one of its buttons.
+    /// An alert dialog whose Show can be awaited: the task ends with the button the user pressed,
+    /// after the click has been handled. The dialog cannot be cancelled, so it always ends with
+    /// one of its buttons.
     /// </summary>
     public class AsyncDialog
     {
@@ -19,7 +20,7 @@ namespace MelriVik.Omni.GUIExtensions.Android.Dialog
         }
 
         private readonly AlertDialog.Builder builder;
-        private readonly TaskCompletionSource<PosDialogResult> result = new TaskCompletionSource<PosDialogResult>();
+        private readonly TaskCompletionSource<PosDialogResult> result = new TaskCompletionSource<PosDialogResult>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         public AsyncDialog(Context context)
         {

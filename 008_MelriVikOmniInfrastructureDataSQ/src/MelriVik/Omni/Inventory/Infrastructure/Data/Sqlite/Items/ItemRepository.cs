@@ -129,7 +129,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Items
         /// </summary>
         public InventoryItem ItemGetById(string itemId, bool loadDetails = true)
         {
-            var inventoryItem = new UnknownInventoryItem("");
+            InventoryItem inventoryItem = new UnknownInventoryItem("");
 
             try
             {

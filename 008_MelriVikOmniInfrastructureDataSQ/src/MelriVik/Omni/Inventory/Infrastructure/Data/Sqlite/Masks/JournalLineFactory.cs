@@ -83,8 +83,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Masks
 				result.Item.Barcode = new Domain.DataModel.Base.Retail.Barcode(reader[FieldNames.Barcode].ToString());
 
 			// A null picture or comment becomes an empty string through DBNull's ToString.
-			result.PictureInfos.Base64 = Convert.ToString(reader[FieldNames.Picture].ToString());
-			result.PictureInfos.TextComment = Convert.ToString(reader[FieldNames.PictureComment].ToString());
+			result.PictureInfos.Add(new PictureInfo { Base64 = Convert.ToString(reader[FieldNames.Picture].ToString()), TextComment = Convert.ToString(reader[FieldNames.PictureComment].ToString()) });
 
 			return result;
 		}
