@@ -5,15 +5,12 @@ using MelriVik.Omni.Domain.DataModel.Inventory;
 using MelriVik.Omni.Domain.DataModel.Inventory.DataSyncs;
 using MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems;
 using MelriVik.Omni.Domain.DataModel.Inventory.Replication;
-using MelriVik.Omni.Domain.DataModel.Inventory.Setup;
 using MelriVik.Omni.Domain.Services.Inventory.Replication;
-using MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataProviders.Setup;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport;
-using MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataProviders;
 
 namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 {

@@ -8,7 +8,6 @@ using MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders;
 using MelriVik.Omni.Domain.DataModel.Inventory.Documents;
 using MelriVik.Omni.Domain.DataModel.Inventory.Masks;
 using MelriVik.Omni.Domain.DataModel.Inventory.Replication;
-using MelriVik.Omni.Domain.DataModel.ScanPayGo.Checkout;
 
 namespace OmniServer
 {
@@ -39,7 +38,7 @@ namespace OmniServer
         public List<Document> Documents { get; set; } = new List<Document>();
         public List<AsnDocument> AsnDocuments { get; set; } = new List<AsnDocument>();
         public List<CustomerOrderPickHeader> CustomerOrders { get; set; } = new List<CustomerOrderPickHeader>();
-        public List<OrderCheck> ScanPayGoOrders { get; set; } = new List<OrderCheck>();
+        public List<ScanPayGoOrder> ScanPayGoOrders { get; set; } = new List<ScanPayGoOrder>();
 
         // Sent by the app.
         public List<SentDocument> SentDocuments { get; } = new List<SentDocument>();
@@ -55,6 +54,12 @@ namespace OmniServer
         public string VariantId { get; set; }
         public string Location { get; set; }
         public decimal Qty { get; set; }
+    }
+
+    public class ScanPayGoOrder
+    {
+        public string Id { get; set; }
+        public List<string> SecurityChecks { get; set; } = new List<string>();
     }
 
     public class SentDocument

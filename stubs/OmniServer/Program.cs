@@ -19,6 +19,7 @@ using MelriVik.Omni.Domain.DataModel.Inventory.Items;
 using MelriVik.Omni.Domain.DataModel.Inventory.Lookups;
 using MelriVik.Omni.Domain.DataModel.Inventory.Masks;
 using MelriVik.Omni.Domain.DataModel.Inventory.Replication;
+using MelriVik.Omni.Domain.DataModel.ScanPayGo.Checkout;
 using MelriVik.Omni.Infrastructure.Data.Omniservice.Base;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -52,7 +53,7 @@ namespace OmniServer
                 {
                     if (!string.IsNullOrEmpty(data.ServiceKey) && context.Request.Headers["LsKey"] != data.ServiceKey)
                     {
-                        throw new Refusal(401, StatusCode.InvalidUsernamePassword, "Wrong service key");
+                        throw new Refusal(401, StatusCode.UserNameOrPasswordIsWrong, "Wrong service key");
                     }
                     if (!routes.TryGetValue(api, out Func<JsonElement, object> route))
                     {
@@ -79,7 +80,7 @@ namespace OmniServer
             return new Dictionary<string, Func<JsonElement, object>>(StringComparer.OrdinalIgnoreCase)
             {
                 ["Ping"] = q => "OmniServer " + Environment.MachineName,
-                ["Registration"] = q => throw new Refusal(403, StatusCode.LicenseInvalid, "The licence service grants no licence to terminal " + S(q, "TerminalID") + S(q, "terminalId")),
+                ["Registration"] = q => throw new Refusal(403, StatusCode.Error, "The licence service grants no licence to terminal " + S(q, "TerminalID") + S(q, "terminalId")),
                 ["WebRequest"] = q => throw new Refusal(400, StatusCode.Error, "Raw back-office XML requests are not served"),
                 ["POSTerminalGetById"] = q => data.Terminals.FirstOrDefault(t => t.Id == S(q, "terminalId")),
                 ["ReplInvStores"] = q => new ReplStoreResponse { Stores = data.Stores },
@@ -183,7 +184,7 @@ namespace OmniServer
                         .Select(l => new StoreInvLine { ItemNo = l.Item.Id, VariantNo = l.Item.Variant?.Id ?? "", Quantity = l.Qty }).ToList();
                     if (B(q, "addCycleCountItems"))
                     {
-                        string store = data.Masks.FirstOrDefault(m => m.Id == maskId)?.StoreId ?? "";
+                        string store = data.Masks.FirstOrDefault(m => m.SeqNumber == maskId)?.StoreId ?? "";
                         lines.AddRange(Template(maskId).Where(i => !lines.Any(l => l.ItemNo == i.Id))
                             .Select(i => new StoreInvLine { ItemNo = i.Id, VariantNo = "", Quantity = Stock(i.Id, "", store) }));
                     }
@@ -242,10 +243,12 @@ namespace OmniServer
                     return data.Labels.Where(l => l.DocumentId == label.DocumentId).ToList();
                 },
 
-                ["ScanPayGoOrderCheck"] = q => data.ScanPayGoOrders.FirstOrDefault(o => o.Id == S(q, "documentNo")) ?? throw new Refusal(404, StatusCode.Error, "No scan-pay-go order " + S(q, "documentNo")),
+                // OrderCheck has no members that the app reads; the answer says only that the order exists.
+                ["ScanPayGoOrderCheck"] = q => data.ScanPayGoOrders.Any(o => o.Id == S(q, "documentNo")) ? new OrderCheck() : throw new Refusal(404, StatusCode.Error, "No scan-pay-go order " + S(q, "documentNo")),
                 ["SecurityCheckLogResponse"] = q =>
                 {
-                    OrderCheck order = data.ScanPayGoOrders.FirstOrDefault(o => o.Id == S(q, "orderNo"));
+                    ScanPayGoOrder order = data.ScanPayGoOrders.FirstOrDefault(o => o.Id == S(q, "orderNo"));
+                    order?.SecurityChecks.Add(B(q, "validationSuccessful") ? "passed" : "failed: " + S(q, "validationError"));
                     return order != null;
                 },
             };
@@ -401,7 +404,7 @@ namespace OmniServer
         // The items a worksheet lists: those of its vendor and product group, when it names them.
         static IEnumerable<ReplItem> Template(string maskId)
         {
-            ReplInvMask mask = data.Masks.FirstOrDefault(m => m.Id == maskId);
+            ReplInvMask mask = data.Masks.FirstOrDefault(m => m.SeqNumber == maskId);
             if (mask == null)
             {
                 return Enumerable.Empty<ReplItem>();
@@ -413,8 +416,8 @@ namespace OmniServer
         static InventoryItem InventoryItem(ReplItem item)
         {
             List<UnitOfMeasure> units = data.Units.Where(u => u.ItemId == item.Id)
-                .Select(u => new UnitOfMeasure(u.Code, item.Id) { Description = u.Description, QtyPerUnitOfMeasure = u.QtyPerUnitOfMeasure }).ToList();
-            Func<string, UnitOfMeasure> unit = code => units.FirstOrDefault(u => u.Id == code) ?? new UnitOfMeasure(code, item.Id) { QtyPerUnitOfMeasure = 1 };
+                .Select(u => new UnitOfMeasure(u.Code, item.Id) { Description = u.Description, QtyPerUom = u.QtyPerUnitOfMeasure }).ToList();
+            Func<string, UnitOfMeasure> unit = code => units.FirstOrDefault(u => u.Id == code) ?? new UnitOfMeasure(code, item.Id) ;
             return new InventoryItem(item.Id)
             {
                 Description = item.Description,

@@ -31,7 +31,7 @@ namespace MelriVik.Omni.Domain.Services.Inventory.Terminals
         private LogonResponse StaffLogOn(LogonRequest request)
         {
             LogonResponse response = new LogonResponse();
-            Staff staff = repository.StaffGetById(request.StaffId); //uses StaffId and Type from request
+            Staff staff = repository.StaffGetById(request.StaffId) ?? new UnknownStaff(request.StaffId); //uses StaffId and Type from request
 
             if (staff is UnknownStaff)
             {

@@ -20,8 +20,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.DB
 
         public enum ConditionType
         {
-            Equal,
-            And
+            Equal
         }
 
         private readonly string tableName;
@@ -45,12 +44,6 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.DB
         public void AddCondition(string name, object value, SqliteType type, ConditionType conditionType = ConditionType.Equal)
         {
             conditions.Add(new SqliteParameter("@C" + conditions.Count, type) { SourceColumn = name, Value = value ?? DBNull.Value });
-        }
-
-        public void Reset()
-        {
-            fields.Clear();
-            conditions.Clear();
         }
 
         internal SqliteCommand CreateCommand(Connection connection)

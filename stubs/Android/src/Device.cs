@@ -87,6 +87,12 @@ namespace Android.Stub
             return Looper.MainLooper.Invoke(func);
         }
 
+        // Reads views on the UI thread without counting as the app's work, so WaitForIdle's quiet time is not reset.
+        public static T Look<T>(Func<T> func)
+        {
+            return Looper.MainLooper.Invoke(func, false);
+        }
+
         // Waits until the UI thread and background work are idle (an await left waiting, for a dialog's answer say,
         // counts as idle after 2.5 s without work). False when still busy after timeoutMillis.
         public static bool WaitForIdle(int timeoutMillis)

@@ -43,11 +43,12 @@ namespace Android.OS
             MainLooper = looper;
         }
 
-        internal void Post(Action action, long delayMillis = 0)
+        // work false: the action only looks (the device host reading the screen), so it does not count as the app's work for WaitForIdle.
+        internal void Post(Action action, long delayMillis = 0, bool work = true)
         {
             lock (gate)
             {
-                var message = new Message { Due = DateTime.UtcNow.AddMilliseconds(delayMillis), Sequence = sequence++, Action = action };
+                var message = new Message { Due = DateTime.UtcNow.AddMilliseconds(delayMillis), Sequence = sequence++, Action = action, Work = work };
                 int index = queue.FindIndex(m => m.Due > message.Due);
                 queue.Insert(index < 0 ? queue.Count : index, message);
                 Monitor.PulseAll(gate);
@@ -55,7 +56,7 @@ namespace Android.OS
         }
 
         // Runs the action on this thread and waits for it; an exception it throws is thrown to the caller.
-        internal T Invoke<T>(Func<T> func)
+        internal T Invoke<T>(Func<T> func, bool work = true)
         {
             if (IsCurrentThread)
                 return func();
@@ -73,7 +74,7 @@ namespace Android.OS
                     error = e;
                 }
                 done.Set();
-            });
+            }, 0, work);
             done.Wait();
             if (error != null)
                 throw new TargetInvocationException(error);
@@ -108,7 +109,8 @@ namespace Android.OS
                 lock (gate)
                 {
                     running = false;
-                    lastWork = DateTime.UtcNow;
+                    if (next.Work)
+                        lastWork = DateTime.UtcNow;
                     Monitor.PulseAll(gate);
                 }
             }
@@ -158,6 +160,7 @@ namespace Android.OS
             public DateTime Due;
             public long Sequence;
             public Action Action;
+            public bool Work;
         }
 
         sealed class UiSynchronizationContext : SynchronizationContext

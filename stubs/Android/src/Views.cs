@@ -61,8 +61,21 @@ namespace Android.Views
         // A view from layout XML: its constructor reads the attributes the view knows.
         public View(Context context, IAttributeSet attrs) : this(context)
         {
-            if (attrs == null)
-                return;
+            if (attrs != null)
+                ApplyAttributes(attrs);
+        }
+
+        public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
+        {
+        }
+
+        protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        // The attributes every view reads from its layout element: id, visibility, enabled, tag.
+        internal void ApplyAttributes(IAttributeSet attrs)
+        {
             Id = ResourceTable.Id(attrs.GetAttributeValue(AndroidNamespace, "id"));
             switch (attrs.GetAttributeValue(AndroidNamespace, "visibility"))
             {
@@ -76,18 +89,10 @@ namespace Android.Views
             Enabled = attrs.GetAttributeValue(AndroidNamespace, "enabled") != "false";
             string tag = attrs.GetAttributeValue(AndroidNamespace, "tag");
             if (tag != null)
-                Tag = new Java.Lang.String(Attributes.Text(context, tag));
+                Tag = new Java.Lang.String(Attributes.Text(Context, tag));
         }
 
-        public View(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)
-        {
-        }
-
-        protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
-
-        public Context Context { get; }
+        public Context Context { get; internal set; }
         public virtual int Id { get; set; }
 
         public Resources Resources
@@ -412,9 +417,16 @@ namespace Android.Views
         {
             Type type = ViewType(element.Name.LocalName);
             ConstructorInfo withAttrs = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
+            var attrs = new Attributes(element);
             View view = withAttrs != null
-                ? (View)withAttrs.Invoke(new object[] { Context, new Attributes(element) })
+                ? (View)withAttrs.Invoke(new object[] { Context, attrs })
                 : (View)Activator.CreateInstance(type, Context);
+            // A binding's view (010's) is built through its JNI constructor, which sets nothing: the inflater gives it its context and attributes.
+            if (view.Context == null)
+            {
+                view.Context = Context;
+                view.ApplyAttributes(attrs);
+            }
             if (view is ViewGroup group)
             {
                 foreach (XElement child in element.Elements())

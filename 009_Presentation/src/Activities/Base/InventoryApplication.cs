@@ -86,6 +86,7 @@ namespace Presentation.Activities.Base
         public override void OnCreate()
         {
             base.OnCreate();
+            MelriVik.Omni.Infrastructure.Data.SQLite.DB.SqliteHelper.DatabaseFolder = FilesDir.AbsolutePath;
             AndroidEnvironment.UnhandledExceptionRaiser += Android_UnhandledExceptionHandler;
             AppDomain.CurrentDomain.UnhandledException += HandleExceptions;
             System.Threading.Tasks.TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
