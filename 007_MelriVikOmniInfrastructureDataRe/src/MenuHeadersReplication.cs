@@ -63,9 +63,10 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 do
                 {
                     //do this here to minimize the table empty time, but will still be missing data in the middle of the replication
-                    if (dataUpdateType == DataUpdateType.Full && loopCounter == 0 && dataSync == null)
-                        DeleteAll();
+                    DeleteAll();
 
+                    // Unlike the other replications, menus and menu lines are cleared before every
+                    // batch, including incremental ones.
                     List<ReplInvMenu> replMenus = ReplicateInventoryMenus(dataUpdateType, appId, storeId, batchSize, ref lastKey, ref recordsRemaining);
                     SaveToSql(replMenus);
 

@@ -1,7 +1,7 @@
 // Stand-in for the device's side of the app: its storage, the launch from the home screen, and the user's actions
 // (touch, keyboard, back key, options menu, hardware and camera scanner, the activity manager), each followed by what changed.
 using System;
-using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -235,7 +235,7 @@ namespace AndroidHost
         // Waits until the app is idle, showing the changes as they come (progress, screens opening on the way).
         void Settle(int timeout)
         {
-            var clock = Stopwatch.StartNew();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             while (true)
             {
                 bool idle = Device.WaitForIdle(250);

@@ -47,7 +47,6 @@ namespace OmniServer
             app.MapPost("/{**path}", async (HttpContext context) =>
             {
                 string api = context.Request.Path.Value.TrimEnd('/').Split('/').Last();
-                JsonElement request = await JsonSerializer.DeserializeAsync<JsonElement>(context.Request.Body);
                 object answer;
                 try
                 {
@@ -59,13 +58,15 @@ namespace OmniServer
                     {
                         throw new Refusal(404, StatusCode.Error, "The service has no api " + api);
                     }
+                    JsonElement request = await JsonSerializer.DeserializeAsync<JsonElement>(context.Request.Body);
                     lock (data)
                     {
                         answer = route(request);
                     }
                 }
-                catch (Refusal refusal)
+                catch (Exception ex)
                 {
+                    Refusal refusal = ex as Refusal ?? new Refusal(500, StatusCode.Error, ex.Message);
                     context.Response.StatusCode = refusal.Http;
                     answer = new { StatusCode = (int)refusal.Code, refusal.Message };
                 }
@@ -125,8 +126,8 @@ namespace OmniServer
                     return new List<ItemInfo>
                     {
                         Info("Inventory", Stock(item, "", location)),
-                        Info("On order", Outstanding(item, location, DocumentProcessType.Receive)),
-                        Info("Reserved", Outstanding(item, location, DocumentProcessType.PickUp)),
+                        Info("On order", Outstanding(item, "", location, DocumentProcessType.Receive)),
+                        Info("Reserved", Outstanding(item, "", location, DocumentProcessType.PickUp)),
                         Info("Last counted", Counted(item)),
                     };
                 },
@@ -309,9 +310,10 @@ namespace OmniServer
             ReplVendor vendor = data.Vendors.FirstOrDefault(v => v.Id == item.VendorId);
             card.Lines.Add(new LookupLine("Vendor", (item.VendorId + " " + vendor?.Name + " " + item.VendorItemId).Trim()));
             card.Lines.Add(new LookupLine("Inventory", Stock(item.Id, variant, location).ToString()));
-            card.Lines.Add(new LookupLine("On order", Outstanding(item.Id, location, DocumentProcessType.Receive).ToString()));
+            card.Lines.Add(new LookupLine("On order", Outstanding(item.Id, variant, location, DocumentProcessType.Receive).ToString()));
             card.Lines.Add(new LookupLine("Last counted", Counted(item.Id)));
             card.Lines.Add(new LookupLine("Images", data.Images.Count(i => i.ItemId == item.Id).ToString()));
+            card.Lines.RemoveAll(l => l.Description == "" || l.Description == "0" && l.Title == "Images");
             return card;
         }
 
@@ -389,10 +391,10 @@ namespace OmniServer
             return qty;
         }
 
-        static decimal Outstanding(string item, string location, DocumentProcessType process)
+        static decimal Outstanding(string item, string variant, string location, DocumentProcessType process)
         {
             return data.Documents.Where(d => d.ProcessType == process && (d.InventoryLocation?.Location?.Id ?? d.InventoryLocation?.Store?.Id) == location)
-                .SelectMany(d => d.DocumentLines).Where(l => l.Item?.Id == item).Sum(l => l.OutstandingQty);
+                .SelectMany(d => d.DocumentLines).Where(l => l.Item?.Id == item && (variant == "" || l.Item.Variant?.Id == variant)).Sum(l => l.OutstandingQty);
         }
 
         static string Counted(string item)

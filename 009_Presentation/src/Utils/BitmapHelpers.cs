@@ -3,8 +3,6 @@ using System.Linq;
 using Android.Content.Res;
 using Android.Graphics;
 using System.IO;
-using Android.Bluetooth;
-using Android.Text.Method;
 
 namespace Presentation.Utils
 {

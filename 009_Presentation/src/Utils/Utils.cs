@@ -19,10 +19,8 @@ using System.Collections.Generic;
 using System.Linq;
 using MelriVik.Omni.Domain.DataModel.Base;
 
-namespace Presentation.Utils
+namespace Presentation.Utils.Utils
 {
-    public class Utils
-    {
         /// <summary>
         /// Fixed defaults. The PreferenceUtils keys with the same names hold the values the user
         /// actually stores.
@@ -851,5 +849,4 @@ namespace Presentation.Utils
                 }
             }
         }
-    }
 }

@@ -560,4 +560,12 @@ namespace Android.Widget
             Device.ShowToast(text);
         }
     }
+
+    /// <summary>The platform's popup menu: the same as AppCompat's here.</summary>
+    public class PopupMenu : AndroidX.AppCompat.Widget.PopupMenu
+    {
+        public PopupMenu(Context context, View anchor) : base(context, anchor)
+        {
+        }
+    }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Text;
-using Android.Text.Method;
 using Android.Text.Style;
 using Android.Views;
 using Android.Widget;

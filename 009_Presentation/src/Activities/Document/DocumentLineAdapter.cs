@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using MelriVik.Omni.Domain.DataModel.Base.Items;
 using MelriVik.Omni.Domain.DataModel.Inventory.Documents;
 using Presentation.Utils.Utils;
 

@@ -14,7 +14,6 @@ using Android.Views;
 using Android.Widget;
 using Infrastructure.BS;
 using MelriVik.Omni.Domain.DataModel.Base;
-using MelriVik.Omni.Domain.DataModel.Base.Enums;
 using MelriVik.Omni.Domain.DataModel.Base.Retail;
 using MelriVik.Omni.Domain.DataModel.Inventory.Barcode;
 using MelriVik.Omni.Domain.DataModel.Inventory.Items;

@@ -3,7 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using MelriVik.Omni.Infrastructure.Data.Replication.Inventory.Main;
+using static MelriVik.Omni.Infrastructure.Data.Replication.Inventory.Main;
 using Presentation.Activities.Base;
 using Presentation.Activities.Menu;
 using AndroidX.Fragment.App;

@@ -17,6 +17,8 @@ using Presentation.Utils;
 
 namespace Presentation.Activities.SelectDocument
 {
+    using Document = MelriVik.Omni.Domain.DataModel.Inventory.Documents.Document;
+    using ItemDocument = MelriVik.Omni.Domain.DataModel.Inventory.Documents.ItemDocument;
     public class SelectDocumentFragment : InventoryFragment
     {
         private List<Document> documents;

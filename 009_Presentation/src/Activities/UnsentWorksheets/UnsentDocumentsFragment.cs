@@ -14,6 +14,7 @@ using Presentation.Utils;
 
 namespace Presentation.Activities.UnsentWorksheets
 {
+    using Document = MelriVik.Omni.Domain.DataModel.Inventory.Documents.Document;
     public class UnsentDocumentsFragment : InventoryFragment, View.IOnClickListener
     {
         private List<Document> documents;

@@ -18,7 +18,6 @@ using System.Linq;
 using MelriVik.Omni.Domain.DataModel.Base;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
 using MelriVik.Omni.Domain.DataModel.Base.Replication;
-using MelriVik.Omni.Domain.DataModel.Inventory.Replication.Worker;
 
 
 namespace Presentation.Activities.Utility
