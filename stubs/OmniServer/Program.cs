@@ -98,7 +98,7 @@ namespace OmniServer
                 ["ReplInvVendors"] = q => Repl<ReplVendorResponse, ReplVendor>(q, data.Vendors, (r, rows) => r.Vendors = rows),
                 ["ReplInvLocations"] = q => Repl<ReplInvLocationResponse, ReplInvLocation>(q, data.Locations, (r, rows) => r.Locations = rows),
                 ["ReplInvMasks"] = q => Repl<ReplInvMaskResponse, ReplInvMask>(q, data.Masks, (r, rows) => r.Masks = rows),
-                ["ReplInvMenus"] = q => Repl<ReplInvMenuResponse, ReplInvMenu>(q, data.Menus, (r, rows) => r.Menus = rows),
+                ["ReplInvMenus"] = q => new ReplInvMenuResponse { Menus = data.Menus, LastKey = data.Menus.Count.ToString(), RecordsRemaining = 0 },
                 ["ReplicatePrice"] = q => Repl<ReplPriceResponse, ReplPrice>(q, data.Prices, (r, rows) => r.Prices = rows),
                 ["ReplicateCustomer"] = q => Repl<ReplCustomerResponse, ReplCustomer>(q, data.Customers, (r, rows) => r.Customers = rows),
                 ["ReplInvOrderQty"] = q => Repl<ReplInvOrderQtyResponse, ReplInvOrderQty>(q, data.OrderQuantities, (r, rows) => r.Items = rows),
