@@ -64,6 +64,15 @@ for cls, body in re.findall(r'public static final class (\w+) \{(.*?)\n    \}', 
         for spelt in sorted(s for s in spellings if s == name or s not in names) or [name]:
             out.append('            public const int %s%s = %s;' % ('@' if spelt in KEYWORDS else '', spelt, value))
     out += ['        }']
+# Styleable stays as src/Resource.Designer.cs holds it: its static constructor assigns these arrays.
+for src in sources:
+    for path in glob.glob(os.path.join(src, '**', 'Resource.Designer.cs'), recursive=True):
+        with open(path, encoding='utf-8-sig') as f:
+            ctor = re.search(r'static Styleable\(\) \{(.*?)\n\t*\}', f.read(), re.S)
+        if ctor:
+            out += ['        public partial class Styleable', '        {']
+            out += ['            public static int[] %s;' % n for n in re.findall(r'^\s*(\w+) = new int\[\]', ctor.group(1), re.M)]
+            out += ['        }']
 out += ['    }', '}', '']
 with open(output, 'w', encoding='utf-8') as f:
     f.write('\n'.join(out))

@@ -418,6 +418,12 @@ namespace MelriVik.Omni.Domain.Services.Inventory.Masks
             await Task.Run(() => WorksheetSend(mask, storeId, terminalId, staffId, iInventoryTransactionRepositoryWs));
         }
 
+        public async Task WorksheetSendAsync(Mask mask, string storeId, string terminalId, string staffId, ITransactionRepository transactionRepository, IInventoryTransactionServerRepository iInventoryTransactionRepositoryWs)
+        {
+            await Task.Run(() => transactionRepository.JournalSave(mask, storeId, terminalId, staffId));
+            await WorksheetSendAsync(mask, storeId, terminalId, staffId, iInventoryTransactionRepositoryWs);
+        }
+
         public async Task WorksheetItemGetTemplateAsync(IInventoryTransactionServerRepository iInventoryTransactionRepositoryWs, Mask mask, string storeId,
                     string terminalId, string maskId, int maskType, string areaId)
         {

@@ -70,7 +70,7 @@ namespace Presentation.Adapters
             {
                 case LogLevel.Error:
                     return Resource.Color.ErrorRed;
-                case LogLevel.Info:
+                case LogLevel.Information:
                     return Resource.Color.LSLightBlue1;
                 default:
                     return Resource.Color.LSDarkBlue;

@@ -50,7 +50,7 @@ namespace Presentation.Models
         /// Set showProgressDialog to false when a caller already shows its own busy indicator; the
         /// dialog is still built but never shown.
         /// </summary>
-        public async Task<List<InventoryItem>> ItemSearch(string searchString, bool searchByBarcode, int page, bool showProgressDialog = true)
+        public async Task<List<InventoryItem>> ItemSearch(string searchString, bool searchByBarcode = false, int page = 0, bool showProgressDialog = true)
         {
             List<InventoryItem> items = null;
 
@@ -65,7 +65,7 @@ namespace Presentation.Models
             {
                 // The barcode, mask and price repositories are passed in so the search can resolve
                 // barcodes and prices within this store.
-                items = await this.itemService.ItemSearchAsync(this.barcodeRepository, this.barcodeMaskRepository, this.priceRepository, AppData.Terminal.Store.Id, searchString, searchByBarcode, page);
+                items = await this.itemService.ItemSearchAsync(this.barcodeRepository, this.barcodeMaskRepository, this.priceRepository, AppData.Terminal.Store.Id, searchString, searchByBarcode, page, AppData.PageSize);
             }
             catch (Exception ex)
             {
@@ -144,7 +144,7 @@ namespace Presentation.Models
         /// When showError is false, failures are silent and the result holds an
         /// UnknownInventoryItem keyed by the scanned barcode.
         /// </summary>
-        public async Task<BarcodeLookupResult> ItemGetByBarcode(string barcode, bool showError)
+        public async Task<BarcodeLookupResult> ItemGetByBarcode(string barcode, bool showError = false)
         {
             BarcodeLookupResult result = new BarcodeLookupResult { Item = new UnknownInventoryItem(barcode) };
 

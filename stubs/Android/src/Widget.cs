@@ -87,6 +87,11 @@ namespace Android.Widget
             get { return content; }
         }
 
+        public void Append(string text)
+        {
+            Text += text;
+        }
+
         public string Hint { get; set; }
         public GravityFlags Gravity { get; set; }
         public InputTypes InputType { get; set; }

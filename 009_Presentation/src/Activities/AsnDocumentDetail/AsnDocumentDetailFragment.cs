@@ -36,6 +36,7 @@ using Math = System.Math;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 using PopupMenu = AndroidX.AppCompat.Widget.PopupMenu;
 using SearchView = AndroidX.AppCompat.Widget.SearchView;
+using ImageView = Android.Widget.ImageView;
 
 namespace Presentation.Activities.AsnDocumentDetail
 {

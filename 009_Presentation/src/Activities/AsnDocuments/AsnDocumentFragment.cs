@@ -54,7 +54,7 @@ namespace Presentation.Activities.AsnDocuments
             vendorId = Arguments.GetString("VendorId", string.Empty);
             locationCode = Arguments.GetString("LocationCode", string.Empty);
 
-            View root = ViewUtils.Inflate(inflater, Resource.Layout.fragment_document, null, attachToRoot: true);
+            View root = ViewUtils.Inflate(inflater, Resource.Layout.fragment_document, null);
             documentRecyclerView = root.FindViewById<RecyclerView>(Resource.Id.document_recyclerview);
             searchView = root.FindViewById<SearchView>(Resource.Id.search_view);
             searchView.SetIconifiedByDefault(false);

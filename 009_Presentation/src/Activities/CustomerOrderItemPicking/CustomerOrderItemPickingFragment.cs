@@ -483,7 +483,7 @@ namespace Presentation.Activities.CustomerOrderItemPicking
                     }
 
                     // Change main background and set status icon depending on item state
-                    if (customerOrderLine.Status == PickingStatus.FULLY_PICKED)
+                    if (customerOrderLine.Status == PickingStatus.Finished)
                     {
                         itemPickingViewHolder.ItemView.SetBackgroundResource(Resource.Color.background_light);
                         itemPickingViewHolder.StatusView.Visibility = ViewStates.Visible;
@@ -492,7 +492,7 @@ namespace Presentation.Activities.CustomerOrderItemPicking
                         // marker.
                         itemPickingViewHolder.StatusView.SetBackgroundColor(new Color(ResourcesCompat.GetColor(itemPickingViewHolder.StatusView.Resources, Resource.Color.button_pressed, null)));
                     }
-                    else if (customerOrderLine.Status == PickingStatus.PARTIALLY_PICKED)
+                    else if (customerOrderLine.Status == PickingStatus.NotFinished)
                     {
                         itemPickingViewHolder.ItemView.SetBackgroundResource(Resource.Color.background_light_yellow);
                         itemPickingViewHolder.StatusView.Visibility = ViewStates.Visible;

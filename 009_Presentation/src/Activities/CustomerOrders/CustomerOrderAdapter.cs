@@ -41,7 +41,7 @@ namespace Presentation.Activities.CustomerOrders
                 // orders in a group share the same calendar day.
                 orders.Add(new HeaderItem { Title = item.First().RequestedDeliveryDate.ToString("D") });
 
-                if (sort == CustomerOrderSort.OrderNo)
+                if (sort == CustomerOrderSort.Number)
                 {
                     orders.AddRange(item.OrderBy(x => x.Id));
                 }

@@ -35,6 +35,7 @@ using PopupMenu = AndroidX.AppCompat.Widget.PopupMenu;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 using static Presentation.Dialogs.DocumentLineDialog;
 using Result = ZXing.Result;
+using ImageView = Android.Widget.ImageView;
 
 namespace Presentation.Activities.Document
 {

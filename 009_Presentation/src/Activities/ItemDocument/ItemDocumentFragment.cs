@@ -26,6 +26,7 @@ using MelriVik.Omni.Domain.DataModel.Inventory.Items.SpecialCase;
 using MelriVik.Omni.Domain.DataModel.Base.Retail;
 using Android.Widget;
 using SearchView = AndroidX.AppCompat.Widget.SearchView;
+using ImageView = Android.Widget.ImageView;
 
 namespace Presentation.Activities.ItemDocument
 {

@@ -32,6 +32,7 @@ using ZXing.Mobile;
 using SearchView = AndroidX.AppCompat.Widget.SearchView;
 using PopupMenu = AndroidX.AppCompat.Widget.PopupMenu;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
+using ImageView = Android.Widget.ImageView;
 
 namespace Presentation.Activities.Journal
 {
@@ -100,7 +101,7 @@ namespace Presentation.Activities.Journal
             searchView.SetIconifiedByDefault(false);
             searchView.SetOnQueryTextListener(this);
 
-            itemLookupAdapter = new ItemLookupAdapter(actionViewClicked: ItemClicked);
+            itemLookupAdapter = new ItemLookupAdapter(ItemClicked);
             maskListAdapter = new JournalAdapter(OverflowClickedAction);
             maskListRecyclerView.SetAdapter(maskListAdapter);
 
@@ -148,7 +149,7 @@ namespace Presentation.Activities.Journal
             progressDialog.SetMessage(Context.GetString(Resource.String.loading_mask));
             progressDialog.Show();
 
-            mask = await maskModel.MaskGetById(maskId, areaId, includeJournal: true);
+            mask = await maskModel.MaskGetById(maskId, areaId, loadCycleCounting: true);
             // The template is loaded only when the mask asks for one and its journal has no lines
             // yet, so existing counts are never replaced by the template.
             if (mask.ShouldGetTemplate && mask.Journal.JournalLines.Count == 0)
@@ -567,7 +568,7 @@ namespace Presentation.Activities.Journal
                 journalDialog = null;
             }
 
-            var barcodeLookupResult = await itemModel.ItemGetByBarcode(barcode, filter: true);
+            var barcodeLookupResult = await itemModel.ItemGetByBarcode(barcode, showError: true);
             // The search is cleared before the lookup result is handled, so the redraw comes
             // before any new dialog or added line.
             ClearSearch();

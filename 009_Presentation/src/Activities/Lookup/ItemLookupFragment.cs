@@ -22,6 +22,7 @@ using MelriVik.Omni.Domain.DataModel.Base.Retail;
 using MelriVik.Omni.Domain.DataModel.Inventory.Items;
 using MelriVik.Omni.Domain.DataModel.Inventory.Barcode;
 using MelriVik.Omni.Domain.DataModel.Inventory.Items.SpecialCase;
+using ImageView = Android.Widget.ImageView;
 
 namespace Presentation.Activities.Lookup
 {

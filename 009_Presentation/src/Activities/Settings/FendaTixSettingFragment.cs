@@ -5,10 +5,10 @@ using Android.Widget;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
 using Presentation.Activities.Base;
 using Presentation.Utils;
-using Utils = Presentation.Utils.Utils;
 
 namespace Presentation.Activities.Settings
 {
+    using Utils = Presentation.Utils.Utils;
     /// <summary>
     /// Saves the back-office user name and password to preferences on each edit, with no save
     /// button.

@@ -13,6 +13,7 @@ using Presentation.Activities.Base;
 using Presentation.Activities.SelectDocument;
 using Presentation.Adapters;
 using Presentation.Models;
+using Presentation.Utils;
 using Presentation.Utils.Utils;
 
 using MelriVik.Omni.Domain.DataModel.Inventory.Documents;
