@@ -1,7 +1,7 @@
-// Stand-in for the device's side of the app: its storage, the launch from the home screen, and the user's actions
-// (touch, keyboard, back key, options menu, hardware and camera scanner, the activity manager), each followed by what changed.
+// Stand-in for the handheld the app runs on: boots the app on the Android stand-in (stubs/Android) with its storage in
+// --data DIR, then takes the user's actions from standard input, one command a line (touch, keyboard, back key, options
+// menu, hardware and camera scanner, the activity manager), each followed by what changed on the screen.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,7 +12,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
-using MelriVik.Omni.Infrastructure.Data.SQLite.DB;
 using Plugin.Settings;
 using ZXing.Mobile;
 
@@ -27,20 +26,39 @@ namespace AndroidHost
         readonly TextWriter output;
         readonly Assembly app;
         readonly Screen screen;
-        object[] shownFrame;
+        Activity shownActivity;
         string shownText;
+
+        public static int Main(string[] args)
+        {
+            int at = Array.IndexOf(args, "--data");
+            if (at < 0 || at + 1 >= args.Length)
+            {
+                Console.Error.WriteLine("usage: AndroidHost --data DIR   (a new folder is a new install)");
+                return 2;
+            }
+            var device = new Host(args[at + 1], Console.Out);
+            // Commands from a file or pipe are echoed, so the output reads as a transcript.
+            bool echo = Console.IsInputRedirected;
+            device.Boot();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (echo)
+                    Console.WriteLine("> " + line);
+                if (!device.Execute(line))
+                    break;
+            }
+            return 0;
+        }
 
         public Host(string dataFolder, TextWriter output)
         {
             this.output = output;
             app = Assembly.Load("Presentation");
             Device.Setup(dataFolder, Path.Combine(AppContext.BaseDirectory, "Resources"), app);
-            // The app's own folder on the device (Xamarin's SpecialFolder.Personal) holds the database;
             // Plugin.Settings keeps its values beside the app's shared preferences.
-            string files = new ContextWrapper().FilesDir.AbsolutePath;
-            if (SqliteHelper.DatabaseFolder == null)
-                SqliteHelper.DatabaseFolder = files;
-            CrossSettings.FilePath = Path.Combine(files, "..", "shared_prefs", "Plugin.Settings.json");
+            CrossSettings.FilePath = Path.Combine(new ContextWrapper().FilesDir.AbsolutePath, "..", "shared_prefs", "Plugin.Settings.json");
             screen = new Screen(app);
         }
 
@@ -66,7 +84,8 @@ namespace AndroidHost
                     Report(true);
                     return true;
                 case "wait":
-                    Settle(WaitTimeout);
+                    if (!Settle(WaitTimeout))
+                        output.WriteLine("(no change)");
                     return true;
                 case "quit":
                     return false;
@@ -122,19 +141,21 @@ namespace AndroidHost
         // The action on the UI thread (it returns an error or null), then what it changed once the app is idle again.
         void Act(Func<string> action)
         {
+            string error;
             try
             {
-                string error = Device.Run(action);
-                if (error != null)
-                    output.WriteLine("error: " + error);
+                error = Device.Run(action);
             }
             catch (TargetInvocationException e)
             {
                 Exception cause = e.InnerException ?? e;
                 Console.Error.WriteLine("FATAL EXCEPTION: main" + Environment.NewLine + cause);
-                output.WriteLine("error: the app crashed: " + cause.GetType().Name + ": " + cause.Message);
+                error = "the app crashed: " + cause.GetType().Name + ": " + cause.Message;
             }
-            Settle(CommandTimeout);
+            if (error != null)
+                output.WriteLine("error: " + error);
+            if (!Settle(CommandTimeout) && error == null)
+                output.WriteLine("(no change)");
         }
 
         string Tap(string target)
@@ -148,7 +169,9 @@ namespace AndroidHost
                 Device.SelectMenuItem(Device.TopActivity, item.ItemId);
                 return null;
             }
-            return Device.Tap(view) ? null : view + " takes no tap (not clickable or disabled)";
+            if (Device.Tap(view))
+                return null;
+            return view.Enabled ? view + " takes no tap" : view + " is disabled";
         }
 
         string Type(string target, string text)
@@ -232,50 +255,56 @@ namespace AndroidHost
             return null;
         }
 
-        // Waits until the app is idle, showing the changes as they come (progress, screens opening on the way).
-        void Settle(int timeout)
+        // Waits until the app is idle, showing the changes as they come (progress, screens opening on the way); true when any showed.
+        bool Settle(int timeout)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
+            bool changed = false;
             while (true)
             {
-                bool idle = Device.WaitForIdle(250);
-                Report(false);
+                bool idle = Device.WaitForIdle(50);
+                changed |= Report(false);
                 if (idle)
-                    return;
+                    return changed;
                 if (clock.ElapsedMilliseconds > timeout)
                 {
                     output.WriteLine("(still busy after " + timeout / 1000 + " s: `wait` for more)");
-                    return;
+                    return true;
                 }
             }
         }
 
-        // A new screen (another activity or window on top) is shown whole; on the same screen only the lines that changed.
-        void Report(bool whole)
+        // Another activity on top is shown whole; on the same one only the lines that changed (a dialog opening among them).
+        bool Report(bool whole)
         {
-            object[] frame = null;
+            Activity top = null;
             string text;
             try
             {
                 text = Device.Look(() =>
                 {
-                    frame = screen.Frame();
+                    top = Device.TopActivity;
                     return screen.Render();
                 });
             }
             catch (TargetInvocationException e)
             {
                 output.WriteLine("error: the screen could not be read: " + (e.InnerException ?? e).Message);
-                return;
+                return true;
             }
-            if (whole || shownFrame == null || !frame.SequenceEqual(shownFrame, ReferenceEqualityComparer.Instance))
+            bool changed = top != shownActivity || text != shownText;
+            if (whole || shownActivity == null || top != shownActivity)
                 output.Write(text);
             else if (text != shownText)
                 output.Write(Screen.Diff(shownText, text));
-            shownFrame = frame;
+            shownActivity = top;
             shownText = text;
             foreach (string toast in Device.TakeToasts())
+            {
                 output.WriteLine("toast: " + toast);
+                changed = true;
+            }
+            return changed;
         }
     }
 }

@@ -43,13 +43,6 @@ namespace AndroidHost
             }
         }
 
-        // What is on top: the activity and the windows shown over it.
-        public object[] Frame()
-        {
-            Activity top = Device.TopActivity;
-            return new object[] { top }.Concat(Windows(top)).ToArray();
-        }
-
         public string Render()
         {
             Activity top = Device.TopActivity;
