@@ -29,6 +29,10 @@ namespace Android.OS
         internal static void StartMain()
         {
             var looper = new Looper();
+            // Pool threads already busy before the app starts (a test runner's own) are not the app's work.
+            ThreadPool.GetMaxThreads(out int maxWorkers, out int maxIo);
+            ThreadPool.GetAvailableThreads(out int workers, out int io);
+            baseline = maxWorkers - workers;
             var started = new ManualResetEventSlim();
             looper.thread = new Thread(() =>
             {
@@ -146,13 +150,15 @@ namespace Android.OS
             }
         }
 
+        static int baseline;
+
         static bool ThreadPoolBusy()
         {
             ThreadPool.GetMaxThreads(out int maxWorkers, out int maxIo);
             ThreadPool.GetAvailableThreads(out int workers, out int io);
             // The caller of WaitForIdle may itself be a pool thread.
             int self = Thread.CurrentThread.IsThreadPoolThread ? 1 : 0;
-            return ThreadPool.PendingWorkItemCount > 0 || maxWorkers - workers > self;
+            return ThreadPool.PendingWorkItemCount > 0 || maxWorkers - workers > Math.Max(self, baseline);
         }
 
         class Message
