@@ -234,6 +234,8 @@ namespace AndroidHost
                 case WebView web:
                     if (web.Url != null)
                         parts.Add("url " + web.Url);
+                    if (!string.IsNullOrEmpty(web.Title))
+                        parts.Add("title " + Quote(web.Title));
                     break;
             }
             if (view.Visibility == ViewStates.Gone)

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -42,6 +43,13 @@ namespace OmniServer
                 builder.WebHost.UseUrls("http://127.0.0.1:5080");
             }
             WebApplication app = builder.Build();
+            // A menu's web page given as a path is served by this server (GET) and handed out at this server's address.
+            string self = (builder.Configuration["urls"] ?? "http://127.0.0.1:5080").Split(';')[0].TrimEnd('/');
+            foreach (ReplInvMenuLine line in data.Menus.SelectMany(m => m.Lines).Where(l => l.WebViewUrl?.StartsWith("/") == true))
+            {
+                app.MapGet(line.WebViewUrl, () => Results.Content("<html><head><title>" + WebUtility.HtmlEncode(line.Text) + "</title></head><body></body></html>", "text/html"));
+                line.WebViewUrl = self + line.WebViewUrl;
+            }
             Dictionary<string, Func<JsonElement, object>> routes = Routes();
             // The service URL may carry a path prefix: the last path segment names the api.
             app.MapPost("/{**path}", async (HttpContext context) =>
@@ -134,8 +142,8 @@ namespace OmniServer
                 ["ImageGetByRetailItemId"] = q => data.Images.Where(i => i.ItemId == S(q, "itemId")).Reverse().Take(Math.Max(1, I(q, "imageCount")))
                     .Select(i => new ImageView { Id = i.TransactionNo + "-" + i.LineNo, Image = i.Image }).ToList(),
 
-                ["DocumentGet"] = q => FindDocument(S(q, "primaryDocumentNo")),
-                ["DocumentExtGet"] = q => FindDocument(S(q, "documentId")),
+                ["DocumentGet"] = q => Answer(FindDocument(S(q, "primaryDocumentNo")), q),
+                ["DocumentExtGet"] = q => Answer(FindDocument(S(q, "documentId")), q),
                 ["DocumentGetList"] = q => Documents(q, (DocumentValueType)I(q, "valueType"), S(q, "value")).Where(d => S(q, "itemNo") == "" || d.DocumentLines.Any(l => l.Item?.Id == S(q, "itemNo"))).ToList(),
                 ["ItemDocumentGetList"] = q => Documents(q, (DocumentValueType)I(q, "valueType"), S(q, "value")).Where(d => d.DocumentLines.Any(l =>
                     (l.Item?.Id == S(q, "itemNo1") && (S(q, "variant1") == "" || l.Item.Variant?.Id == S(q, "variant1"))) ||
@@ -364,6 +372,18 @@ namespace OmniServer
                 && (kind == DocumentValueType.Empty || d.DocumentType == kind.ToString())
                 && (string.IsNullOrEmpty(member) || d.DocumentMember == member)
                 && (!q.TryGetProperty("documentType", out JsonElement t) || (DocumentType)t.GetInt32() != DocumentType.Order || d.Id == d.DocumentNumber));
+        }
+
+        // A copy of a held document for the terminal that asked; a blind count gets it without its expected quantities on show.
+        static Document Answer(Document held, JsonElement q)
+        {
+            Document document = O<Document>(JsonSerializer.SerializeToElement(held, json));
+            document.Terminal = new Terminal(S(q, "terminalId"));
+            if (I(q, "docInputType") == (int)DocumentInputType.Blind)
+            {
+                document.DocumentLineFields &= ~DocumentLineField.ItemTotalQty;
+            }
+            return document;
         }
 
         static Document FindDocument(string number)

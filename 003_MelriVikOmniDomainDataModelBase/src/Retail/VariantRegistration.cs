@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace MelriVik.Omni.Domain.DataModel.Base.Retail
 {
     public class VariantRegistration : Variant
@@ -16,6 +18,12 @@ namespace MelriVik.Omni.Domain.DataModel.Base.Retail
 
         public VariantRegistration(string id) : base(id, string.Empty)
         {
+        }
+
+        // What the variant lists and line views show: the variant code and its dimensions.
+        public override string ToString()
+        {
+            return string.Join(" ", new[] { Id, Dimension1, Dimension2, Dimension3, Dimension4, Dimension5, Dimension6 }.Where(d => !string.IsNullOrEmpty(d)));
         }
     }
 }

@@ -6,7 +6,6 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders
     public enum LabelSetting
     {
         PrintLabels,
-        ScanLabels,
-        List
+        ScanLabels
     }
 }

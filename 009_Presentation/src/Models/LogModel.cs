@@ -21,7 +21,7 @@ namespace Presentation.Models
         }
         
         /// <summary>
-        /// Only file-event entries at the given level are returned; null means the read failed and
+        /// Only entries of type Error (as Logger writes them) at the given level are returned; null means the read failed and
         /// the error was already shown.
         /// </summary>
         public async Task<List<Log>> GetLogs(LogLevel logLevel)
@@ -29,7 +29,7 @@ namespace Presentation.Models
             List<Log> logs = null;
             try
             {
-                logs = await logService.GetAsync(logLevel, LogType.FileEvent);
+                logs = await logService.GetAsync(logLevel, LogType.Error);
             }
             catch (Exception ex)
             {

@@ -668,6 +668,9 @@ namespace AndroidX.Core.Content
     {
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
         {
+            // As on Android: only a provider the manifest declares can hand out content URIs.
+            if (!Android.Stub.Device.ProviderAuthorities.Contains(authority))
+                throw new ArgumentException("Couldn't find meta-data for provider with authority " + authority);
             return Android.Net.Uri.Content(authority, file);
         }
     }

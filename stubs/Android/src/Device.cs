@@ -29,6 +29,7 @@ namespace Android.Stub
         internal static string VersionName { get; private set; }
         internal static int VersionCode { get; private set; }
         internal static string ApplicationTheme { get; private set; }
+        internal static string[] ProviderAuthorities { get; private set; } = new string[0];
         static string applicationLabel;
 
         // dataFolder: the device's storage (a new folder is a new install); resourcesFolder: the app's Resources as its
@@ -51,6 +52,7 @@ namespace Android.Stub
                 XElement application = root.Element("application");
                 ApplicationTheme = (string)application?.Attribute(android + "theme");
                 applicationLabel = (string)application?.Attribute(android + "label");
+                ProviderAuthorities = application?.Elements("provider").Select(p => (string)p.Attribute(android + "authorities")).ToArray() ?? new string[0];
             }
             ResourceTable.Load(app.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.GetNestedTypes().Any(n => n.Name == "Id")), resourcesFolder);
             Looper.StartMain();

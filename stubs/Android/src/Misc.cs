@@ -226,8 +226,11 @@ namespace Android.Stub
             Result result = Result.Canceled;
             if (output?.Path != null)
             {
+                // Each shot is a new scene: a picture of its own colour.
+                var photo = new byte[640 * 480 * 4];
+                System.Runtime.InteropServices.MemoryMarshal.Cast<byte, int>(photo.AsSpan()).Fill(Random.Shared.Next() | unchecked((int)0xFF000000));
                 using (FileStream file = File.Create(output.Path))
-                    Png.Write(file, 640, 480, new byte[640 * 480 * 4]);
+                    Png.Write(file, 640, 480, photo);
                 result = Result.Ok;
             }
             Looper.MainLooper.Post(() =>

@@ -230,9 +230,12 @@ namespace Android.Widget
 
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            int id = ResourceTable.Id(attrs?.GetAttributeValue(AndroidNamespace, "src"));
+            string src = attrs?.GetAttributeValue(AndroidNamespace, "src");
+            int id = ResourceTable.Id(src);
             if (id != 0)
                 SetImageResource(id);
+            else if (src != null && src.StartsWith("@android:drawable/"))
+                Drawable = new Drawable(); // the platform's own art, which has no id here
         }
 
         public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs)

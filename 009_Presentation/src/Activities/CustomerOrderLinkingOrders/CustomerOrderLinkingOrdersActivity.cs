@@ -139,7 +139,7 @@ namespace Presentation.Activities.CustomerOrderLinkingOrders
                 if (customerOrderPickHeader == null || customerOrderViewHolder == null)
                     return;
 
-                if (AppData.CustomerPickingOrder.PrintLabel == LabelSetting.List)
+                if (AppData.CustomerPickingOrder.PrintLabel == LabelSetting.ScanLabels)
                 {
                     customerOrderViewHolder.Title.Text = customerOrderPickHeader.Id;
                     customerOrderViewHolder.Count.Visibility = ViewStates.Gone;
@@ -369,7 +369,7 @@ namespace Presentation.Activities.CustomerOrderLinkingOrders
 
             AppData.CustomerPickingOrder = pickingOrder;
 
-            if(AppData.CustomerPickingOrder.PrintLabel == LabelSetting.List)
+            if(AppData.CustomerPickingOrder.PrintLabel == LabelSetting.ScanLabels)
             {
                 itemBarcode.SetVisible(true);
             }
@@ -480,7 +480,7 @@ namespace Presentation.Activities.CustomerOrderLinkingOrders
 
         public async void CheckIfPrintingLabel()
         {
-            if (AppData.CustomerPickingOrder.PrintLabel == LabelSetting.List)
+            if (AppData.CustomerPickingOrder.PrintLabel == LabelSetting.ScanLabels)
             {
                 if (AppData.CustomerPickingOrder.CustomerOrders.Any(order => !AppData.CustomerPickingOrder.Boxes.Any(box => box.CustomerOrderNumber == order.Id)))
                 {

@@ -187,7 +187,7 @@ namespace Presentation.Activities.ErrorLog
             Java.IO.File toSend = new Java.IO.File(databasePath);
             // The authority must match the FileProvider declared for the app, or GetUriForFile
             // throws.
-            Android.Net.Uri uri = FileProvider.GetUriForFile(Activity, "com.example.inventory.android", toSend);
+            Android.Net.Uri uri = FileProvider.GetUriForFile(Activity, "com.melrivik.inventory.android", toSend);
             sendIntent.PutExtra(Intent.ExtraSubject, "Logger");
             sendIntent.PutExtra(Intent.ExtraStream, uri);
             sendIntent.SetType("message/rfc822");
@@ -207,7 +207,7 @@ namespace Presentation.Activities.ErrorLog
             // only.
             toSend.SetReadable(false, false);
 
-            Android.Net.Uri uri = FileProvider.GetUriForFile(Activity, "com.example.inventory.android", toSend);
+            Android.Net.Uri uri = FileProvider.GetUriForFile(Activity, "com.melrivik.inventory.android", toSend);
             sendIntent.PutExtra(Intent.ExtraSubject, "Logger");
             sendIntent.PutExtra(Intent.ExtraStream, uri);
             sendIntent.SetType("message/rfc822");

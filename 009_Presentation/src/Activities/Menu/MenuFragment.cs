@@ -848,6 +848,14 @@ namespace Presentation.Activities.Menu
                 StartActivity(intent);
                 return;
             }
+            if (actionItem is ScanPayGoCheck)
+            {
+                var intent = new Intent();
+                intent.SetClass(Activity, typeof(Presentation.Activities.SpgCheck.SpgCheckActivity));
+                intent.PutExtra("Caption", caption);
+                StartActivity(intent);
+                return;
+            }
         }
 
         /// <summary>

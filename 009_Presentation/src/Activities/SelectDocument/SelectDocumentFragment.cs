@@ -156,6 +156,7 @@ namespace Presentation.Activities.SelectDocument
                 intent.PutExtra("DocumentType", (int)documentType);
                 intent.PutExtra("LocationCode", locationCode);
                 intent.PutExtra("IsReceivePO", isReceivePO);
+                intent.PutExtra("DocumentPost", Arguments.GetBoolean("DocumentPost", false));
                 intent.PutExtra("Caption", document.DocumentNumber);
                 StartActivity(intent);
             });

@@ -51,10 +51,10 @@ namespace Presentation.Activities.Settings
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            // When FirstTimeConfig is set, OnResume tries to load XML config without offering a
-            // file picker.
-            if (Arguments != null)
-                loadConfigOnStartUp = Arguments.GetBoolean("FirstTimeConfig", false);
+            // When the activity's intent sets FirstTimeConfig (GeneralSettingsFragment's pager gives
+            // this fragment no arguments), OnResume tries to load XML config without a file picker.
+            if (Activity.Intent.Extras != null)
+                loadConfigOnStartUp = Activity.Intent.Extras.GetBoolean("FirstTimeConfig", false);
 
             var view = ViewUtils.Inflate(inflater, Resource.Layout.settings, null, true);
             
