@@ -374,11 +374,15 @@ namespace OmniServer
                 && (!q.TryGetProperty("documentType", out JsonElement t) || (DocumentType)t.GetInt32() != DocumentType.Order || d.Id == d.DocumentNumber));
         }
 
-        // A copy of a held document for the terminal that asked; a blind count gets it without its expected quantities on show.
+        // A copy of a held document for the terminal that asked, its lines naming their items' vendors; a blind count gets it without its expected quantities on show.
         static Document Answer(Document held, JsonElement q)
         {
             Document document = O<Document>(JsonSerializer.SerializeToElement(held, json));
             document.Terminal = new Terminal(S(q, "terminalId"));
+            foreach (DocumentLine line in document.DocumentLines.Where(l => l.Vendor == null))
+            {
+                line.Vendor = new Vendor(data.Items.FirstOrDefault(i => i.Id == line.Item?.Id)?.VendorId ?? "");
+            }
             if (I(q, "docInputType") == (int)DocumentInputType.Blind)
             {
                 document.DocumentLineFields &= ~DocumentLineField.ItemTotalQty;

@@ -39,7 +39,7 @@ namespace Android.Webkit
             this.client = client;
         }
 
-        // Fetched off the UI thread; the client's callbacks come on the UI thread.
+        // Fetched while the UI thread goes on (a pending load keeps the device busy); the client's callbacks come on the UI thread.
         public void LoadUrl(string url)
         {
             Url = url;
@@ -47,7 +47,7 @@ namespace Android.Webkit
             Load(url, null);
         }
 
-        internal void Load(string url, AuthenticationHeaderValue authorization)
+        internal async void Load(string url, AuthenticationHeaderValue authorization)
         {
             Uri uri;
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
@@ -55,32 +55,29 @@ namespace Android.Webkit
                 client.OnReceivedError(this, ClientError.BadUrl, "net::ERR_INVALID_URL", url);
                 return;
             }
-            Task.Run(async () =>
+            HttpResponseMessage response;
+            string body;
+            try
             {
-                try
-                {
-                    var request = new HttpRequestMessage(HttpMethod.Get, uri);
-                    request.Headers.Authorization = authorization;
-                    HttpResponseMessage response = await CookieManager.Instance.Client.SendAsync(request);
-                    string body = await response.Content.ReadAsStringAsync();
-                    Looper.MainLooper.Post(() =>
-                    {
-                        if (response.StatusCode == HttpStatusCode.Unauthorized && authorization == null)
-                        {
-                            string realm = Regex.Match(response.Headers.WwwAuthenticate.ToString(), "realm=\"([^\"]*)\"").Groups[1].Value;
-                            client.OnReceivedHttpAuthRequest(this, new HttpAuthHandler(this, url), uri.Host, realm);
-                        }
-                        else
-                            Title = Regex.Match(body, "<title>(.*?)</title>", RegexOptions.IgnoreCase | RegexOptions.Singleline).Groups[1].Value.Trim();
-                    });
-                }
-                catch (Exception e)
-                {
-                    ClientError error = e.InnerException is System.Net.Sockets.SocketException socket && socket.SocketErrorCode == System.Net.Sockets.SocketError.HostNotFound ? ClientError.HostLookup
-                        : e is TaskCanceledException ? ClientError.Timeout : ClientError.Connect;
-                    Looper.MainLooper.Post(() => client.OnReceivedError(this, error, e.Message, url));
-                }
-            });
+                var request = new HttpRequestMessage(HttpMethod.Get, uri);
+                request.Headers.Authorization = authorization;
+                response = await CookieManager.Instance.Client.SendAsync(request);
+                body = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception e)
+            {
+                ClientError error = e.InnerException is System.Net.Sockets.SocketException socket && socket.SocketErrorCode == System.Net.Sockets.SocketError.HostNotFound ? ClientError.HostLookup
+                    : e is TaskCanceledException ? ClientError.Timeout : ClientError.Connect;
+                client.OnReceivedError(this, error, e.Message, url);
+                return;
+            }
+            if (response.StatusCode == HttpStatusCode.Unauthorized && authorization == null)
+            {
+                string realm = Regex.Match(response.Headers.WwwAuthenticate.ToString(), "realm=\"([^\"]*)\"").Groups[1].Value;
+                client.OnReceivedHttpAuthRequest(this, new HttpAuthHandler(this, url), uri.Host, realm);
+            }
+            else
+                Title = Regex.Match(body, "<title>(.*?)</title>", RegexOptions.IgnoreCase | RegexOptions.Singleline).Groups[1].Value.Trim();
         }
     }
 
