@@ -42,9 +42,20 @@ namespace Tests
         // The user's actions as the host takes them; what they changed on the screen.
         public string Do(params string[] lines)
         {
+            return Run(ServiceUrl, lines);
+        }
+
+        // The same with the back office out of reach.
+        public string Offline(params string[] lines)
+        {
+            return Run("http://127.0.0.1:9/LSOmniService/appjson.svc", lines);
+        }
+
+        private string Run(string serviceUrl, string[] lines)
+        {
             // Other test classes point the process-wide database folder and service elsewhere.
             SqliteHelper.DatabaseFolder = files;
-            ServiceUtils.InitWebService("", ServiceUtils.AppType.IS, ServiceUrl, "", 0, "en");
+            ServiceUtils.InitWebService("", ServiceUtils.AppType.IS, serviceUrl, "", 0, "en");
             output.GetStringBuilder().Clear();
             foreach (string line in lines)
             {

@@ -1,11 +1,9 @@
 using System.Linq;
 using System.Text.RegularExpressions;
-using Android.Stub;
 using MelriVik.Omni.Domain.DataModel.Base.Retail;
 using MelriVik.Omni.Infrastructure.Data.Omniservice.Inventory.Lookup;
 using MelriVik.Omni.Infrastructure.Data.Omniservice.Shared;
 using Xunit;
-using ServiceUtils = MelriVik.Omni.Infrastructure.Data.Omniservice.Utils.Utils;
 
 namespace Tests
 {
@@ -77,10 +75,7 @@ namespace Tests
             app.Do("scan 5700010002005", "wait", "type orderLineDialogQty 4", "tap OK", "wait");
 
             // The back office can't be reached: the send fails and the worksheet keeps its lines.
-            ServiceUtils.InitWebService("", ServiceUtils.AppType.IS, "http://127.0.0.1:1/LSOmniService/appjson.svc", "", 0, "en");
-            Device.Run(() => Device.SelectMenuItem(Device.TopActivity, Presentation.Resource.Id.user_done));
-            Device.WaitForIdle(60000);
-            string failed = app.Do("screen");
+            string failed = app.Offline("menu user_done", "screen");
             Assert.Contains("No connection to the service", failed);
             Assert.Contains("\"Lines: 1\"", app.Do("tap OK", "screen"));
 

@@ -758,9 +758,9 @@ namespace Presentation.Activities.Document
         {
             if (document.QuantityMethod == DocumentQuantityMethod.Prompt || document.QuantityMethod == DocumentQuantityMethod.QuickScanned)
             {
-                // A mask barcode whose quantity is 0 is treated the same as having no barcode
-                // result, so the user is asked for the quantity.
-                if ((barcodeLookupResult == null) || 
+                // A plain barcode, or a mask barcode whose quantity is 0, is treated the same as
+                // having no barcode result, so the user is asked for the quantity.
+                if ((barcodeLookupResult == null) || !(barcodeLookupResult is BarcodeMaskLookupResult || barcodeLookupResult is Gs1BarcodeResult) || 
                     (barcodeLookupResult is BarcodeMaskLookupResult maskWithoutQty && maskWithoutQty.Qty == 0))
                 {
                     // If inputMethod == DocumentLineInputMethod.HHScanner, barcode is not present, but was scanned
