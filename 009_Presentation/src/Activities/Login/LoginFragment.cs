@@ -663,9 +663,9 @@ namespace Presentation.Activities.Login
 
         /// <summary>
         /// Defaults to true, so login is allowed until a licence check or an initial load disables
-        /// it.
+        /// it. The decision holds for every login screen of the app's run.
         /// </summary>
-        private bool canLogin = true;
+        private static bool canLogin = true;
 
         /// <summary>
         /// A password that ends in a newline is treated as submitted, for example when input
