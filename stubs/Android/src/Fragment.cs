@@ -583,110 +583,16 @@ namespace AndroidX.AppCompat.App
             Alert.Install();
         }
 
-        public class Builder : Java.Lang.Object
+        public class Builder : AlertBuilderBase<Builder, AlertDialog>
         {
-            readonly AlertParams p;
-
-            public Builder(Context context)
+            public Builder(Context context) : base(context)
             {
-                p = new AlertParams(context);
             }
 
-            public Builder SetTitle(int titleId)
+            private protected override AlertDialog NewDialog(Context context, out AlertController alert)
             {
-                p.Title = p.Context.GetString(titleId);
-                return this;
-            }
-
-            public Builder SetTitle(string title)
-            {
-                p.Title = title;
-                return this;
-            }
-
-            public Builder SetMessage(int messageId)
-            {
-                p.Message = p.Context.GetString(messageId);
-                return this;
-            }
-
-            public Builder SetMessage(string message)
-            {
-                p.Message = message;
-                return this;
-            }
-
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.Button(DialogButtonType.Positive, p.Context.GetString(textId), handler);
-                return this;
-            }
-
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.Button(DialogButtonType.Positive, text, handler);
-                return this;
-            }
-
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.Button(DialogButtonType.Negative, p.Context.GetString(textId), handler);
-                return this;
-            }
-
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.Button(DialogButtonType.Negative, text, handler);
-                return this;
-            }
-
-            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.Button(DialogButtonType.Neutral, p.Context.GetString(textId), handler);
-                return this;
-            }
-
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.Button(DialogButtonType.Neutral, text, handler);
-                return this;
-            }
-
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.Items(items, -1, false, handler);
-                return this;
-            }
-
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.Items(items, checkedItem, true, handler);
-                return this;
-            }
-
-            public Builder SetView(View view)
-            {
-                p.View = view;
-                return this;
-            }
-
-            public Builder SetCancelable(bool cancelable)
-            {
-                p.Cancelable = cancelable;
-                return this;
-            }
-
-            public AlertDialog Create()
-            {
-                var dialog = new AlertDialog(p.Context);
-                p.Apply(dialog, dialog.Alert);
-                return dialog;
-            }
-
-            public AlertDialog Show()
-            {
-                AlertDialog dialog = Create();
-                dialog.Show();
+                var dialog = new AlertDialog(context);
+                alert = dialog.Alert;
                 return dialog;
             }
         }
