@@ -12,25 +12,13 @@ namespace Com.Solnerex.Viewpagerdotsindicator
     /// </summary>
     public class WormDotsIndicator : BaseDotsIndicator
     {
-        readonly Context context;
         readonly List<ImageView> dotViews = new List<ImageView>();
         ViewPager viewPager;
         OnPageChangeListenerHelper pageChangeListener;
         int selectedPage;
 
-        public WormDotsIndicator(Context context) : base(context)
-        {
-            this.context = context;
-        }
-
         public WormDotsIndicator(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            this.context = context;
-        }
-
-        public WormDotsIndicator(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
-        {
-            this.context = context;
         }
 
         /// <summary>
@@ -65,7 +53,7 @@ namespace Com.Solnerex.Viewpagerdotsindicator
 
         public override void AddDot(int index)
         {
-            var dot = new ImageView(context);
+            var dot = new ImageView(Context);
             dotViews.Insert(index, dot);
             AddView(dot, index);
         }

@@ -38,13 +38,11 @@ namespace OmniServer
             string file = args.FirstOrDefault(a => a.EndsWith(".json") && File.Exists(a)) ?? throw new ArgumentException("usage: OmniServer [--urls URL] DATAFILE.json");
             data = JsonSerializer.Deserialize<Data>(File.ReadAllText(file), json);
             WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
-            if (builder.Configuration["urls"] == null)
-            {
-                builder.WebHost.UseUrls("http://127.0.0.1:5080");
-            }
+            string urls = builder.Configuration["urls"] ?? "http://127.0.0.1:5080";
+            builder.WebHost.UseUrls(urls);
             WebApplication app = builder.Build();
             // A menu's web page given as a path is served by this server (GET) and handed out at this server's address.
-            string self = (builder.Configuration["urls"] ?? "http://127.0.0.1:5080").Split(';')[0].TrimEnd('/');
+            string self = urls.Split(';')[0].TrimEnd('/');
             foreach (ReplInvMenuLine line in data.Menus.SelectMany(m => m.Lines).Where(l => l.WebViewUrl?.StartsWith("/") == true))
             {
                 app.MapGet(line.WebViewUrl, () => Results.Content("<html><head><title>" + WebUtility.HtmlEncode(line.Text) + "</title></head><body></body></html>", "text/html"));
@@ -89,7 +87,7 @@ namespace OmniServer
             return new Dictionary<string, Func<JsonElement, object>>(StringComparer.OrdinalIgnoreCase)
             {
                 ["Ping"] = q => "OmniServer " + Environment.MachineName,
-                ["Registration"] = q => throw new Refusal(403, StatusCode.Error, "The licence service grants no licence to terminal " + S(q, "TerminalID") + S(q, "terminalId")),
+                ["Registration"] = q => throw new Refusal(403, StatusCode.Error, "The licence service grants no licence to terminal " + S(q, "TerminalID")),
                 ["WebRequest"] = q => throw new Refusal(400, StatusCode.Error, "Raw back-office XML requests are not served"),
                 ["POSTerminalGetById"] = q => data.Terminals.FirstOrDefault(t => t.Id == S(q, "terminalId")),
                 ["ReplInvStores"] = q => new ReplStoreResponse { Stores = data.Stores },

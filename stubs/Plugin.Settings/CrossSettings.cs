@@ -11,21 +11,11 @@ namespace Plugin.Settings
     {
         private static readonly FileSettings current = new FileSettings();
 
-        public static string FilePath { get; set; } = DefaultFilePath();
+        public static string FilePath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Plugin.Settings", "settings.json");
 
         public static ISettings Current
         {
             get { return current; }
-        }
-
-        private static string DefaultFilePath()
-        {
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            if (string.IsNullOrEmpty(folder))
-            {
-                folder = Directory.GetCurrentDirectory();
-            }
-            return Path.Combine(folder, "Plugin.Settings", "settings.json");
         }
     }
 }

@@ -18,15 +18,8 @@ namespace MelriVik.Omni.Domain.Services.Base.Loyalty
             this.repository = repository;
         }
 
-        /// <summary>
-        /// Images are not cached on the device, so asking for cached images only gives none.
-        /// </summary>
         public Task<List<ImageView>> ImageGetByRetailItemIdAsync(string itemId, string variantId, ImageSize imageSize, int imageCount, bool cachedImagesOnly = false)
         {
-            if (cachedImagesOnly)
-            {
-                return Task.FromResult(new List<ImageView>());
-            }
             return Task.Run(() => repository.ImageGetByRetailItemId(itemId, variantId, imageSize, imageCount));
         }
     }

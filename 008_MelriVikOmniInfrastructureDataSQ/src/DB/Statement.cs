@@ -61,8 +61,6 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.DB
                 sql += " WHERE " + string.Join(" AND ", conditions.Select(c => c.SourceColumn + "=" + c.ParameterName));
 
             SqliteCommand command = connection.CreateCommand(sql);
-            if (Transaction != null && Transaction.SqliteTransaction.Connection != null)
-                command.Transaction = Transaction.SqliteTransaction;
             foreach (SqliteParameter parameter in fields.Concat(conditions))
                 command.Parameters.Add(new SqliteParameter(parameter.ParameterName, parameter.SqliteType) { Value = parameter.Value });
             return command;

@@ -466,11 +466,8 @@ namespace AndroidX.CardView.Widget
         {
         }
 
-        public int CardBackgroundColor { get; private set; }
-
         public void SetCardBackgroundColor(int color)
         {
-            CardBackgroundColor = color;
         }
     }
 }
@@ -541,11 +538,8 @@ namespace AndroidX.AppCompat.Widget
 
         public string Query { get; private set; } = "";
         public string QueryHint { get; set; }
-        public bool IconifiedByDefault { get; private set; } = true;
-
         public void SetIconifiedByDefault(bool iconified)
         {
-            IconifiedByDefault = iconified;
         }
 
         public void SetOnQueryTextListener(IOnQueryTextListener listener)
@@ -753,13 +747,8 @@ namespace Google.Android.Material.Tabs
 
         public int TabMode { get; set; }
         public int TabGravity { get; set; }
-        public int TabTextColor { get; private set; }
-        public int SelectedTabTextColor { get; private set; }
-
         public void SetTabTextColors(int normalColor, int selectedColor)
         {
-            TabTextColor = normalColor;
-            SelectedTabTextColor = selectedColor;
         }
     }
 }

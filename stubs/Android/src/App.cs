@@ -15,7 +15,6 @@ namespace Android.App
     public enum Result
     {
         Canceled = 0,
-        FirstUser = 1,
         Ok = -1
     }
 
@@ -124,11 +123,6 @@ namespace Android.App
         internal virtual AndroidX.Fragment.App.FragmentManager Fragments
         {
             get { return null; }
-        }
-
-        internal virtual bool HasActionBar
-        {
-            get { return false; }
         }
 
         public View FindViewById(int id)

@@ -15,7 +15,6 @@ namespace Android.Content
     {
         public const string VibratorService = "vibrator";
         public const string InputMethodService = "input_method";
-        public const string WindowService = "window";
 
         public virtual Resources Resources
         {

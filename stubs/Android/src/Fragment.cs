@@ -85,11 +85,6 @@ namespace AndroidX.Fragment.App
             get { return Manager != null && State >= Created; }
         }
 
-        public bool IsResumed
-        {
-            get { return State == Resumed; }
-        }
-
         public bool HasOptionsMenu
         {
             get { return hasOptionsMenu; }
@@ -512,8 +507,6 @@ namespace AndroidX.AppCompat.App
         }
 
         public float Elevation { get; set; } = 4 * Android.Content.Res.Resources.System.DisplayMetrics.Density;
-        public bool DisplayHomeAsUp { get; private set; }
-        public int HomeAsUpIndicator { get; private set; }
 
         public string Title
         {
@@ -523,12 +516,10 @@ namespace AndroidX.AppCompat.App
 
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp)
         {
-            DisplayHomeAsUp = showHomeAsUp;
         }
 
         public void SetHomeAsUpIndicator(int resId)
         {
-            HomeAsUpIndicator = resId;
         }
     }
 

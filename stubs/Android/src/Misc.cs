@@ -45,11 +45,7 @@ namespace Android.Text
     [Flags]
     public enum InputTypes
     {
-        Null = 0,
-        ClassText = 1,
-        ClassNumber = 2,
-        NumberFlagDecimal = 0x2000,
-        TextVariationPassword = 0x80
+        ClassNumber = 2
     }
 
     public enum SpanTypes
@@ -101,10 +97,7 @@ namespace Android.Text.Style
     {
         public ForegroundColorSpan(Color color)
         {
-            ForegroundColor = color;
         }
-
-        public Color ForegroundColor { get; }
     }
 }
 

@@ -424,18 +424,9 @@ namespace Android.OS
     {
         public const int DefaultAmplitude = -1;
 
-        VibrationEffect(long milliseconds, int amplitude)
-        {
-            Milliseconds = milliseconds;
-            Amplitude = amplitude;
-        }
-
-        public long Milliseconds { get; }
-        public int Amplitude { get; }
-
         public static VibrationEffect CreateOneShot(long milliseconds, int amplitude)
         {
-            return new VibrationEffect(milliseconds, amplitude);
+            return new VibrationEffect();
         }
     }
 }

@@ -37,17 +37,6 @@ namespace Android.Content.Res
             return (int)Math.Round(ResourceTable.Dimension(ResourceTable.Value(id)));
         }
 
-        public string GetResourceEntryName(int id)
-        {
-            return ResourceTable.Entry(id).Entry;
-        }
-
-        // The id of a resource by its name and type ("id", "string", ...); 0 when there is none.
-        public int GetIdentifier(string name, string defType, string defPackage)
-        {
-            return ResourceTable.Id("@" + (defPackage == "android" ? "android:" : "") + defType + "/" + name);
-        }
-
         public void UpdateConfiguration(Configuration config, DisplayMetrics metrics)
         {
             if (config.Locale != null)

@@ -25,15 +25,9 @@ namespace Android.Views
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0,
-        CenterHorizontal = 1,
-        Left = 3,
         Right = 5,
-        CenterVertical = 16,
         Center = 17,
         Top = 48,
-        Bottom = 80,
-        Start = 8388611,
         End = 8388613
     }
 
@@ -46,8 +40,6 @@ namespace Android.Views
         internal const string AndroidNamespace = "http://schemas.android.com/apk/res/android";
 
         IOnClickListener onClick;
-        IOnLongClickListener onLongClick;
-        IOnKeyListener onKey;
         bool clickable;
         internal ViewGroup parent;
         internal Window window;
@@ -179,17 +171,10 @@ namespace Android.Views
 
         public void SetOnLongClickListener(IOnLongClickListener listener)
         {
-            onLongClick = listener;
-        }
-
-        public bool PerformLongClick()
-        {
-            return onLongClick != null && onLongClick.OnLongClick(this);
         }
 
         public void SetOnKeyListener(IOnKeyListener listener)
         {
-            onKey = listener;
         }
 
         public virtual bool PerformClick()
@@ -198,19 +183,6 @@ namespace Android.Views
                 return false;
             onClick.OnClick(this);
             return true;
-        }
-
-        // A key reaches the key listener first, then the view itself.
-        public virtual bool DispatchKeyEvent(KeyEvent e)
-        {
-            if (onKey != null && Enabled && onKey.OnKey(this, e.KeyCode, e))
-                return true;
-            return e.Action == KeyEventActions.Down && OnKeyDown(e.KeyCode, e);
-        }
-
-        public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e)
-        {
-            return false;
         }
 
         public void SetBackgroundResource(int resid)
@@ -356,17 +328,8 @@ namespace Android.Views
             {
             }
 
-            public int LeftMargin { get; set; }
-            public int TopMargin { get; set; }
-            public int RightMargin { get; set; }
-            public int BottomMargin { get; set; }
-
             public void SetMargins(int left, int top, int right, int bottom)
             {
-                LeftMargin = left;
-                TopMargin = top;
-                RightMargin = right;
-                BottomMargin = bottom;
             }
         }
     }
@@ -529,8 +492,6 @@ namespace Android.Views
 
         public Context Context { get; }
         public View DecorView { get; }
-        public WindowManagerFlags Flags { get; private set; }
-        public SoftInput SoftInputMode { get; private set; }
         internal IBinder Token { get; } = new Android.OS.Binder();
 
         // What the back key does while this window is on top (close a dialog or popup); null when it does not take the key.
@@ -538,17 +499,14 @@ namespace Android.Views
 
         public void AddFlags(WindowManagerFlags flags)
         {
-            Flags |= flags;
         }
 
         public void ClearFlags(WindowManagerFlags flags)
         {
-            Flags &= ~flags;
         }
 
         public void SetSoftInputMode(SoftInput mode)
         {
-            SoftInputMode = mode;
         }
 
         // A view added to the window manager is a window of its own, shown over the activity.
@@ -624,27 +582,18 @@ namespace Android.Views
 
     public enum KeyEventActions
     {
-        Down = 0,
         Up = 1
     }
 
     public enum Keycode
     {
-        Back = 4,
         Enter = 66,
         NumpadEnter = 160
     }
 
     public class KeyEvent : Java.Lang.Object
     {
-        public KeyEvent(KeyEventActions action, Keycode code)
-        {
-            Action = action;
-            KeyCode = code;
-        }
-
         public KeyEventActions Action { get; }
-        public Keycode KeyCode { get; }
     }
 
     public enum MotionEventActions

@@ -15,9 +15,7 @@ namespace Android.Webkit
 {
     public enum ClientError
     {
-        Unknown = -1,
         HostLookup = -2,
-        Authentication = -4,
         Connect = -6,
         Timeout = -8,
         BadUrl = -12

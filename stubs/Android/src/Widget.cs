@@ -95,11 +95,8 @@ namespace Android.Widget
         public string Hint { get; set; }
         public GravityFlags Gravity { get; set; }
         public InputTypes InputType { get; set; }
-        public int CurrentTextColor { get; private set; } = unchecked((int)0xFF000000);
-
         public void SetTextColor(Color color)
         {
-            CurrentTextColor = color.ToArgb();
         }
 
         public Drawable[] GetCompoundDrawables()
@@ -128,12 +125,6 @@ namespace Android.Widget
             editorListener?.OnEditorAction(this, actionCode, null);
         }
 
-        // A hardware Enter reaches the editor action listener as an action without id, with its key event.
-        public override bool OnKeyDown(Keycode keyCode, KeyEvent e)
-        {
-            return (keyCode == Keycode.Enter || keyCode == Keycode.NumpadEnter) && editorListener != null && editorListener.OnEditorAction(this, ImeAction.ImeNull, e);
-        }
-
         public interface IOnEditorActionListener
         {
             bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e);
@@ -158,13 +149,10 @@ namespace Android.Widget
         {
         }
 
-        public int SelectionStart { get; private set; }
-
         public void SetSelection(int index)
         {
             if (index < 0 || index > Text.Length)
                 throw new IndexOutOfRangeException("setSelection " + index + " out of range");
-            SelectionStart = index;
         }
     }
 
@@ -545,8 +533,7 @@ namespace Android.Widget
 
     public enum ToastLength
     {
-        Short = 0,
-        Long = 1
+        Short = 0
     }
 
     public class Toast : Java.Lang.Object
