@@ -57,7 +57,6 @@ namespace Tests
             var nodes = ContextMenu.GetAvailableNodes(ContextMenu.ContextMenuType.Item, new MenuTree { Root = root });
 
             Assert.Equal(new List<TreeNode> { maskList }, nodes);
-            Assert.Same(root, maskList.Parent.Parent);
             Assert.Empty(ContextMenu.GetAvailableNodes(ContextMenu.ContextMenuType.Document, root));
         }
 

@@ -2,9 +2,6 @@ using System.Runtime.Serialization;
 
 namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders
 {
-    /// <summary>
-    /// The trailing comma after Frozen has no effect.
-    /// </summary>
     [DataContract(Namespace = "http://melrivik.example/DordaViaService/Inv/2020")]
 	public enum Storage
 	{

@@ -8,7 +8,7 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Masks
     public enum MaskLineField
     {
         /// <summary>
-        /// Each value is a distinct bit so fields combine, e.g. Id|Quantity|LotNumber gives 1+4+64
+        /// Each value is a distinct bit so fields combine, e.g. ItemId|Quantity|LotNumber gives 1+4+64
         /// = 69.
         /// </summary>
         [EnumMember]ItemId = 1,

@@ -57,7 +57,7 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.Utils
         /// </summary>
         public static UomMode UnitOfMeasureMaskMode = UomMode.FromMask;
         public static ListDisplayMode JournalListDisplayMode = ListDisplayMode.MRU; //Control the display mode for the item lists for a transfer or requisition. 
-        //NormalDirection  sorts newest 1st, ReverseDirection are sorted with oldest first
+        //MRU  sorts newest 1st, ReverseDirection are sorted with oldest first
         public static DocumentUomMode UnitOfMeasureDocumentMode = DocumentUomMode.FromBarcodeThenPurchaseUnitOfMeasure;
 
         public static bool HasStockRoomFeatures = false;
