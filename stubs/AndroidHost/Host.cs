@@ -163,7 +163,7 @@ namespace AndroidHost
             View view = screen.Find(target);
             if (view == null)
             {
-                IMenuItem item = screen.MenuItem(Device.TopActivity, target);
+                IMenuItem item = Device.Dialog == null ? screen.MenuItem(Device.TopActivity, target) : null;
                 if (item == null)
                     return "nothing on the screen is '" + target + "'";
                 Device.SelectMenuItem(Device.TopActivity, item.ItemId);

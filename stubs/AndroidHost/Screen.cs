@@ -64,8 +64,8 @@ namespace AndroidHost
             return text.ToString();
         }
 
-        // The view that a command names: by id name, else by its text, else by its hint, in the windows on top first;
-        // NAME[N] is the Nth of several.
+        // The view that a command names: by id name, else by its text, else by its hint, in the open dialog or popup, else
+        // in the windows on top first; NAME[N] is the Nth of several.
         public View Find(string target)
         {
             int index = 1;
@@ -149,10 +149,12 @@ namespace AndroidHost
             return byText;
         }
 
-        // The views the user can reach, topmost window first, then the top activity's.
+        // The views the user can reach: the top activity's open dialog or popup, else the windows over it, topmost first, then the activity's.
         IEnumerable<View> Shown()
         {
             Activity top = Device.TopActivity;
+            if (Device.Dialog != null)
+                return Visible(Device.Dialog);
             IEnumerable<View> roots = Windows(top).AsEnumerable().Reverse();
             if (top != null)
                 roots = roots.Concat(new[] { top.Window.DecorView });

@@ -131,6 +131,18 @@ namespace Android.Stub
             }
         }
 
+        // The root view of the top activity's top dialog or popup (or of one of no activity): it takes the keys and touches
+        // while open. Null when none is.
+        public static View Dialog
+        {
+            get
+            {
+                Activity top = TopActivity;
+                lock (gate)
+                    return windows.LastOrDefault(w => w.Back != null && (w.Context == top || !(w.Context is Activity)))?.DecorView;
+            }
+        }
+
         // The texts of the toasts shown since the last call.
         public static IReadOnlyList<string> TakeToasts()
         {
@@ -174,14 +186,12 @@ namespace Android.Stub
             return false;
         }
 
-        // The back key: the top dialog or popup takes it, else the top activity.
+        // The back key: the top activity's top dialog or popup takes it, else the activity.
         public static void Back()
         {
-            Window window;
-            lock (gate)
-                window = windows.LastOrDefault(w => w.Back != null);
-            if (window != null)
-                window.Back();
+            View dialog = Dialog;
+            if (dialog != null)
+                dialog.window.Back();
             else
                 TopActivity?.OnBackPressed();
         }
