@@ -66,6 +66,17 @@ namespace Tests
         }
 
         [Fact]
+        public void AsnScansAreSavedOnLeavingByTheUpButton()
+        {
+            app.SignIn();
+            app.Do("tap ASN receiving", "tap ASN0002", "tap Yes", "camera 5700010003002", "tap asnScanImage", "type orderLineDialogQty 3", "tap OK");
+
+            Assert.Contains("\"Do you want to save this receipt?\"", app.Do("menu home"));
+            Assert.Contains("\"Items: 3 / 18\"", app.Do("tap Yes", "tap ASN receiving", "tap ASN0002", "tap Yes", "tap Yes", "screen"));
+            app.Do("menu Delete", "tap Yes");
+        }
+
+        [Fact]
         public void CustomerOrderPickingLinksOrdersAndPicksItems()
         {
             app.SignIn();
@@ -113,8 +124,12 @@ namespace Tests
 
             Assert.Contains("== SpgCheckDetailActivity \"SPG0001\"", app.Do("type searchView SPG0001", "key searchView enter"));
             Assert.Contains("== SpgCheckActivity", app.Do("tap OK"));
+            Assert.Contains("\"Scan-pay-go order SPG0001 has already passed its security check\"", app.Do("type searchView SPG0001", "key searchView enter"));
+            Assert.Contains("== SpgCheckActivity", app.Do("tap OK"));
             Assert.Contains("== SpgCheckDetailActivity \"SPG0002\"", app.Do("camera SPG0002", "tap search_mag_icon"));
             Assert.Contains("== SpgCheckActivity", app.Do("tap Cancel"));
+            Assert.Contains("\"No scan-pay-go order SPG9999\"", app.Do("type searchView SPG9999", "key searchView enter"));
+            Assert.Contains("== SpgCheckActivity", app.Do("tap OK"));
         }
 
         private void OpenPicking(string order)

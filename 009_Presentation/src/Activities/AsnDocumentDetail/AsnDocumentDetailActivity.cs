@@ -12,10 +12,6 @@ namespace Presentation.Activities.AsnDocumentDetail
     [Activity(Label = "AsnDocumentDetailActivity")]
     public class AsnDocumentDetailActivity : InventoryActivity
     {
-        /// <summary>
-        /// GoBack looks the fragment up by this tag. The transaction in OnCreate adds it with no
-        /// tag, so the lookup finds nothing and goBack runs straight away.
-        /// </summary>
         private const string AsnDocumentFragmengTag = "AsnDocumentFragmengTag";
 
         protected override void OnCreate(Bundle bundle)
@@ -31,7 +27,7 @@ namespace Presentation.Activities.AsnDocumentDetail
                 asnDocumentFragment.Arguments = Intent.Extras;
 
                 var documentFragmentTransaction = SupportFragmentManager.BeginTransaction();
-                documentFragmentTransaction.Replace(ContentId, asnDocumentFragment);
+                documentFragmentTransaction.Replace(ContentId, asnDocumentFragment, AsnDocumentFragmengTag);
                 documentFragmentTransaction.Commit();
             }
         }

@@ -233,8 +233,7 @@ namespace Presentation.Activities.CustomerOrderItemDetail
             }
             else
             {
-                // This shows the item description, not variant data.
-                itemVariant.Text = item.Description;
+                itemVariant.Text = item.Variant.ToString();
             }
 
             if (orderLines != null)

@@ -1,6 +1,11 @@
+using System.Threading.Tasks;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using MelriVik.Omni.Domain.DataModel.Base;
+using MelriVik.Omni.Domain.Services.Inventory.ScanPayGo;
+using MelriVik.Omni.GUIExtensions.Android.Dialog;
+using MelriVik.Omni.Infrastructure.Data.Omniservice.Inventory.ScanPayGo;
 using Presentation.Activities.Base;
 using Presentation.Utils;
 using Presentation.Utils.Utils;
@@ -9,6 +14,10 @@ namespace Presentation.Activities.SpgCheck
 {
     public class SpgCheckDetailFragment : InventoryFragment, View.IOnClickListener
     {
+        private ScanPayGoService scanPayGoService;
+        private ScanPayGoRepository scanPayGoRepository;
+        private string orderNo;
+
         public static SpgCheckDetailFragment NewInstance()
         {
             return new SpgCheckDetailFragment();
@@ -16,6 +25,10 @@ namespace Presentation.Activities.SpgCheck
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            scanPayGoService = new ScanPayGoService();
+            scanPayGoRepository = new ScanPayGoRepository();
+            orderNo = Arguments.GetString("Barcode");
+
             // In debug settings the activity keeps its default title instead of the scanned code.
             if (!AppData.UseDebugSettings(Activity))
             {
@@ -31,16 +44,50 @@ namespace Presentation.Activities.SpgCheck
             btOK.SetOnClickListener(this);
             btCancel.SetOnClickListener(this);
 
+            CheckOrder();
+
             return view;
         }
 
         /// <summary>
-        /// OK and Cancel share this handler and both just close the screen, returning to the search
-        /// screen.
+        /// An order the service refuses shows the service's error and closes the screen.
         /// </summary>
-        public void OnClick(View v)
+        private async void CheckOrder()
         {
+            try
+            {
+                await scanPayGoService.ScanPayGoOrderCheckAsync(scanPayGoRepository, orderNo);
+            }
+            catch (LSOmniException ex)
+            {
+                await ShowError(ex);
+                Activity.Finish();
+            }
+        }
+
+        /// <summary>
+        /// OK logs a passed security check and Cancel a failed one, then the screen closes,
+        /// returning to the search screen.
+        /// </summary>
+        public async void OnClick(View v)
+        {
+            try
+            {
+                await scanPayGoService.ScanPayGoLogSecurityCheckResponceAsync(scanPayGoRepository, orderNo, string.Empty, v.Id == Resource.Id.btOK);
+            }
+            catch (LSOmniException ex)
+            {
+                await ShowError(ex);
+            }
             Activity.Finish();
+        }
+
+        private async Task ShowError(LSOmniException ex)
+        {
+            var dialog = new AsyncDialog(Activity);
+            dialog.SetMessage(ex.Message);
+            dialog.SetPositiveButton(Resource.String.Ok);
+            await dialog.Show();
         }
     }
 }
