@@ -137,6 +137,8 @@ namespace Tests
             // Another login screen of the same run keeps the refusal.
             string again = app.Do("start LoginActivity", "type UserName 1001", "type Password 1234", "tap LoginButton", "wait");
             Assert.DoesNotContain("MenuActivity", again);
+            Assert.Contains("#TheLicence \"No licence found\"", again);
+            Assert.Contains("#LoginButton \"Login\" disabled", again);
         }
 
         [Fact]
@@ -144,7 +146,7 @@ namespace Tests
         {
             app.SignIn();
             Assert.False(WrongLogin(out string shown));
-            Assert.Contains("An unknown error occurred.", shown);
+            Assert.Contains("Wrong user name or password.", shown);
         }
 
         [Fact]
@@ -187,6 +189,18 @@ namespace Tests
             Assert.Contains("InvalidLogin", app.Do("tap txtBody"));
             app.Do("tap Close");
             Assert.DoesNotContain("error:", app.Do("menu Send log", "menu Send database"));
+        }
+
+        [Fact]
+        public void ErrorLogListsConnectionFailuresAndFailedLookups()
+        {
+            app.SignIn();
+            app.Do("tap Item card", "wait", "scan 4000000000000", "wait", "tap OK", "wait");
+            app.Do("start LoginActivity", "wait");
+            app.Offline("menu Replicate", "wait", "tap OK", "wait");
+            string log = app.Do("menu Error log");
+            Assert.Contains("Connection refused (127.0.0.1:9)", log);
+            Assert.Contains("No item 4000000000000", log);
         }
 
         private bool WrongLogin(out string shown)

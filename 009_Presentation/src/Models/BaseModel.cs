@@ -528,6 +528,10 @@ namespace Presentation.Models
             {
                 return Resource.String.StatusCode_InvalidQuantity;
             }
+            if (inventoryException.ErrorCode == InventoryErrorCode.InvalidLogin)
+            {
+                return Resource.String.StatusCode_UserNameOrPasswordIsWrong;
+            }
             // These codes are compared as raw integers, so they may not be named in
             // InventoryErrorCode. Changing their numbers on the service side breaks this mapping
             // silently.

@@ -21,7 +21,7 @@ namespace Presentation.Models
         }
         
         /// <summary>
-        /// Only entries of type Error (as Logger writes them) at the given level are returned; null means the read failed and
+        /// Entries of every type at the given level are returned; null means the read failed and
         /// the error was already shown.
         /// </summary>
         public async Task<List<Log>> GetLogs(LogLevel logLevel)
@@ -29,7 +29,7 @@ namespace Presentation.Models
             List<Log> logs = null;
             try
             {
-                logs = await logService.GetAsync(logLevel, LogType.Error);
+                logs = await logService.GetAllAsync(logLevel);
             }
             catch (Exception ex)
             {

@@ -177,6 +177,8 @@ namespace Presentation.Activities.Login
 
             loginButton = view.FindViewById<ColoredButton>(Resource.Id.LoginButton);
             loginButton.SetOnClickListener(this);
+            loginButton.Enabled = canLogin;
+            licence.Text = licenceText;
 
             // Restores the flag saved in OnSaveInstanceState. When the fragment is retained the
             // field already holds its value, so this only matters when the fragment is recreated
@@ -410,6 +412,7 @@ namespace Presentation.Activities.Login
 
                         licence.Visibility = ViewStates.Visible;
                     }
+                    licenceText = licence.Text;
                 });
             });
 
@@ -666,6 +669,7 @@ namespace Presentation.Activities.Login
         /// it. The decision holds for every login screen of the app's run.
         /// </summary>
         private static bool canLogin = true;
+        private static string licenceText;
 
         /// <summary>
         /// A password that ends in a newline is treated as submitted, for example when input
