@@ -56,6 +56,25 @@ namespace Tests
         }
 
         [Fact]
+        public void CancelledLineEditKeepsTheScannedQuantity()
+        {
+            app.SignIn();
+            app.Do("tap Receiving", "tap Purchase orders", "wait", "tap PR0001", "tap Open", "wait", "scan 5700010002005", "wait", "type orderLineDialogQty 2", "tap OK", "wait");
+            app.Do("tap overflow_menu[1]", "tap Edit", "tap Cancel", "wait");
+            Assert.Contains("#item_current_qty \"2\"", app.Do("screen"));
+            app.Do("back", "wait");
+        }
+
+        [Fact]
+        public void BlindDocumentSearchAsksForARecount()
+        {
+            app.SignIn();
+            app.Do("tap Blind document search", "type docSearchDocumentNumber PO1002", "tap OK", "wait", "tap overflow_menu[1]", "tap Edit", "type orderLineDialogQty 4", "tap OK");
+            Assert.Contains("count them again", app.Do("menu Send", "screen"));
+            app.Do("tap OK", "back", "wait");
+        }
+
+        [Fact]
         public void PostedDocumentCannotBeEditedAndIsNotSentUncounted()
         {
             app.SignIn();

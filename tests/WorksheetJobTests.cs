@@ -50,6 +50,15 @@ namespace Tests
         }
 
         [Fact]
+        public void WorksheetOfAMenuLineOpensItsAreasAndIsSent()
+        {
+            app.SignIn();
+            Assert.Contains("\"Area: Back room\"", app.Do("tap Counting", "tap Stock count shop floor", "wait"));
+            app.Do("tap Area: Back room", "wait", "scan 5700010003002", "wait", "type orderLineDialogQty 3", "tap OK", "wait", "menu Send", "wait");
+            Assert.Equal("3 (Stock count shop floor)", LastCounted("10003"));
+        }
+
+        [Fact]
         public void PicturesOfALineArePagedAndSentWithTheWorksheet()
         {
             OpenJournal("Counting worksheets", "Stock count shop floor", "Aisle 2");

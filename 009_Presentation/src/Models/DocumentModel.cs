@@ -139,14 +139,14 @@ namespace Presentation.Models
             return documents;
         }
         
-        public async Task<Document> DocumentSearch(string documentId, string terminalId)
+        public async Task<Document> DocumentSearch(string documentId, string terminalId, DocumentInputType inputType)
         {
             Document document = null;
             try
             {
-                // The input type and the false flag are fixed here, so this lookup never takes the
-                // caller's input type or receive-PO setting.
-                document = await documentService.DocumentGetByRequestTypeAsync(remoteDocumentRepository, documentId, terminalId, DocumentInputType.HospitalityTrade, false);
+                // The false flag is fixed here, so this lookup never takes the caller's receive-PO
+                // setting.
+                document = await documentService.DocumentGetByRequestTypeAsync(remoteDocumentRepository, documentId, terminalId, inputType, false);
             }
             catch (Exception ex)
             {

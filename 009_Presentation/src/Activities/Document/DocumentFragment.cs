@@ -229,7 +229,7 @@ namespace Presentation.Activities.Document
 
         async void DocumentSearch(string documentId)
         {
-            Document localDocument = await documentModel.DocumentSearch(documentId, AppData.Terminal.Id);
+            Document localDocument = await documentModel.DocumentSearch(documentId, AppData.Terminal.Id, inputType);
 
             if (localDocument == null)
             {
@@ -504,7 +504,7 @@ namespace Presentation.Activities.Document
                     break;
                 case Resource.Id.editLine:
                     // An earlier edit dialog is settled before it is replaced.
-                    if (documentLineDialog != null)
+                    if (documentLineDialog != null && !documentLineDialog.IsDismissed())
                     {
                         documentLineDialog.SelectCurrentOrDefaultValue();
                     }

@@ -194,7 +194,7 @@ namespace Presentation.Activities.Menu
         /// the order matters. The `is` checks also match subclasses, while the GetType() == typeof
         /// checks match only the exact type. An item that matches nothing is silently ignored.
         /// </summary>
-        private void LoadScreen(ActionItem actionItem, string caption)
+        private async void LoadScreen(ActionItem actionItem, string caption)
         {
             if (actionItem is MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems.MaskList)
             {
@@ -210,6 +210,16 @@ namespace Presentation.Activities.Menu
                 // Unlike most branches, this caption comes from the action item itself, not from
                 // the tree node.
                 intent.PutExtra("Caption", maskListActionItem.Caption);
+                StartActivity(intent);
+                return;
+            }
+            if (actionItem is MaskProcess)
+            {
+                var mask = await new MaskModel(Activity).MaskGetById((actionItem as MaskProcess).MaskId);
+                var intent = new Intent();
+                intent.SetClass(Activity, mask.UseArea ? typeof(Presentation.Activities.CountingArea.CountingAreaActivity) : typeof(Presentation.Activities.Journal.JournalActivity));
+                intent.PutExtra("MaskId", mask.Id);
+                intent.PutExtra("Caption", mask.Description);
                 StartActivity(intent);
                 return;
             }
