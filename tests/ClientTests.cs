@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Text;
 using System.Text.Json;
 using System.Threading;
 using MelriVik.Omni.Domain.DataModel.Base;
@@ -197,6 +198,8 @@ namespace Tests
             public string Url { get; }
             public string Folder { get; }
             public Sample Sample { get; }
+            // What the stand-in printed.
+            public StringBuilder Output { get; } = new StringBuilder();
 
             public Server()
             {
@@ -212,7 +215,7 @@ namespace Tests
                     start.ArgumentList.Add(argument);
                 }
                 process = Process.Start(start);
-                process.OutputDataReceived += (sender, args) => { };
+                process.OutputDataReceived += (sender, args) => { lock (Output) Output.AppendLine(args.Data); };
                 process.ErrorDataReceived += (sender, args) => { };
                 process.BeginOutputReadLine();
                 process.BeginErrorReadLine();

@@ -59,7 +59,6 @@ namespace OmniServer
     public class ScanPayGoOrder
     {
         public string Id { get; set; }
-        public List<string> SecurityChecks { get; set; } = new List<string>();
     }
 
     public class SentDocument

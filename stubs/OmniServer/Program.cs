@@ -1,6 +1,6 @@
 // Stand-in for the store's back-office web service that the repositories of 002 and 006 POST to:
 // one route for each api name they send, answered from the data file named on the command line;
-// documents, worksheets, images, ASN scans, order picks and security checks the app sends are kept in memory.
+// documents, worksheets, images, ASN scans and order picks the app sends are kept in memory, security checks printed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -250,17 +250,13 @@ namespace OmniServer
                     return data.Labels.Where(l => l.DocumentId == label.DocumentId).ToList();
                 },
 
-                // OrderCheck has no members that the app reads; the answer says only that the order exists and has not
-                // passed a security check yet.
-                ["ScanPayGoOrderCheck"] = q =>
-                {
-                    ScanPayGoOrder order = data.ScanPayGoOrders.FirstOrDefault(o => o.Id == S(q, "documentNo")) ?? throw new Refusal(404, StatusCode.Error, "No scan-pay-go order " + S(q, "documentNo"));
-                    return order.SecurityChecks.Contains("passed") ? throw new Refusal(409, StatusCode.Error, "Scan-pay-go order " + order.Id + " has already passed its security check") : new OrderCheck();
-                },
+                // OrderCheck has no members that the app reads; the answer says only that the order exists.
+                ["ScanPayGoOrderCheck"] = q => data.ScanPayGoOrders.Any(o => o.Id == S(q, "documentNo")) ? new OrderCheck() : throw new Refusal(404, StatusCode.Error, "No scan-pay-go order " + S(q, "documentNo")),
                 ["SecurityCheckLogResponse"] = q =>
                 {
                     ScanPayGoOrder order = data.ScanPayGoOrders.FirstOrDefault(o => o.Id == S(q, "orderNo"));
-                    order?.SecurityChecks.Add(B(q, "validationSuccessful") ? "passed" : "failed: " + S(q, "validationError"));
+                    if (order != null)
+                        Console.WriteLine("Security check of " + order.Id + ": " + (B(q, "validationSuccessful") ? "passed" : "failed " + S(q, "validationError")));
                     return order != null;
                 },
             };
