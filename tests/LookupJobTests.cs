@@ -54,6 +54,17 @@ namespace Tests
         }
 
         [Fact]
+        public void QuantityAndPriceLabelsOpenTheirItems()
+        {
+            app.SignIn();
+            string quantity = app.Do("tap Item card", "wait", "scan 2310000012346", "wait", "screen");
+            Assert.Contains("== LookupDetailActivity \"2310000012346\"", quantity);
+            Assert.Contains("\"10000 Coffee beans 500 g\"", quantity);
+
+            Assert.Contains("\"10003 Orange juice 1 l\"", app.Do("back", "wait", "scan 2410003004383", "wait", "screen"));
+        }
+
+        [Fact]
         public void CustomerAndVendorCardsShowThePickedOne()
         {
             app.SignIn();
