@@ -102,13 +102,6 @@ namespace Presentation.Dialogs
 
             View view = ViewUtils.Inflate(LayoutInflater.From(context), Resource.Layout.view_dialog_order_line, null, true);
 
-            TextView itemDescription = view.FindViewById<TextView>(Resource.Id.orderLineDialogItemDescription);
-            TextView itemNumber = view.FindViewById<TextView>(Resource.Id.orderLineDialogItemNo);
-            TextView variantText = view.FindViewById<TextView>(Resource.Id.orderLineDialogVariant);
-            TextView barcodeText = view.FindViewById<TextView>(Resource.Id.orderLineDialogBarcode);
-            TextView serialNumber = view.FindViewById<TextView>(Resource.Id.orderLineDialogSerialNumber);
-            TextView expiryDate = view.FindViewById<TextView>(Resource.Id.orderLineDialogExpiryDate);
-            TextView lotNumber = view.FindViewById<TextView>(Resource.Id.orderLineDialogLotNumber);
             TextView dialogTitle = view.FindViewById<TextView>(Resource.Id.orderLineDialogCaption);
             TextView uomText = view.FindViewById<TextView>(Resource.Id.orderLineDialogItemUom);
             // Unlike the journal dialog, this dialog never offers a unit picker.
@@ -118,8 +111,7 @@ namespace Presentation.Dialogs
             qtyEditText.AddTextChangedListener(this);
             qtyEditText.SetOnEditorActionListener(this);
             qtyEditText.SetOnKeyListener(this);
-            itemDescription.Text = item.Description;
-            itemNumber.Text = string.Format(context.Resources.GetString(Resource.String.v_itemNo), item.Id);
+            ShowItem(context, view, item, gs1BarcodeResult);
             // When no unit can be worked out, the unit label is hidden instead of showing an empty
             // value.
             UnitOfMeasure currentUom = item.GetCurrentUom(document);
@@ -136,6 +128,42 @@ namespace Presentation.Dialogs
                     dialogTitle.Text = context.Resources.GetString(Resource.String.orderLineEditDialogTitle);
                     break;
             }
+
+            builder.SetView(view);
+
+            // The empty handler only creates the button. OnShow replaces its click listener so
+            // that a failed number check does not close the dialog.
+            builder.SetPositiveButton(Resource.String.ok, (sender, args) => { });
+            builder.SetNegativeButton(Resource.String.cancel, (sender, args) => { });
+            dialog = builder.Create();
+            dialog.SetOnShowListener(this);
+            dialog.GetButton((int)DialogButtonType.Positive);
+            // Opens the soft keyboard straight away so the quantity can be typed without tapping
+            // the field first.
+            dialog.Window.SetSoftInputMode(SoftInput.StateVisible);
+            // OnDismiss sets the flag that IsDismissed reports, whether the dialog closes by OK,
+            // Cancel or back.
+            dialog.SetOnDismissListener(this);
+            dialog.Show();
+
+            return dialog;
+        }
+
+        /// <summary>
+        /// Fills the item rows of the order line layout, which the ASN and journal line dialogs
+        /// show too.
+        /// </summary>
+        internal static void ShowItem(Context context, View view, InventoryItem item, Gs1BarcodeResult gs1BarcodeResult)
+        {
+            TextView itemDescription = view.FindViewById<TextView>(Resource.Id.orderLineDialogItemDescription);
+            TextView itemNumber = view.FindViewById<TextView>(Resource.Id.orderLineDialogItemNo);
+            TextView variantText = view.FindViewById<TextView>(Resource.Id.orderLineDialogVariant);
+            TextView barcodeText = view.FindViewById<TextView>(Resource.Id.orderLineDialogBarcode);
+            TextView serialNumber = view.FindViewById<TextView>(Resource.Id.orderLineDialogSerialNumber);
+            TextView expiryDate = view.FindViewById<TextView>(Resource.Id.orderLineDialogExpiryDate);
+            TextView lotNumber = view.FindViewById<TextView>(Resource.Id.orderLineDialogLotNumber);
+            itemDescription.Text = item.Description;
+            itemNumber.Text = string.Format(context.Resources.GetString(Resource.String.v_itemNo), item.Id);
             if (item.Variant == null)
                 variantText.Visibility = ViewStates.Gone;
             else
@@ -162,25 +190,6 @@ namespace Presentation.Dialogs
               expiryDate.Text = string.Format(context.Resources.GetString(Resource.String.v_expirationDate), gs1BarcodeResult.ExpirationDate.Value.ToString("d"));
             else
               expiryDate.Visibility = ViewStates.Gone;
-
-            builder.SetView(view);
-
-            // The empty handler only creates the button. OnShow replaces its click listener so
-            // that a failed number check does not close the dialog.
-            builder.SetPositiveButton(Resource.String.ok, (sender, args) => { });
-            builder.SetNegativeButton(Resource.String.cancel, (sender, args) => { });
-            dialog = builder.Create();
-            dialog.SetOnShowListener(this);
-            dialog.GetButton((int)DialogButtonType.Positive);
-            // Opens the soft keyboard straight away so the quantity can be typed without tapping
-            // the field first.
-            dialog.Window.SetSoftInputMode(SoftInput.StateVisible);
-            // OnDismiss sets the flag that IsDismissed reports, whether the dialog closes by OK,
-            // Cancel or back.
-            dialog.SetOnDismissListener(this);
-            dialog.Show();
-
-            return dialog;
         }
 
         public void OnDismiss(IDialogInterface dialog)

@@ -22,13 +22,6 @@ namespace Presentation.Dialogs
             View view = ViewUtils.Inflate(LayoutInflater.From(context), Resource.Layout.view_dialog_order_line, null, true);
 
             TextView dialogTitle = view.FindViewById<TextView>(Resource.Id.orderLineDialogCaption);
-            TextView itemDescription = view.FindViewById<TextView>(Resource.Id.orderLineDialogItemDescription);
-            TextView itemNumber = view.FindViewById<TextView>(Resource.Id.orderLineDialogItemNo);
-            TextView variantText = view.FindViewById<TextView>(Resource.Id.orderLineDialogVariant);
-            TextView barcodeText = view.FindViewById<TextView>(Resource.Id.orderLineDialogBarcode);
-            TextView serialNumber = view.FindViewById<TextView>(Resource.Id.orderLineDialogSerialNumber);
-            TextView lotNumber = view.FindViewById<TextView>(Resource.Id.orderLineDialogLotNumber);
-            TextView expiryDate = view.FindViewById<TextView>(Resource.Id.orderLineDialogExpiryDate);
             itemUom = view.FindViewById<TextView>(Resource.Id.orderLineDialogItemUom);
             extraInfo = view.FindViewById<TextView>(Resource.Id.orderLineDialogExtraInfo);
             extraInfoProgress = view.FindViewById(Resource.Id.orderLineDialogExtraInfoProgress);
@@ -49,34 +42,8 @@ namespace Presentation.Dialogs
             qtyEditText.SetOnKeyListener(this);
 
             dialogTitle.Text = context.Resources.GetString(journalLineMode == JournalLineMode.Edit ? Resource.String.orderLineEditDialogTitle : Resource.String.orderLineInputDialogTitle);
-            itemDescription.Text = item.Description;
-            itemNumber.Text = string.Format(context.Resources.GetString(Resource.String.v_itemNo), item.Id);
+            DocumentLineDialog.ShowItem(context, view, item, gs1BarcodeResult);
             UpdateUom();
-
-            if (item.Variant == null)
-                variantText.Visibility = ViewStates.Gone;
-            else
-                variantText.Text = item.Variant.ToString();
-
-            if (item.Barcode == null)
-                barcodeText.Visibility = ViewStates.Gone;
-            else
-                barcodeText.Text = string.Format(context.Resources.GetString(Resource.String.v_Barcode), item.Barcode.Id);
-
-            if (string.IsNullOrEmpty(gs1BarcodeResult?.SerialNumber))
-                serialNumber.Visibility = ViewStates.Gone;
-            else
-                serialNumber.Text = string.Format(context.Resources.GetString(Resource.String.v_serialNumber), gs1BarcodeResult.SerialNumber);
-
-            if (string.IsNullOrEmpty(gs1BarcodeResult?.LotNumber))
-                lotNumber.Visibility = ViewStates.Gone;
-            else
-                lotNumber.Text = string.Format(context.Resources.GetString(Resource.String.v_lotNumber), gs1BarcodeResult.LotNumber);
-
-            if (gs1BarcodeResult != null && gs1BarcodeResult.ExpirationDate.HasValue)
-                expiryDate.Text = string.Format(context.Resources.GetString(Resource.String.v_expirationDate), gs1BarcodeResult.ExpirationDate.Value.ToString("d"));
-            else
-                expiryDate.Visibility = ViewStates.Gone;
 
             builder.SetView(view);
             // OnShow replaces the OK click listener, so a quantity that is not a number keeps the

@@ -528,53 +528,14 @@ namespace AndroidX.AppCompat.App
         public static bool CompatVectorFromResourcesEnabled { get; set; }
     }
 
-    public class AppCompatDialog : Dialog
+    // AppCompat's alert dialog behaves as the platform one.
+    public class AlertDialog : Android.App.AlertDialog
     {
-        public AppCompatDialog(Context context) : base(context)
-        {
-        }
-    }
-
-    public class AlertDialog : AppCompatDialog
-    {
-        internal readonly AlertController Alert;
-
         protected AlertDialog(Context context) : base(context)
         {
-            Alert = new AlertController(this);
         }
 
-        public ListView ListView
-        {
-            get { return Alert.ListView; }
-        }
-
-        public Button GetButton(int whichButton)
-        {
-            return Alert.GetButton(whichButton);
-        }
-
-        public override void SetTitle(string title)
-        {
-            Alert.Title = title;
-        }
-
-        public void SetMessage(string message)
-        {
-            Alert.SetMessage(message);
-        }
-
-        public void SetView(View view)
-        {
-            Alert.View = view;
-        }
-
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            Alert.Install();
-        }
-
-        public class Builder : AlertBuilderBase<Builder, AlertDialog>
+        public new class Builder : AlertBuilderBase<Builder, AlertDialog>
         {
             public Builder(Context context) : base(context)
             {

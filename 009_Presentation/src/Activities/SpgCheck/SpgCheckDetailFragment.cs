@@ -1,12 +1,11 @@
-using System.Threading.Tasks;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
 using MelriVik.Omni.Domain.DataModel.Base;
 using MelriVik.Omni.Domain.Services.Inventory.ScanPayGo;
-using MelriVik.Omni.GUIExtensions.Android.Dialog;
 using MelriVik.Omni.Infrastructure.Data.Omniservice.Inventory.ScanPayGo;
 using Presentation.Activities.Base;
+using Presentation.Models;
 using Presentation.Utils;
 using Presentation.Utils.Utils;
 
@@ -60,7 +59,7 @@ namespace Presentation.Activities.SpgCheck
             }
             catch (LSOmniException ex)
             {
-                await ShowError(ex);
+                await new BaseModel(Activity).ShowDialogAsync(ex.Message);
                 Activity.Finish();
             }
         }
@@ -77,17 +76,9 @@ namespace Presentation.Activities.SpgCheck
             }
             catch (LSOmniException ex)
             {
-                await ShowError(ex);
+                await new BaseModel(Activity).ShowDialogAsync(ex.Message);
             }
             Activity.Finish();
-        }
-
-        private async Task ShowError(LSOmniException ex)
-        {
-            var dialog = new AsyncDialog(Activity);
-            dialog.SetMessage(ex.Message);
-            dialog.SetPositiveButton(Resource.String.Ok);
-            await dialog.Show();
         }
     }
 }
