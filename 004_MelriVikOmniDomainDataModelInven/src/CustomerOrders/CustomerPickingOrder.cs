@@ -290,10 +290,10 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders
                 // units.
                 var qtyPerScannedUom = uom?.QtyPerUom ?? item.SalesUOM.QtyPerUom;
 
-                // Example: line unit 6 per unit, scanned unit 1 per unit, so quantity becomes 1.
+                // Example: line unit 6 per unit, scanned unit 1 per unit, so a quantity of 6 becomes 1.
                 if (customerOrderLine.Uom.QtyPerUom > qtyPerScannedUom) // bigger uom
                 {
-                    quantity = qtyPerScannedUom;
+                    quantity = (quantity > 1 ? quantity : 1) * qtyPerScannedUom / customerOrderLine.Uom.QtyPerUom;
                 }
                 else //smaller uom
                 {
