@@ -100,13 +100,14 @@ namespace MelriVik.Omni.Domain.Services.Inventory.AsnDocuments
         }
 
         /// <summary>
-        /// The local copy is deleted whatever the send returns, so after a false result the
-        /// document exists only on the server side. If the send throws, the delete does not happen.
+        /// The local copy is deleted only when the send returns true, so after a false result the
+        /// document stays stored locally. If the send throws, the delete does not happen.
         /// </summary>
         private bool DocumentSendAndRemoveLocally(IDocumentServerRepository serverRepository, IAsnDocumentRepository localRepository, AsnDocument document)
         {
             bool rec = serverRepository.ASNScanSend(document);
-            localRepository.DocumentDelete(document.Id);
+            if (rec)
+                localRepository.DocumentDelete(document.Id);
             return rec;
         }
 
