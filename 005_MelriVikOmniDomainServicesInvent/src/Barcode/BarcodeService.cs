@@ -26,9 +26,10 @@ namespace MelriVik.Omni.Domain.Services.Inventory.Barcode
             while (!String.IsNullOrEmpty(barcode))
             {
                 // The first setup whose identifier matches wins, so the setup order matters when
-                // one identifier is a prefix of another. The match is tested on the trimmed text,
-                // but the substrings below use the untrimmed barcode.
-                var barcodeSetup = setups.FirstOrDefault(x => barcode.TrimStart(new char[] { '\u00CA', '\u001D', ' ' }).StartsWith(x.Identifier));
+                // one identifier is a prefix of another. The match and the substrings below both
+                // use the trimmed barcode.
+                barcode = barcode.TrimStart(new char[] { '\u00CA', '\u001D', ' ' });
+                var barcodeSetup = setups.FirstOrDefault(x => barcode.StartsWith(x.Identifier));
                 if (barcodeSetup == null)
                 {
                     break;
@@ -127,7 +128,7 @@ namespace MelriVik.Omni.Domain.Services.Inventory.Barcode
                     result.WeightLbs = Decimal.Parse(value);
                     break;
                 case Gs1BarcodeSetup.SectionMappings.WeightOunces:
-                    result.WeightLbs = Decimal.Parse(value)/1000;
+                    result.WeightLbs = Decimal.Parse(value)/16;
                     break;
             }
         }
