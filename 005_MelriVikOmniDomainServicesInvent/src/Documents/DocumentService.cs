@@ -50,10 +50,12 @@ namespace MelriVik.Omni.Domain.Services.Inventory.Documents
             // The send result is captured before the local copy is deleted, so the caller still
             // learns whether the server accepted it.
             bool b = iDocumentRepositoryWs.DocumentSend(document, storeId, termianlId, staffId, locationId);
-            // Runs whether the send returned true or false, so a rejected document is no longer
-            // kept on the device; if DocumentSend throws, this line is skipped and the local copy
-            // stays.
-            documentRepository.DocumentDelete(document.Id);
+            // Runs only when the send returned true, so a rejected document is still kept on the
+            // device; if DocumentSend throws, this line is skipped and the local copy stays.
+            if (b)
+            {
+                documentRepository.DocumentDelete(document.Id);
+            }
             return b;
         }
 
