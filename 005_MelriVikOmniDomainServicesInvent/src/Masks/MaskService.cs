@@ -164,7 +164,7 @@ namespace MelriVik.Omni.Domain.Services.Inventory.Masks
             journalLine = mask.Journal.JournalLines.FirstOrDefault(jl => 
                         jl.Item.Id == item.Id &&
                         (jl.UnitOfMeasure == null || jl.UnitOfMeasure.Id == uom.Id) && 
-                        (jl.Item.Variant == null || jl.Item.Variant.Id == item.Variant.Id) &&
+                        (jl.Item.Variant == null || jl.Item.Variant.Id == item.Variant?.Id) &&
                         jl.LotNumber == lotNumber &&
                         jl.SerialNumber == serialNumber &&
                         (!jl.ExpirationDate.HasValue || jl.ExpirationDate == expirationDate) &&
@@ -448,7 +448,7 @@ namespace MelriVik.Omni.Domain.Services.Inventory.Masks
                 {
                     var journalLine = mask.Journal.JournalLines.FirstOrDefault(jl => jl.Item.Id == item.Id &&
                                    (jl.UnitOfMeasure == null || jl.UnitOfMeasure.Id == uom.Id) &&
-                                   (jl.Item.Variant == null || jl.Item.Variant.Id == item.Variant.Id) &&
+                                   (jl.Item.Variant == null || jl.Item.Variant.Id == item.Variant?.Id) &&
                                    jl.AreaId == areaId);
 
                     if (journalLine == null) //We cannot add lines to this mask, so throw an exception
