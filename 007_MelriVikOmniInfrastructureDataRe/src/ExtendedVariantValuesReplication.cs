@@ -110,9 +110,8 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
             {
                 try
                 {
+                    retVal.Clear();
                     ReplExtendedVariantValuesResponse replResult = base.replicationRepository.ReplInvExtendedVariantValues(appId, storeId, batchSize, fullReplication, lastRecordKey, string.Empty);
-                    recordsRemaining = replResult.RecordsRemaining;
-                    lastRecordKey = replResult.LastKey;
 
                     foreach(ReplExtendedVariantValue vv in replResult.ExtendedVariantValue)
                     {
@@ -131,6 +130,8 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                         retVal.Add(item);
                     }
 
+                    recordsRemaining = replResult.RecordsRemaining;
+                    lastRecordKey = replResult.LastKey;
                     break;
                 }
                 catch (System.Xml.XmlException xmlEx)
