@@ -63,10 +63,11 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                 do
                 {
                     //do this here to minimize the table empty time, but will still be missing data in the middle of the replication
-                    DeleteAll();
+                    if (loopCounter == 0)
+                        DeleteAll();
 
-                    // Unlike the other replications, menus and menu lines are cleared before every
-                    // batch, including incremental ones.
+                    // Menus and menu lines are cleared once, before the first batch of every run,
+                    // including incremental ones.
                     List<ReplInvMenu> replMenus = ReplicateInventoryMenus(dataUpdateType, appId, storeId, batchSize, ref lastKey, ref recordsRemaining);
                     SaveToSql(replMenus);
 
