@@ -45,8 +45,9 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                         TotalCount = replLocations.Count();
 
                     // Existing rows are deleted only after the fetch succeeds, so a failed fetch
-                    // leaves the old locations in place.
-                    if (loopCounter == 0)
+                    // leaves the old locations in place. A non-empty list is swapped in by Save in
+                    // one transaction, so a failed save keeps them too.
+                    if (loopCounter == 0 && replLocations.Count == 0)
                         DeleteAll();
                     SaveToSql(replLocations);
 

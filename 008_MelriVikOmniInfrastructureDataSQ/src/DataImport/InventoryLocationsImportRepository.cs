@@ -17,7 +17,7 @@ INSERT OR REPLACE INTO INVENTORYLOCATIONSTABLE(STORENO,LOCATIONCODE,TYPE,LOCATIO
 VALUES(@STORENO,@LOCATIONCODE,@TYPE,@LOCATIONNAME)
 ";
         /// <summary>
-        /// Empties the location table. Save calls this before every non-empty import.
+        /// Empties the location table. Save runs the same delete inside its insert transaction.
         /// </summary>
         public void DeleteAll()
         {
@@ -42,9 +42,8 @@ VALUES(@STORENO,@LOCATIONCODE,@TYPE,@LOCATIONNAME)
             if (inventoryLocationsList == null || inventoryLocationsList.Count == 0)
                 return;
 
-            // Runs on its own connection and commits before the insert transaction begins. If the
-            // inserts then fail, the table stays empty and the old rows are not restored.
-            DeleteAll();
+            // The delete runs in the insert transaction. If the inserts then fail, the rollback
+            // restores the old rows.
             using (var conn = new SqliteConnection(SqliteHelper.DatabaseConnectionString()))
             {
                 conn.Open();
@@ -52,8 +51,10 @@ VALUES(@STORENO,@LOCATIONCODE,@TYPE,@LOCATIONNAME)
                 {
                     using (SqliteCommand cmd = conn.CreateCommand())
                     {
-                        cmd.CommandText = sqlInsert;
                         cmd.Transaction = transaction;
+                        cmd.CommandText = "delete from INVENTORYLOCATIONSTABLE";
+                        cmd.ExecuteNonQuery();
+                        cmd.CommandText = sqlInsert;
 
                         var StoreIdParam = new SqliteParameter("@STORENO", SqliteType.Text);
                         var LocationCodeParam = new SqliteParameter("@LOCATIONCODE", SqliteType.Text);

@@ -30,15 +30,14 @@ INSERT OR REPLACE INTO STORETABLE(STOREID,NAME) VALUES(@STOREID,@NAME)
         }
 
         /// <summary>
-        /// A null or empty list returns before DeleteAll, so the existing stores stay in place.
+        /// A null or empty list returns before the delete, so the existing stores stay in place.
         /// </summary>
         public void Save(List<Store> storeList)
         {
             if (storeList == null || storeList.Count == 0)
                 return;
-            // The table is cleared and committed on its own connection before the insert
-            // transaction starts. A failed insert therefore leaves the table empty.
-            DeleteAll();
+            // The table is cleared in the insert transaction. A failed insert therefore rolls back
+            // to the old rows.
             using (var conn = new SqliteConnection(SqliteHelper.DatabaseConnectionString()))
             {
                 conn.Open();
@@ -46,8 +45,10 @@ INSERT OR REPLACE INTO STORETABLE(STOREID,NAME) VALUES(@STOREID,@NAME)
                 {
                     using (var command = conn.CreateCommand())
                     {
-                        command.CommandText = sqlInsert;
                         command.Transaction = transaction;
+                        command.CommandText = "delete from STORETABLE";
+                        command.ExecuteNonQuery();
+                        command.CommandText = sqlInsert;
 
                         SqliteParameter STOREID = new SqliteParameter("@STOREID", SqliteType.Text);
                         SqliteParameter NAME = new SqliteParameter("@NAME", SqliteType.Text);
