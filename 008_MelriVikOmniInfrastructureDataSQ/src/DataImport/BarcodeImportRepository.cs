@@ -79,12 +79,6 @@ VALUES(@ITEMBARCODE,@ITEMID,@VARIANTCODE,@UNITOFMEASURECODE,@DESCRIPTION)
                                 Delete(barcode.Id, conn, transaction);
                             else
                             {
-                                if(!String.IsNullOrEmpty(barcode.ItemId) && barcode.ItemId.Contains("'"))
-                                    barcode.ItemId = barcode.ItemId.Replace("'", "''");
-
-                                if (!String.IsNullOrEmpty(barcode.Description) && barcode.Description.Contains("'"))
-                                    barcode.Description = barcode.Description.Replace("'", "''");
-
                                 // Values are bound as parameters.
                                 p1.Value = barcode.Id;
                                 p2.Value = barcode.ItemId;

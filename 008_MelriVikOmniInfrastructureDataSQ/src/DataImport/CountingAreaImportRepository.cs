@@ -65,13 +65,6 @@ VALUES(@MASKID,@AREAID,@AREANAME,@COUNTEDBY)
 
                         foreach (var item in countingAreaList)
                         {
-                            // Doubles single quotes in Name before binding and changes the
-                            // caller's object in place. Because the value goes in through a
-                            // parameter, the stored name keeps the doubled quotes, for example
-                            // O'Neil is stored as O''Neil.
-                            if (!string.IsNullOrEmpty(item.Name) && item.Name.Contains("'"))
-                                item.Name = item.Name.Replace("'", "''");
-
                             MASKIDParam.Value = item.MaskId;
                             AREAIDParam.Value = item.Area;
                             AREANAMEParam.Value = item.Name;

@@ -71,19 +71,12 @@ INSERT OR REPLACE INTO CUSTOMERTABLE(CUSTOMERID,NAME,SEARCHTEXT) VALUES(@CUSTOME
                             }
                             else
                             {
-                                // Single quotes are doubled in the caller's object and stored that
-                                // way, since binding does no unescaping. SEARCHTEXT is built from
-                                // the already doubled name.
-                                if (!string.IsNullOrEmpty(item.Name) && item.Name.Contains("'"))
-                                    item.Name = item.Name.Replace("'", "''");
-
                                 CUSTOMERIDParam.Value = item.AccountNumber;
                                 NAMEParam.Value = item.Name;
-                                // Throws NullReferenceException when Name is null, and the
-                                // transaction is then rolled back. The invariant culture keeps the
+                                // A null Name is stored as NULL. The invariant culture keeps the
                                 // upper-casing the same on every device locale, for example "ab"
                                 // becomes "AB".
-                                SEARCHTEXTParam.Value = item.Name.ToUpper(CultureInfo.InvariantCulture);
+                                SEARCHTEXTParam.Value = item.Name?.ToUpper(CultureInfo.InvariantCulture);
                                 cmd.ExecuteNonQueryWithNulls();
                             }
                         }

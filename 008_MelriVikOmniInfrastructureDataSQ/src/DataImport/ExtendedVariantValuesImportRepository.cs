@@ -68,15 +68,6 @@ VALUES(@FRAMEWORKCODE,@ITEMID,@DIMENSION,@CODE,@VALUE,@LOGICALORDER)
 
                         foreach (var item in extendedVariantValueList)
                         {
-                            // Doubles quotes in Code and Value in the caller's objects. The
-                            // doubled text is what gets stored, so a code of 5'' with one quote
-                            // becomes 5'' with two.
-                            if (!string.IsNullOrEmpty(item.Code) && item.Code.Contains("'"))
-                                item.Code = item.Code.Replace("'", "''");
-
-                            if (!string.IsNullOrEmpty(item.Value) && item.Value.Contains("'"))
-                                item.Value = item.Value.Replace("'", "''");
-
                             FRAMEWORKCODEParam.Value = item.FrameworkCode;
                             ITEMIDParam.Value = item.ItemId;
                             DIMENSIONParam.Value = item.Dimension;

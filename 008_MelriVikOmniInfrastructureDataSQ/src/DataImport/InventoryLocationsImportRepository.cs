@@ -70,15 +70,6 @@ VALUES(@STORENO,@LOCATIONCODE,@TYPE,@LOCATIONNAME)
 
                         foreach (var item in inventoryLocationsList)
                         {
-                            // Quotes in LocationCode and Name are doubled in the caller's objects
-                            // and stored that way. A code with a quote therefore no longer matches
-                            // the same code sent without doubling.
-                            if (!string.IsNullOrEmpty(item.LocationCode) && item.LocationCode.Contains("'"))
-                                item.LocationCode = item.LocationCode.Replace("'", "''");
-
-                            if (!string.IsNullOrEmpty(item.Name) && item.Name.Contains("'"))
-                                item.Name = item.Name.Replace("'", "''");
-
                             StoreIdParam.Value = item.StoreId;
                             LocationCodeParam.Value = item.LocationCode;
                             TypeParam.Value = item.Type;

@@ -104,12 +104,6 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
 
                         foreach (ReplInvMask mask in maskList)
                         {
-                            // Doubles every single quote in the stored text, so "O'Brien" is
-                            // written as "O''Brien". The value goes in through a parameter, so the
-                            // doubled quote is what reaches the column. This also changes
-                            // Description on the caller's object.
-                            if (!string.IsNullOrEmpty(mask.Description) && mask.Description.Contains("'"))
-                                mask.Description = mask.Description.Replace("'", "''");
                             // SeqNumber becomes MASKID. Under INSERT OR REPLACE a later mask with
                             // the same key overwrites the earlier one in the same batch.
                             pMASKID.Value = mask.SeqNumber;

@@ -93,21 +93,18 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
                             else
                             {
                                 // Blocked items are never inserted. A row already stored for that
-                                // Id is left as it was, because nothing deletes it here.
+                                // Id is removed.
                                 if (item.Blocked == 1)
                                 {
+                                    Delete(item.Id, sqlConn);
                                     continue;
                                 }
-                                // Escaping mutates the caller's item. A single quote becomes two
-                                // in both DESCRIPTION and SEARCHTEXT.
-                                if (!string.IsNullOrEmpty(item.Description) && item.Description.Contains("'"))
-                                    item.Description = item.Description.Replace("'", "''");
                                 pID.Value = item.Id;
-                                pDESCRIPTION.Value = item.Description;
+                                pDESCRIPTION.Value = (object)item.Description ?? DBNull.Value;
                                 // SEARCHTEXT is the invariant-culture upper-case copy, so lookups
-                                // do not depend on the device locale. A null Description throws
-                                // here and aborts the whole batch.
-                                pSEARCHTEXT.Value = item.Description.ToUpper(CultureInfo.InvariantCulture);
+                                // do not depend on the device locale. A null Description is stored
+                                // as NULL.
+                                pSEARCHTEXT.Value = (object)item.Description?.ToUpper(CultureInfo.InvariantCulture) ?? DBNull.Value;
                                 pPRODUCTGROUPCODE.Value = item.ProductGroupId;
                                 pBASEUNITOFMEASURE.Value = item.BaseUnitOfMeasure;
                                 pPURCHASEUNITOFMEASURE.Value = item.PurchUnitOfMeasure;

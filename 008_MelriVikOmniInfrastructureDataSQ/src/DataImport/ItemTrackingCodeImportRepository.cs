@@ -70,8 +70,6 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
                                 Delete(itemTrackingCode.Code, sqlConn);
                             else
                             {
-                                // Description is written without quote doubling, unlike the other
-                                // repositories.
                                 pCode.Value = itemTrackingCode.Code;
                                 pDescription.Value = itemTrackingCode.Description;
                                 // The flag values are handed straight to Int16-typed parameters,

@@ -78,10 +78,6 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
                             }
                             else
                             {
-                                // Doubles single quotes in FrameworkCode on the caller's object
-                                // before it is stored, so "A'B" becomes "A''B".
-                                if (!string.IsNullOrEmpty(itemVariantRegistration.FrameworkCode) && itemVariantRegistration.FrameworkCode.Contains("'"))
-                                    itemVariantRegistration.FrameworkCode = itemVariantRegistration.FrameworkCode.Replace("'", "''");
                                 // Which rows are replaced depends on the table's key. Only ITEMID
                                 // is known from the shown code.
                                 pID.Value = itemVariantRegistration.ItemId;

@@ -95,9 +95,6 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Documents
         {
             var stmt = new Statement(TableName, Statement.StatementType.Insert) { Transaction = transaction };
 
-            string member = document.DocumentMemberName;
-            if (!string.IsNullOrEmpty(member) && member.Contains("'")) member = member.Replace("'", "''");
-
             stmt.AddField("DOCUMENTID", document.Id, SqliteType.Text);
             stmt.AddField("TRANSACTIONID", document.TransactionId, SqliteType.Text);
             stmt.AddField("TRANSACTIONTYPE", document.TransactionType, SqliteType.Text);
@@ -107,7 +104,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Documents
             stmt.AddField("TOTALQTY", document.TotalQty, SqliteType.Real);
             stmt.AddField("QTYLEFT", document.QtyLeft, SqliteType.Real);
             stmt.AddField("DOCUMENTMEMBER", document.DocumentMember, SqliteType.Text);
-            stmt.AddField("DOCUMENTMEMBERNAME", member, SqliteType.Text);
+            stmt.AddField("DOCUMENTMEMBERNAME", document.DocumentMemberName, SqliteType.Text);
             stmt.AddField("DOCUMENTTYPE", document.DocumentType, SqliteType.Text);
             if (!document.ExpectedDate.HasValue) stmt.AddField("EXPECTEDDATE", DBNull.Value, SqliteType.Text);
             else stmt.AddField("EXPECTEDDATE", Convert.ToString(document.ExpectedDate.Value, CultureInfo.InvariantCulture), SqliteType.Text);
