@@ -7,8 +7,8 @@ using Microsoft.Data.Sqlite;
 namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
 {
     /// <summary>
-    /// Writes menu header rows into MENUHEADERTABLE. Each save replaces the whole table with the
-    /// given list.
+    /// Writes menu header rows into MENUHEADERTABLE. Each save upserts the given list; clearing the
+    /// table is left to DeleteAll.
     /// </summary>
     public class MenuHeadersImportRepository
     {
@@ -36,16 +36,11 @@ VALUES(@MENUID,@TITLE,@BITMAP)
         }
 
         /// <summary>
-        /// A null or empty list returns before DeleteAll. An empty import therefore keeps the
-        /// existing headers instead of wiping them.
+        /// Headers not in the list are kept. A null or empty list does nothing.
         /// </summary>
         public void Save(List<ReplInvMenu> menuHeaderList)
         {
             if (menuHeaderList == null || menuHeaderList.Count == 0) return;
-            // The table is cleared on a separate connection and committed before the insert
-            // transaction starts. If an insert then fails, the rollback leaves the table empty
-            // rather than restoring the old rows.
-            DeleteAll();
             using (var conn = new SqliteConnection(SqliteHelper.DatabaseConnectionString()))
             {
                 conn.Open();
@@ -69,11 +64,6 @@ VALUES(@MENUID,@TITLE,@BITMAP)
                         command.Prepare();
                         foreach (ReplInvMenu menuheader in menuHeaderList)
                         {
-                            if (!String.IsNullOrEmpty(menuheader.Code) && menuheader.Code.Contains("'"))
-                                menuheader.Code = menuheader.Code.Replace("'", "''");
-                            if (!String.IsNullOrEmpty(menuheader.Text) && menuheader.Text.Contains("'"))
-                                menuheader.Text = menuheader.Text.Replace("'", "''");
-
                             // Null values are stored as empty strings, so the columns never
                             // receive NULL from this import.
                             MENUID.Value = menuheader.Code ?? string.Empty;
