@@ -94,9 +94,6 @@ VALUES(@MENUID,@LINEID,@TEXT,@CODETYPE,@CODE,@BITMAP,@STATUS,@ORIGINALCODETYPE,@
                         command.Prepare();
                         foreach (ReplInvMenuLine menuLine in menuLineList)
                         {
-                            if (!String.IsNullOrEmpty(menuLine.Text) && menuLine.Text.Contains("'"))
-                                menuLine.Text = menuLine.Text.Replace("'", "''");
-
                                 // String fields that are null become empty strings. LineId,
                                 // LineType, CodeType, Status, MaskType and MaskId are bound as
                                 // they are, without that fallback.
