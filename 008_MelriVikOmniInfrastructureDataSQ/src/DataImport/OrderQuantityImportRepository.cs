@@ -88,7 +88,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
         {
             using (var command = conn.CreateCommand())
             {
-                command.CommandText = "delete from ORDERQUANTITY where ITEMNO = @ITEMNO and VARIANTNO = @VARIANTNO";
+                command.CommandText = "delete from ORDERQUANTITY where ITEMID = @ITEMNO and VARIANTID = @VARIANTNO";
                 command.Parameters.AddWithValue("@ITEMNO", itemId ?? string.Empty);
                 command.Parameters.AddWithValue("@VARIANTNO", variantId ?? string.Empty);
                 command.ExecuteNonQuery();
