@@ -68,11 +68,6 @@ VALUES(@STAFFID,@STOREID,@PASSWORD,@FIRSTNAME,@LASTNAME,@INVENTORYACTIVE,@INVENT
                         command.Prepare();
                         foreach (ReplStaff staff in staffList)
                         {
-                            if (!String.IsNullOrEmpty(staff.FirstName) && staff.FirstName.Contains("'"))
-                                staff.FirstName = staff.FirstName.Replace("'", "''");
-                            if (!String.IsNullOrEmpty(staff.LastName) && staff.LastName.Contains("'"))
-                                staff.LastName = staff.LastName.Replace("'", "''");
-
                                 // Fields are bound without a null fallback, unlike the menu
                                 // imports.
                                 STAFFID.Value = staff.Id;
