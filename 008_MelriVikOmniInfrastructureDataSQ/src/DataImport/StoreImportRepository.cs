@@ -57,8 +57,6 @@ INSERT OR REPLACE INTO STORETABLE(STOREID,NAME) VALUES(@STOREID,@NAME)
                         command.Prepare();
                         foreach (Store store in storeList)
                         {
-                            if (!String.IsNullOrEmpty(store.Description) && store.Description.Contains("'"))
-                                store.Description = store.Description.Replace("'", "''");
                             // Store Id is the key, and Description is stored in the NAME column.
                             STOREID.Value = store.Id;
                             NAME.Value = store.Description;
