@@ -71,7 +71,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Documents
             // The stored integer is cast straight to the enum, with no range check. An unknown
             // number becomes an undefined enum value rather than an error.
             item.InputType = (DocumentInputType)Convert.ToInt32(reader[FieldNames.InputType].ToString()); 
-            item.IsReceivePO = Convert.ToInt32(reader[FieldNames.InputType].ToString()) == 1;      
+            item.IsReceivePO = Convert.ToInt32(reader[FieldNames.IsReceivePO].ToString()) == 1;      
             item.QuantityMethod  = (DocumentQuantityMethod)Convert.ToInt32(reader[FieldNames.QuantityMethod].ToString());
             item.QuickScanQty =  Convert.ToDecimal(reader[FieldNames.QuickScanQuantity].ToString());
             // These three columns go to Convert without ToString, so a numeric column is converted

@@ -39,7 +39,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Documents
             doc.BlindTotalNumberOfRecounts = Convert.ToInt32(dr["BLINDTOTALNUMBEROFRECOUNTS"].ToString());
             doc.BlindRecountCounter = Convert.ToInt32(dr["BLINDRECOUNTCOUNTER"].ToString());
             doc.InputType = (DocumentInputType)Convert.ToInt32(dr["INPUTTYPE"].ToString());
-            doc.IsReceivePO = Convert.ToInt32(dr["INPUTTYPE"].ToString()) == 1;
+            doc.IsReceivePO = Convert.ToInt32(dr["ISRECEIVEPO"].ToString()) == 1;
             doc.QuantityMethod = (DocumentQuantityMethod)Convert.ToInt32(dr["QUANTITYMETHOD"].ToString());
             doc.QuickScanQty = Convert.ToDecimal(dr["QUICKSCANQUANTITY"].ToString());
             // The values are read with Convert directly, without going through ToString, so a NULL
