@@ -78,7 +78,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Documents
         public List<DocumentLine> GetByDocumentId(Connection connection, string documentId)
         {
             const string selectStatement = @"Select D.*, COALESCE(U.SHORTDESCRIPTION, '') AS UNITOFMEASUREDESCRIPTION From DOCUMENTLINESTABLE D 
-                LEFT JOIN ITEMUNITOFMEASURETABLE U ON U.ITEMID = D.ITEM AND U.ITEMID IS NULL AND U.UNITOFMEASURECODE = D.UNITOFMEASURE
+                LEFT JOIN ITEMUNITOFMEASURETABLE U ON U.ITEMID = D.ITEM AND U.UNITOFMEASURECODE = D.UNITOFMEASURE
                 Where D.DOCUMENTID=@DOCUMENTID";
 
             using (var cmd = connection.CreateCommand(selectStatement))
