@@ -60,11 +60,11 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Items
             {
                 cmd.Parameters.Add(new SqliteParameter("@ITEMBARCODE", SqliteType.Text) { Value = startOfBarcode });
                 barcode = GetList<Barcode>(connection, cmd, BarcodePopulator).FirstOrDefault();
-                // The retry tests fullBarcode, which keeps the same length each time, so it
-                // prepends one more zero on every pass for as long as nothing matches.
+                // The retry pads fullBarcode to 13 characters as well, so it prepends a zero
+                // at most once when nothing matches.
                 if (barcode == null && fullBarcode.Length == 12)
                 {
-                    return ItemGetByBarcodeStartWith(connection, "0" + startOfBarcode, fullBarcode);
+                    return ItemGetByBarcodeStartWith(connection, "0" + startOfBarcode, "0" + fullBarcode);
                 }
             }
             return barcode;
