@@ -96,7 +96,6 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Items
 
             using (SqliteCommand cmd = connection.CreateCommand(sql))
             {
-                SqliteDataReader reader = cmd.ExecuteReader();
                 List<InventoryItem> items = GetList<InventoryItem>(connection, cmd, InventoryItemPopulator);
                 if (loadDetails)
                 {
