@@ -53,7 +53,6 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Items
 
             using (SqliteCommand cmd = connection.CreateCommand(sql))
             {
-                SqliteDataReader reader = cmd.ExecuteReader();
                 return GetList<ItemTrackingCode>(connection, cmd, ItemTrackingCodePopulator);
             }
         }
