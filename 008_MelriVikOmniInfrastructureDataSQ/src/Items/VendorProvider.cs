@@ -112,9 +112,10 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Items
                     // Each parameter is named after its index, @VALUE0, @VALUE1 and so on, so
                     // names stay unique within the statement.
                     string parameterName = "@VALUE" + parameters.Count;
-                    // Every value is wrapped in % whatever the operator. A LIKE with "abc"
+                    // Only LIKE and NOT LIKE values are wrapped in %. A LIKE with "abc"
                     // therefore becomes a contains-match on "%abc%".
-                    parameters.Add(new SqliteParameter(parameterName, SqliteType.Text) { Value = $"%{criterion.Value}%" });
+                    var isLike = SqlOperator(criterion.OperatorSql, ComparisonOperators).EndsWith("LIKE", StringComparison.OrdinalIgnoreCase);
+                    parameters.Add(new SqliteParameter(parameterName, SqliteType.Text) { Value = isLike ? $"%{criterion.Value}%" : (object)criterion.Value?.ToString() ?? DBNull.Value });
                     if (isFirstCriteria)
                     {
                         // Column and operator are validated before they are appended; only the
