@@ -33,15 +33,15 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Masks
 
         /// <summary>
         /// The journal line join repeats each area once per line, and distinct collapses those
-        /// repeats back to one row per area. The S totals are grouped by AREAID only, so lines from
-        /// other masks that share the same area id are counted as well.
+        /// repeats back to one row per area. The S totals are grouped by mask and area, so only
+        /// lines of the area's own mask are counted.
         /// </summary>
         public List<CountingArea> CountingAreasGetByMaskId(Connection connection, string maskId)
         {
             string query = @"Select distinct c.*, S.NUMITEMS , S.QTYITEMS
         From COUNTINGAREATABLE c left outer join JOURNALLINESTABLE jl on jl.MASKID = c.MASKID and jl.AREAID = c.AREAID  
-        LEFT JOIN ( select AREAID,count(*) as NUMITEMS,sum(QTY) as QTYITEMS  from JOURNALLINESTABLE group by AREAID ) as S 
-on jl.AREAID=S.AREAID where c.MASKID=@MASKID ORDER BY c.AREANAME";
+        LEFT JOIN ( select MASKID,AREAID,count(*) as NUMITEMS,sum(QTY) as QTYITEMS  from JOURNALLINESTABLE group by MASKID,AREAID ) as S 
+on jl.MASKID=S.MASKID and jl.AREAID=S.AREAID where c.MASKID=@MASKID ORDER BY c.AREANAME";
 
             using (Microsoft.Data.Sqlite.SqliteCommand cmd = connection.CreateCommand(query))
             {
@@ -53,22 +53,21 @@ on jl.AREAID=S.AREAID where c.MASKID=@MASKID ORDER BY c.AREANAME";
         }
 
         /// <summary>
-        /// The same text is tried as an exact area id and as a name pattern. Because it is wrapped
-        /// in %, an exact id match only happens if the id itself contains those % signs, so in
-        /// practice the match is by name substring.
+        /// The same text is tried as an exact area id and, wrapped in %, as a name substring.
         /// </summary>
         public List<CountingArea> CountingAreasSearch(Connection connection, string maskId, string searchFor)
         {
             string query = @"Select distinct c.*, S.NUMITEMS , S.QTYITEMS
         From COUNTINGAREATABLE c left outer join JOURNALLINESTABLE jl on jl.MASKID = c.MASKID and jl.AREAID = c.AREAID   
-        LEFT JOIN ( select AREAID,count(*) as NUMITEMS,sum(QTY) as QTYITEMS  from JOURNALLINESTABLE group by AREAID ) as S 
-on jl.AREAID=S.AREAID where c.MASKID=@MASKID and (c.AREAID = @AREAID OR c.AREANAME like @AREAID ) ORDER BY c.AREANAME";
+        LEFT JOIN ( select MASKID,AREAID,count(*) as NUMITEMS,sum(QTY) as QTYITEMS  from JOURNALLINESTABLE group by MASKID,AREAID ) as S 
+on jl.MASKID=S.MASKID and jl.AREAID=S.AREAID where c.MASKID=@MASKID and (c.AREAID = @SEARCHID OR c.AREANAME like @AREAID ) ORDER BY c.AREANAME";
             using (Microsoft.Data.Sqlite.SqliteCommand cmd = connection.CreateCommand(query))
             {
                 cmd.Parameters.Add(new Microsoft.Data.Sqlite.SqliteParameter("@MASKID", SqliteType.Text) { Value = maskId });
                 // Trim throws when searchFor is null; the repository turns that error into an
                 // InventoryException.
                 cmd.Parameters.Add(new Microsoft.Data.Sqlite.SqliteParameter("@AREAID", SqliteType.Text) { Value = "%" + searchFor.Trim() + "%" });
+                cmd.Parameters.Add(new Microsoft.Data.Sqlite.SqliteParameter("@SEARCHID", SqliteType.Text) { Value = searchFor.Trim() });
                 return GetList<CountingArea>(connection, cmd, CountingAreaPopulator);
 
             }
