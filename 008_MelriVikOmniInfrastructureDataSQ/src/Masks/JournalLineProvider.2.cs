@@ -18,8 +18,8 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Masks
         
         private static JournalLine JournalLinePopulator(IDataReader dr)
         {
-            // The direct cast expects LINENUM to come back as an int.
-            JournalLine line = new JournalLine((int)dr["LINENUM"]);
+            // LINENUM comes back as a 64-bit integer and is converted to an int.
+            JournalLine line = new JournalLine(Convert.ToInt32(dr["LINENUM"]));
             // Numbers are parsed from their text form. A NULL QTY becomes an empty string, which
             // Convert.ToDecimal rejects.
             line.Qty = Convert.ToDecimal(dr["QTY"].ToString());
