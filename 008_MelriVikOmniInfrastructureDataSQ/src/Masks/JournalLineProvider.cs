@@ -69,7 +69,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Masks
             // The LEFT JOIN keeps every journal line even when no unit row matches. COALESCE then
             // turns the missing description into an empty string instead of NULL.
             string cmdText = "Select J.*, COALESCE(U.SHORTDESCRIPTION, '') AS UNITOFMEASUREDESCRIPTION From JOURNALLINESTABLE J " +
-                                                                        "LEFT JOIN ITEMUNITOFMEASURETABLE U ON U.ITEMID = J.ITEMID AND U.ITEMID IS NULL " +
+                                                                        "LEFT JOIN ITEMUNITOFMEASURETABLE U ON U.ITEMID = J.ITEMID " +
                                                                         "AND U.UNITOFMEASURECODE = J.UNITOFMEASURECODE\r\n" +
                              "where J.MASKID=@MASKID";
             using (SqliteCommand cmd = connection.CreateCommand(cmdText))
