@@ -123,8 +123,9 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Transactions
             catch (Exception ex)
             {
                 // Null when the failure came before the transaction began, for example while
-                // opening the connection.
-                transaction?.Rollback();
+                // opening the connection; with no connection the transaction has already ended.
+                if (transaction?.Connection != null)
+                    transaction.Rollback();
                 throw new InventoryException(InventoryErrorCode.TransactionJournalSaveError, ex);
             }
         }
@@ -180,6 +181,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Transactions
                     comm.Transaction = transaction;
 
                 comm.CommandText = insertTransLineCommandText;
+                int replicationCounter = GetNextReplicationId();
 
                 foreach (var line in mask.Journal.JournalLines)
                 {
@@ -209,9 +211,9 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Transactions
                     comm.Parameters.Add("@DESCRIPTION", SqliteType.Text).Value = line.Item.Description;
                     comm.Parameters.Add("@QTY", SqliteType.Real).Value = line.Qty;
                     comm.Parameters.Add("@VOIDED", SqliteType.Integer).Value = Convert.ToInt32(line.Voided);
-                    // Read on a separate connection outside the open transaction, so it cannot see
-                    // lines inserted earlier in this save; with several lines the counters repeat.
-                    comm.Parameters.Add("@REPLICATIONCOUNTER", SqliteType.Integer).Value = GetNextReplicationId();
+                    // Read once before the loop on a separate connection, which cannot see lines
+                    // inserted earlier in this save, so the counter is raised here for each line.
+                    comm.Parameters.Add("@REPLICATIONCOUNTER", SqliteType.Integer).Value = replicationCounter++;
                     comm.ExecuteNonQuery();
                 }
                 
