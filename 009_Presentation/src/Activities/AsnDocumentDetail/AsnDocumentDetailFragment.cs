@@ -67,6 +67,7 @@ namespace Presentation.Activities.AsnDocumentDetail
 
         private AsnDocumentBox selectedBox;
         private InventoryItem selectedItem;
+        private BarcodeLookupResult selectedBarcodeLookupResult;
         private List<InventoryItem> searchItems;
 
         private RecyclerView documentLineRecyclerView;
@@ -145,16 +146,17 @@ namespace Presentation.Activities.AsnDocumentDetail
         {
             // The picked variant is attached to the item stored in selectedItem by
             // ProcessItemVariant. Processing then continues as if the scan had carried the
-            // variant. Any barcode lookup result from the original scan is not passed on here.
+            // variant. The barcode lookup result from the original scan is passed on here.
             if (requestCode == VariantScreenRequestCode && resultCode == (int) Result.Ok)
             {
                 var itemVariant = data.Extras.GetString("VariantId");
                 selectedItem.Variant = await itemModel.VariantGetById(selectedItem.Id, itemVariant);
-                ProcessItem(selectedItem);
+                ProcessItem(selectedItem, selectedBarcodeLookupResult);
             }
             // Cleared for every result, including cancel, so a later variant result cannot reuse a
             // stale item.
             selectedItem = null;
+            selectedBarcodeLookupResult = null;
             base.OnActivityResult(requestCode, resultCode, data);
         }
 
@@ -536,10 +538,9 @@ namespace Presentation.Activities.AsnDocumentDetail
                 // A scan equal to a box number on any line is a box scan, not an item scan.
                 if (document.Lines.Any(x => x.BoxNo == resultText))
                 {
-                    // Only the first line's trust level is checked, not the lines of the scanned
-                    // box. A Full level blocks marking the box received and shows a mismatch
-                    // message instead.
-                    if (document.Lines.FirstOrDefault().TrustLevel == AsnTrushLevel.Full)
+                    // The trust level of the scanned box's lines is checked. A Full level blocks
+                    // marking the box received and shows a mismatch message instead.
+                    if (document.Lines.Where(x => x.BoxNo == resultText).Any(x => x.TrustLevel == AsnTrushLevel.Full))
                     {
                         var dialog = new AsyncDialog(Activity);
                         dialog.SetMessage(Resource.String.asn_document_quantity_does_not_match);
@@ -600,6 +601,7 @@ namespace Presentation.Activities.AsnDocumentDetail
                 documentLineDialog = null;
             }
             selectedItem = item;
+            selectedBarcodeLookupResult = barcodeLookupResult;
             // An item with variants but none chosen goes to the variant screen. Processing resumes
             // in OnActivityResult.
             if (item.HasVariants && item.Variant == null)

@@ -77,6 +77,7 @@ namespace Presentation.Activities.Document
 
         InventoryItem selectedItem;
         DocumentLineInputMethod selectedInputMethod;
+        BarcodeLookupResult selectedBarcodeLookupResult;
 
         List<InventoryAppSettings.DocumentFilter> documentFilters;
         List<string> filterNames;
@@ -692,10 +693,11 @@ namespace Presentation.Activities.Document
                 documentLineDialog = null;
             }
 
-            // The item and input method are kept in fields because the variant choice comes back
-            // later through OnActivityResult.
+            // The item, input method and barcode lookup result are kept in fields because the
+            // variant choice comes back later through OnActivityResult.
             selectedItem = item;
             selectedInputMethod = inputMethod;
+            selectedBarcodeLookupResult = barcodeLookupResult;
 
             // In case item has variants, but no default variant has been found, user must choose one before proceeding
             if (item.HasVariants && item.Variant == null)
@@ -719,7 +721,7 @@ namespace Presentation.Activities.Document
             {
                 string variantId = data.Extras.GetString("VariantId");
                 selectedItem.Variant = await itemModel.VariantGetById(selectedItem.Id, variantId); 
-                ProcessItem(selectedItem, selectedInputMethod);
+                ProcessItem(selectedItem, selectedInputMethod, selectedBarcodeLookupResult);
             }
             selectedItem = null;
             base.OnActivityResult(requestCode, resultCode, data);

@@ -56,6 +56,7 @@ namespace Presentation.Activities.Journal
         private string areaId;
 
         private InventoryItem selectedItem;
+        private BarcodeLookupResult selectedBarcodeLookupResult;
         private JournalLine selectedJournalLine;
 
         private List<InventoryItem> searchItems = null;
@@ -359,9 +360,10 @@ namespace Presentation.Activities.Journal
         private async void ItemSelected(InventoryItem item, BarcodeLookupResult lookupResult = null)
         {
             selectedItem = item;
+            selectedBarcodeLookupResult = lookupResult;
 
             // An item with variants but none chosen opens the variant picker first.
-            // OnActivityResult then continues to the line dialog.
+            // OnActivityResult then continues with the same lookup result.
             if (item.HasVariants && item.Variant == null)
             {
                 Intent intent = new Intent();
@@ -398,7 +400,7 @@ namespace Presentation.Activities.Journal
                     var variantId = data.Extras.GetString("VariantId");
                     selectedItem.Variant = await itemModel.VariantGetById(selectedItem.Id, variantId);
 
-                    ShowJournalLineDialog();
+                    ItemSelected(selectedItem, selectedBarcodeLookupResult);
                 }
             }
             else if (requestCode == ImageScreenRequestCode)
