@@ -144,6 +144,10 @@ namespace Presentation.Activities.AsnDocuments
         /// </summary>
         private void Search(string searchString)
         {
+            if (asnDocuments == null)
+            {
+                return;
+            }
             List<AsnDocument> filteredDocuments = asnDocuments
                 .Where(x => x.Id.Contains(searchString) || 
                             x.VendorName.Contains(searchString))
@@ -155,7 +159,7 @@ namespace Presentation.Activities.AsnDocuments
         private void HandleBarcodeScanned(string resultText)
         {
             // A barcode has to equal the document Id exactly. If nothing matches, nothing happens.
-            AsnDocument document = asnDocuments.FirstOrDefault(x => x.Id == resultText);
+            AsnDocument document = asnDocuments?.FirstOrDefault(x => x.Id == resultText);
             if (document != null)
             {
                 OpenDocument(document);
