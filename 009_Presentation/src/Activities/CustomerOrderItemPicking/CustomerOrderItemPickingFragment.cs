@@ -599,7 +599,8 @@ namespace Presentation.Activities.CustomerOrderItemPicking
         {
             // AdapterPosition is -1 (NO_POSITION) while an update is pending, and indexing the
             // list with it would throw.
-            itemClicked(this.AdapterPosition);
+            if (this.AdapterPosition >= 0)
+                itemClicked(this.AdapterPosition);
         }
     }
 }
