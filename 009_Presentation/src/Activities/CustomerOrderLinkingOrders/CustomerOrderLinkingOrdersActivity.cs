@@ -301,7 +301,7 @@ namespace Presentation.Activities.CustomerOrderLinkingOrders
             adapter = new CustomerOrderLinkingOrdersAdapter(ItemBoxClicked, ItemCustomerOrderClicked);
             recyclerView.SetAdapter(adapter);
 
-            if (customerOrderIds.Any())
+            if (customerOrderIds.Any() && (savedInstanceState == null || AppData.CustomerPickingOrder == null))
             {
                 LoadCustomerOrders();
             }
@@ -407,6 +407,8 @@ namespace Presentation.Activities.CustomerOrderLinkingOrders
             itemBarcode = menu.FindItem(Resource.Id.menuBarcodeScanner);
             itemPrintLabels = menu.FindItem(Resource.Id.printLabelsMenu);
             itemPrintLabels.SetVisible(false);
+            if (AppData.CustomerPickingOrder != null)
+                itemBarcode.SetVisible(AppData.CustomerPickingOrder.PrintLabel == LabelSetting.ScanLabels);
 
             base.OnCreateOptionsMenu(menu, inflater);
         }
