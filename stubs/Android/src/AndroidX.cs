@@ -21,6 +21,8 @@ namespace AndroidX.RecyclerView.Widget
     // the adapter is set or reports a change; scroll listeners hear of each layout as Android tells them.
     public class RecyclerView : ViewGroup
     {
+        public const int NoPosition = -1;
+
         readonly List<ItemDecoration> decorations = new List<ItemDecoration>();
         readonly List<OnScrollListener> scrollListeners = new List<OnScrollListener>();
         readonly Observer observer;
@@ -255,7 +257,7 @@ namespace AndroidX.RecyclerView.Widget
             }
 
             public View ItemView { get; }
-            public int AdapterPosition { get; internal set; } = -1;
+            public int AdapterPosition { get; internal set; } = NoPosition;
             public int ItemViewType { get; internal set; }
         }
 

@@ -39,7 +39,11 @@ namespace Presentation.Activities.CustomerOrderLocation
             public void OnClick(View v)
             {
                 // AdapterPosition can be NO_POSITION while a layout change is pending.
-                itemClicked(AdapterPosition);
+                int position = AdapterPosition;
+                if (position != RecyclerView.NoPosition)
+                {
+                    itemClicked(position);
+                }
             }
         }
 
