@@ -94,13 +94,14 @@ namespace Presentation.Activities.CustomerOrders
                 customerOrderHolder.ItemPickUpDate.Text = string.Format(customerOrderHolder.ItemPickUpDate.Context.GetString(Resource.String.order_header_pickup_date), order.RequestedDeliveryDate.ToString("t"), order.RequestedDeliveryDate.ToString("t"));
                 customerOrderHolder.ItemVolume.Text = string.Format(customerOrderHolder.ItemVolume.Context.GetString(Resource.String.order_header_total_volume), order.Volume.ToString());
 
-                // The area row is hidden when empty, but never set back to Visible in this method.
+                // The area row is hidden when empty and shown otherwise.
                 if (string.IsNullOrEmpty(order.PickingArea))
                 {
                     customerOrderHolder.ItemArea.Visibility = ViewStates.Gone;
                 }
                 else
                 {
+                    customerOrderHolder.ItemArea.Visibility = ViewStates.Visible;
                     customerOrderHolder.ItemArea.Text = string.Format(customerOrderHolder.ItemArea.Context.GetString(Resource.String.order_header_area), order.PickingArea);
                 }
 
