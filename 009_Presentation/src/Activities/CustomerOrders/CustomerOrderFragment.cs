@@ -112,6 +112,8 @@ namespace Presentation.Activities.CustomerOrders
         private void ItemClicked(string customerOrderId, bool selected)
         {
             var customerOrder = customerOrders.Find(x => x.Id == customerOrderId);
+            if (customerOrder == null)
+                return;
             customerOrder.Selected = selected;
             UpdateFooter();
             ShouldLoadOrderLinkScreen();
@@ -261,7 +263,8 @@ namespace Presentation.Activities.CustomerOrders
         private async void Search(string searchString)
         {
             var orders = await customerOrderModel.CustomerOrderPickingHeadersGet(AppData.Terminal.Store.Id, AppData.Terminal.Id, filter);
-            var results = orders.Where(x => x.Id.ToLower().Contains(searchString.ToLower())).ToList();
+            var results = orders.Where(x => x.Id.ToLower().Contains(searchString.ToLower()))
+                .Select(x => customerOrders.Find(o => o.Id == x.Id) ?? x).ToList();
 
             adapter.SetItems(results, sortOrder);
         }
