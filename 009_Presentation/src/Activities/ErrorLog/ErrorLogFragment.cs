@@ -70,8 +70,8 @@ namespace Presentation.Activities.ErrorLog
             // which the menu shows as "all".
             var filter = (LogLevel)(PreferenceUtils.GetInt(Activity, "LogLevelDisplay", (int)LogLevel.Error));
             logs = await logModel.GetLogs(filter);
-            // logs stays null until this line runs; SaveTextLogs iterates it, so sending the text
-            // log before the first load finishes would hit a null list.
+            // logs stays null until this line runs; SaveTextLogs treats a null list as empty, so
+            // sending the text log before the first load finishes writes no entries.
             adapter.SetItems(logs);
 		}
 
@@ -166,7 +166,7 @@ namespace Presentation.Activities.ErrorLog
             using (StreamWriter writer = new StreamWriter(path, true))
             {
                 var stringBuilder = new StringBuilder();
-                foreach (var log in logs)
+                foreach (var log in logs ?? new List<MelriVik.Omni.Domain.DataModel.Base.Log.Log>())
                 {
                     stringBuilder.Append(log.TimeStamp.ToString("F") + Environment.NewLine + log.Message + Environment.NewLine + Environment.NewLine);
                     if (!string.IsNullOrEmpty(log.Stacktrace))
@@ -206,6 +206,7 @@ namespace Presentation.Activities.ErrorLog
             // Clearing the world-readable bit leaves access through the granted URI permission
             // only.
             toSend.SetReadable(false, false);
+            toSend.SetReadable(true, true);
 
             Android.Net.Uri uri = FileProvider.GetUriForFile(Activity, "com.melrivik.inventory.android", toSend);
             sendIntent.PutExtra(Intent.ExtraSubject, "Logger");
