@@ -246,6 +246,8 @@ namespace Presentation.Activities.Journal
                         // The line's unit is replaced here, before the save is awaited. The save's
                         // result is not checked before the redraw.
                         dialogUnit.SetPositiveButton(Resource.String.alert_ok, async (sender, args) => {
+                            if (selectedIndex < 0)
+                                return;
                             selectedJournalLine.UnitOfMeasure = itemUoms[selectedIndex];
                             await maskModel.EditItemInWorksheet(mask.Id, selectedJournalLine, mask, false);
                             ShowMask();
