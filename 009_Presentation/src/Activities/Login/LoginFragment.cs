@@ -680,7 +680,7 @@ namespace Presentation.Activities.Login
             if (password.Text.EndsWith("\n"))
             {
 
-                password.Text = String.Empty;
+                password.Text = password.Text.TrimEnd('\n');
                 Login();
             }
         }
