@@ -81,6 +81,7 @@ namespace Presentation.Activities.AsnDocumentDetail
         private bool needsToSave;
         private bool isLocal;
         private bool searchInProgress;
+        private string currentQuery;
 
         private ScrollListener listener;
 
@@ -454,6 +455,7 @@ namespace Presentation.Activities.AsnDocumentDetail
                     // Page 0 of the text search. Results replace the document list in the same
                     // RecyclerView until the query is cleared.
                     searchItems = await itemModel.ItemSearch(query, false, 0, true);
+                    currentQuery = query;
                     itemLookupAdapter.SetItems(searchItems);
                     documentLineRecyclerView.SetAdapter(itemLookupAdapter);
                 }
@@ -478,7 +480,7 @@ namespace Presentation.Activities.AsnDocumentDetail
 
                 // The page index is derived from the count. For example, 100 items loaded requests
                 // page 2.
-                var items = await itemModel.ItemSearch(searchView.Query, false, searchItems.Count / SearchPageSize, false);
+                var items = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / SearchPageSize, false);
                 // A short page ends paging. An exactly full last page leaves paging on, so one
                 // more request may return empty.
                 if (items.Count == 0 || items.Count != SearchPageSize)

@@ -89,6 +89,7 @@ namespace Presentation.Activities.Document
         InventoryAppSettings.DocumentFilter filter = InventoryAppSettings.DocumentFilter.All;
 
         bool searchInProgress;
+        string currentQuery;
         ScrollListener listener;
         /// <summary>
         /// Null while document lines are shown; holds the accumulated pages while lookup results
@@ -652,6 +653,7 @@ namespace Presentation.Activities.Document
                 else
                 {
                     searchItems = await itemModel.ItemSearch(query);
+                    currentQuery = query;
                     itemLookupAdapter.SetItems(searchItems);
                     documentLineRecyclerView.SetAdapter(itemLookupAdapter);
                 }
@@ -671,7 +673,7 @@ namespace Presentation.Activities.Document
             if (!searchInProgress)
             {
                 searchInProgress = true;
-                List<InventoryItem> moreItems = await itemModel.ItemSearch(searchView.Query, false, searchItems.Count / 50, false);
+                List<InventoryItem> moreItems = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / 50, false);
                 // Any page shorter than 50 is taken as the last one, so the adapter stops asking
                 // for more.
                 if (moreItems.Count == 0 || moreItems.Count != 50)

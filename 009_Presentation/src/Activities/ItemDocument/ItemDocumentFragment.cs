@@ -41,6 +41,7 @@ namespace Presentation.Activities.ItemDocument
         ItemModel itemModel;
         InventoryItem selectedItem;
         bool searchInProgress;
+        string currentQuery;
         ScrollListener listener;
         List<InventoryItem> searchItems;
         List<InventoryItem> itemDocumentItems = new List<InventoryItem>();
@@ -239,6 +240,7 @@ namespace Presentation.Activities.ItemDocument
                 searchInProgress = true;
                 // The first page is page 0.
                 searchItems = await itemModel.ItemSearch(query, true, 0, true);
+                currentQuery = query;
                 itemLookupAdapter.SetItems(searchItems);
                 itemListRecyclerView.SetAdapter(itemLookupAdapter);
                 searchInProgress = false;
@@ -256,7 +258,7 @@ namespace Presentation.Activities.ItemDocument
             if (!searchInProgress)
             {
                 searchInProgress = true;
-                var moreSearchItems = await itemModel.ItemSearch(searchView.Query, false, searchItems.Count / 50, false);
+                var moreSearchItems = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / 50, false);
                 // A short or empty page ends paging in the adapter.
                 if (moreSearchItems.Count == 0 || moreSearchItems.Count != 50)
                 {

@@ -61,6 +61,7 @@ namespace Presentation.Activities.Journal
 
         private List<InventoryItem> searchItems = null;
         private bool searchInProgress = false;
+        private string currentQuery;
 
         private ScrollListener listener;
         private ItemLookupAdapter itemLookupAdapter;
@@ -626,6 +627,7 @@ namespace Presentation.Activities.Journal
                 else
                 {
                     searchItems = await itemModel.ItemSearch(searchView.Query, false, 0, true);
+                    currentQuery = query;
                     itemLookupAdapter.SetItems(searchItems);
                     maskListRecyclerView.SetAdapter(itemLookupAdapter);
                 }
@@ -647,9 +649,9 @@ namespace Presentation.Activities.Journal
                 searchInProgress = true;
 
                 // The page index is the count divided by 50, so with 100 items already shown this
-                // asks for page 2. It reuses the query still in the search box rather than the one
-                // first submitted.
-                var moreResults = await itemModel.ItemSearch(searchView.Query, false, searchItems.Count / 50, false);
+                // asks for page 2. It reuses the query first submitted rather than any text typed
+                // into the search box since.
+                var moreResults = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / 50, false);
                 // A page with fewer or more than 50 results is taken as the end. The adapter stops
                 // asking, but those results are still appended.
                 if ((moreResults.Count == 0) || (moreResults.Count != 50))

@@ -42,6 +42,7 @@ namespace Presentation.Activities.Lookup
         private ItemModel itemModel;
         private InventoryItem selectedItem;
         private bool searchInProgress;
+        private string currentQuery = string.Empty;
         private ScrollListener listener;
 
         private RecyclerView itemLookupRecyclerView;
@@ -275,6 +276,7 @@ namespace Presentation.Activities.Lookup
                         emptyView.Visibility = ViewStates.Gone;
                     }
                     items = itemList;
+                    currentQuery = query;
                     adapter.SetItems(items);
                 }
                 searchInProgress = false;
@@ -296,7 +298,7 @@ namespace Presentation.Activities.Lookup
             {
                 searchInProgress = true;
 
-                var moreItems = await itemModel.ItemSearch(searchView.Query, false, items.Count / 50, false);
+                var moreItems = await itemModel.ItemSearch(currentQuery, false, items.Count / 50, false);
                 // A page with fewer than 50 results is the last one, so the adapter stops asking
                 // for more.
                 if (moreItems.Count == 0 || moreItems.Count != 50)
