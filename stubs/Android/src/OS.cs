@@ -347,6 +347,11 @@ namespace Android.OS
             return Get<IParcelable>(key, null);
         }
 
+        public void PutInt(string key, int value)
+        {
+            Values[key] = value;
+        }
+
         public void PutBoolean(string key, bool value)
         {
             Values[key] = value;

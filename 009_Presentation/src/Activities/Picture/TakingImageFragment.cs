@@ -30,12 +30,14 @@ namespace Presentation.Activities.Picture
         private MaskModel maskModel;
 
         /// <summary>
-        /// The system rebuilds fragments through the empty constructor, and in that case the
-        /// position falls back to 0.
+        /// The system rebuilds fragments through the empty constructor, so the position is also
+        /// kept in the arguments and read back from there.
         /// </summary>
         public TakingImageFragment(int position)
         {
             this.position = position;
+            Arguments = new Bundle();
+            Arguments.PutInt("position", position);
         }
 
         public TakingImageFragment() { }
@@ -49,6 +51,7 @@ namespace Presentation.Activities.Picture
         {
             View view = ViewUtils.Inflate(inflater, Resource.Layout.viewpager_take_image2, null, true);
             maskModel = new MaskModel(Activity);
+            position = Arguments?.GetInt("position", position) ?? position;
             // If no camera app is installed, the view is returned without any setup, so the fields
             // stay null.
             if (IsThereAnAppToTakePictures())
