@@ -126,7 +126,7 @@ namespace Tests
             Assert.Contains("== SpgCheckDetailActivity \"SPG0001\"", app.Do("type searchView SPG0001", "key searchView enter"));
             Assert.Contains("== SpgCheckActivity", app.Do("tap OK"));
             Assert.True(SpinWait.SpinUntil(() => { lock (app.Server.Output) return app.Server.Output.ToString().Contains("Security check of SPG0001: passed"); }, 10000));
-            Assert.Contains("== SpgCheckDetailActivity \"SPG0002\"", app.Do("camera SPG0002", "tap search_mag_icon"));
+            Assert.Contains("== SpgCheckDetailActivity \"SPG0002\"", app.Do("camera SPG0002", "tap search_barcode"));
             Assert.Contains("== SpgCheckActivity", app.Do("tap Cancel"));
             Assert.Contains("\"No scan-pay-go order SPG9999\"", app.Do("type searchView SPG9999", "key searchView enter"));
             Assert.Contains("== SpgCheckActivity", app.Do("tap OK"));

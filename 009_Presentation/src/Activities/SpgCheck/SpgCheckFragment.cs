@@ -51,7 +51,7 @@ namespace Presentation.Activities.SpgCheck
             DrawableCompat.Unwrap(myIconB);
 
             //set icon listener
-            searchMag.SetOnClickListener(this);
+            barcodeMag.SetOnClickListener(this);
 
             return view;
         }
