@@ -152,11 +152,14 @@ namespace Presentation.Activities.UnsentWorksheets
             switch (v.Id)
             {
                 case Resource.Id.sendMasksButton:
+                    // Nothing is sent while the list has not loaded yet.
+                    if (masks == null)
+                        break;
                     await maskModel.SendWorksheets(masks, AppData.Terminal.Store.Id, AppData.Terminal.Id,
                         AppData.Terminal.Staff.Id, 1);
                     LoadMasks();
-                    // LoadMasks is async void and is not awaited, so this count can still be the
-                    // list from before the send.
+                    // LoadMasks is async void and is not awaited, so this count reads the list
+                    // from before the send, from which SendWorksheets removed each sent worksheet.
                     if (masks.Count == 0)
                     {
                         Activity.Finish();
