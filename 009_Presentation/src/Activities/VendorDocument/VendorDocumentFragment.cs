@@ -139,10 +139,10 @@ namespace Presentation.Activities.VendorDocument
             {
                 searchInProgress = true;
                 List<Vendor> foundVendors = await itemModel.VendorSearch(query);
-                // With no results, the search box is hidden too, leaving only the empty view.
+                // With no results, the list is hidden, leaving the search box and the empty view.
                 if (foundVendors == null || foundVendors.Count == 0)
                 {
-                    searchView.Visibility = ViewStates.Gone;
+                    searchView.Visibility = ViewStates.Visible;
                     itemLookupRecyclerView.Visibility = ViewStates.Gone;
                     emptyView.Visibility = ViewStates.Visible;
                 }
