@@ -58,8 +58,13 @@ namespace Presentation.Adapters
             return new ActiveDocumentViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.line_active_document_item, parent, true),
                 position =>
                 {
-                    // The position comes from the holder at click time. NO_POSITION (-1) makes
-                    // this lookup throw, and null entries are ignored.
+                    // The position comes from the holder at click time. NO_POSITION (-1) and
+                    // null entries are ignored.
+                    if (position < 0)
+                    {
+                        return;
+                    }
+
                     var tempItem = activeDocuments[position];
                     if (itemClickedListener != null && tempItem != null)
                     {

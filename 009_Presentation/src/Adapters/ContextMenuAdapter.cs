@@ -59,7 +59,12 @@ namespace Presentation.Adapters
                 position =>
                 {
                     // The position comes from the holder at click time. It can be NO_POSITION (-1)
-                    // during layout changes, and then this index lookup throws.
+                    // during layout changes, and then the click is ignored.
+                    if (position < 0)
+                    {
+                        return;
+                    }
+
                     var tempItem = treeNodes[position];
                     if (itemClickedListener != null && tempItem != null)
                     {

@@ -59,8 +59,13 @@ namespace Presentation.Adapters
             return new CountingAreaViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.line_counting_area_item, parent, true),
                 position =>
                 {
-                    // A click arriving with NO_POSITION (-1) makes this index lookup throw. Null
-                    // entries are skipped, and so are clicks when there is no listener.
+                    // A click arriving with NO_POSITION (-1) is ignored. Null entries are
+                    // skipped, and so are clicks when there is no listener.
+                    if (position < 0)
+                    {
+                        return;
+                    }
+
                     var tempItem = countingAreas[position];
                     if (itemClickedListener != null && tempItem != null)
                     {

@@ -57,8 +57,13 @@ namespace Presentation.Adapters
             return new CustomerViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.line_customer_lookup, parent, true),
                 position =>
                 {
-                    // The position is read at click time. NO_POSITION (-1) makes this lookup
-                    // throw, and null entries and a missing listener are skipped.
+                    // The position is read at click time. NO_POSITION (-1) is ignored,
+                    // and null entries and a missing listener are skipped.
+                    if (position < 0)
+                    {
+                        return;
+                    }
+
                     var tempItem = customers[position];
                     if (itemClickedListener != null && tempItem != null)
                     {

@@ -111,6 +111,11 @@ namespace Presentation.Adapters
             // that is current when the tap happens.
             return new DocumentViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.DocumentCard, parent, true), (position) =>
             {
+                if (position < 0)
+                {
+                    return;
+                }
+
                 var item = documents[position];
 
                 if (itemClickedListener != null && item != null)

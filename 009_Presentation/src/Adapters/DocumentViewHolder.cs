@@ -34,8 +34,8 @@ namespace Presentation.Adapters
         }
 
         /// <summary>
-        /// AdapterPosition can be -1 while the list is being relaid out, and the adapter's callback
-        /// indexes with it directly.
+        /// AdapterPosition can be -1 while the list is being relaid out; the adapter's callback
+        /// ignores it.
         /// </summary>
         public void OnClick(View v)
         {

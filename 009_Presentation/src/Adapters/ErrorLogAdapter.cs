@@ -82,8 +82,13 @@ namespace Presentation.Adapters
             return new LogViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.line_menu_item, parent, true),
                 position =>
                 {
-                    // NO_POSITION (-1) at click time makes this lookup throw. Null entries and a
-                    // missing listener are skipped.
+                    // NO_POSITION (-1) at click time, null entries and a missing listener are
+                    // skipped.
+                    if (position < 0)
+                    {
+                        return;
+                    }
+
                     var tempItem = logs[position];
                     if (itemClickedListener != null && tempItem != null)
                     {

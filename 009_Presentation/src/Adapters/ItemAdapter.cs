@@ -69,6 +69,11 @@ namespace Presentation.Adapters
         {
             return new ItemViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.ItemCard, parent, true), (position) =>
             {
+                if (position < 0)
+                {
+                    return;
+                }
+
                 var item = items[position];
 
                 if (itemClickedListener != null && item != null)

@@ -101,6 +101,11 @@ namespace Presentation.Adapters
             {
                 itemLookupViewHolder = new ItemLookupViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.ItemLookupCard, parent, true), (position) =>
                 {
+                    if (position < 0)
+                    {
+                        return;
+                    }
+
                     var item = items[position];
 
                     if (itemClickedListener != null && item != null)

@@ -58,8 +58,13 @@ namespace Presentation.Adapters
             return new LocationViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.line_location_item, parent, true), 
                 position =>
                 {
-                    // The position is read at click time. NO_POSITION (-1) makes this lookup
-                    // throw, and null entries are ignored.
+                    // The position is read at click time. NO_POSITION (-1) and null entries are
+                    // ignored.
+                    if (position < 0)
+                    {
+                        return;
+                    }
+
                     var tempItem = locations[position];
                     if (itemClickedListener != null && tempItem != null)
                     {

@@ -64,6 +64,11 @@ namespace Presentation.Adapters
             // popup menu to it.
             return new MaskViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.MaskCard, parent, true), (position) =>
             {
+                if (position < 0)
+                {
+                    return;
+                }
+
                 var item = mask[position];
 
                 if (itemClickedListener != null && item != null)
@@ -72,6 +77,11 @@ namespace Presentation.Adapters
                 }
 
             }, (overflowView, position) => {
+
+                if (position < 0)
+                {
+                    return;
+                }
 
                 var item = mask[position];
 

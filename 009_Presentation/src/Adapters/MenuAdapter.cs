@@ -183,6 +183,9 @@ namespace Presentation.Adapters
             // holders.
             return new MenuItemViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.MenuItem, parent, true), new Action<int>(position => 
             {
+                if (position < 0)
+                    return;
+
                 TreeNode item = nodes[position];
 
                 if (itemClickedListener != null && item != null)

@@ -183,11 +183,11 @@ namespace Presentation.Activities.AsnDocumentDetail
 				{
 					// The position is looked up again when the click happens, and the type check
 					// skips the callback if that slot no longer holds a box.
-					if (documentLines[position] is AsnDocumentBox box)
+					if (position >= 0 && documentLines[position] is AsnDocumentBox box)
 						ansBoxClicked(box, view);
 				}, (position) =>
 				   {
-					   if (documentLines[position] is AsnDocumentBox box)
+					   if (position >= 0 && documentLines[position] is AsnDocumentBox box)
 						   expandMenuClicked(box.BoxNumber);
 				   });
 			}
@@ -196,7 +196,7 @@ namespace Presentation.Activities.AsnDocumentDetail
 				var view = ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.document_detail_item, parent, true);
 				return new DocumentDetailViewHolder(view, (position) =>
 				{
-					if (documentLines[position] is AsnDocumentLine line)
+					if (position >= 0 && documentLines[position] is AsnDocumentLine line)
 						asnLineClicked(line);
 				});
 			}

@@ -73,6 +73,8 @@ namespace Presentation.Activities.AsnDocuments
             // SetItems last set, including a filtered list.
             return new DocumentViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.item_asn_document, parent, true), (int position) =>
             {
+                if (position < 0)
+                    return;
                 AsnDocument document = documents[position];
                 if (itemClickedListener != null && document != null)
                 {

@@ -135,6 +135,11 @@ namespace Presentation.Activities.CustomerOrderItemDetail
             // always this holder's own row.
             return new CustomerOrderItemDetailViewHolder(view, position =>
             {
+                if (position < 0)
+                {
+                    return;
+                }
+
                 itemClickedListener.Invoke(customerPickingOrderLines[position], view);
             });
         }

@@ -173,6 +173,8 @@ namespace Presentation.Activities.CustomerOrderLinkingOrders
                 viewHolder = new CustomerOrderViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.CustomerOrderLinkingOrdersItemLayout, parent, false), 
                     (position, labelsCount) => 
                     {
+                        if (position < 0)
+                            return;
                         var item = orders[position] as CustomerOrderPickHeader;
                         if (itemCustomerOrderClickedListener != null && item != null)
                             itemCustomerOrderClickedListener(item, labelsCount);
@@ -183,6 +185,8 @@ namespace Presentation.Activities.CustomerOrderLinkingOrders
                 viewHolder = new CustomerOrderBoxViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.CustomerOrderLinkingOrdersBoxesItemLayout, parent, false), 
                     (position) => {
 
+                        if (position < 0)
+                            return;
                         var i = orders[position] as CustomerPickingBox;
                         if (itemPickingBoxClickedListener != null && i != null)
                             itemPickingBoxClickedListener(i);

@@ -123,6 +123,8 @@ namespace Presentation.Activities.CustomerOrders
                 // report clicks.
                 holder = new CustomerOrderViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.activity_customer_order_picking_filters_header_cell, parent, false), (position, selected) =>
                 {
+                    if (position < 0)
+                        return;
                     var item = orders[position] as CustomerOrderPickHeader;
                     if (itemClickedListener != null && item != null)
                         itemClickedListener(item.Id, selected);

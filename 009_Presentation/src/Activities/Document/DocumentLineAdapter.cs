@@ -209,6 +209,8 @@ namespace Presentation.Activities.Document
             // then.
             return new DocumentLineViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.activity_document_line_cell, parent, true), (v, position) =>
             {
+                if (position < 0)
+                    return;
                 var document = documentLines[position];
                 overflowClickedListener?.Invoke(v, document);
             });

@@ -203,6 +203,11 @@ namespace Presentation.Activities.Journal
             return new JournalViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.item_journal_line, parent, true), 
                 (View overflowView, int position) => 
                 {
+                    if (position < 0)
+                    {
+                        return;
+                    }
+
                     JournalLine line = GetItem(position);
                     if (overflowClickedAction != null && line != null)
                     {

@@ -43,7 +43,7 @@ namespace Presentation.Activities.Journal
             if (v.Id == Resource.Id.buttonItemOverflow)
             {
                 // AdapterPosition can be NoPosition (-1) while the layout is being updated, and
-                // that value is passed through unchanged.
+                // that value is passed through unchanged; the adapter's callback ignores it.
                 overflowClicked(v, AdapterPosition);
             }
         }
