@@ -112,10 +112,11 @@ namespace Presentation.Adapters
                 if (value > 1000000)
                 {
                     Quantity.Text = string.Empty;
+                    return;
                 }
 
-                // The outer call still reports the value parsed before clearing, so a value over
-                // 1000000 is still passed on. AdapterPosition may be NO_POSITION (-1) while the
+                // A value over 1000000 is not passed on; the nested call reports the cleared
+                // field instead. AdapterPosition may be NO_POSITION (-1) while the
                 // holder is being rebound.
                 itemChanged(AdapterPosition, value);
             }
