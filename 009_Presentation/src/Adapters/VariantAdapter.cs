@@ -55,7 +55,12 @@ namespace Presentation.Adapters
         {
             return new VariantViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.VariantCard, parent, true), (position) =>
             {
-                // A null entry or a missing listener makes the tap do nothing.
+                // NO_POSITION (-1), a null entry or a missing listener makes the tap do nothing.
+                if (position < 0)
+                {
+                    return;
+                }
+
                 var item = variants[position];
 
                 if (itemClickedListener != null && item != null)
