@@ -58,6 +58,11 @@ namespace Presentation.Adapters
             // Looks the vendor up by position when the tap happens, not when the row is created.
             return new VendorViewHolder(ViewUtils.Inflate(LayoutInflater.From(parent.Context), Resource.Layout.VendorLookupCard, parent, true), (position) =>
             {
+                if (position < 0)
+                {
+                    return;
+                }
+
                 var item = vendors[position];
 
                 if (itemClickedListener != null && item != null)
