@@ -207,6 +207,8 @@ namespace Presentation.Dialogs
                 {
                     // Applies the unit only when this OK is pressed; cancelling leaves the earlier
                     // choice in place.
+                    if (selectedIndex < 0)
+                        return;
                     uom = itemUoms[selectedIndex];
                     UpdateUom();
                 });
