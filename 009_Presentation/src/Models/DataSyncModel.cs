@@ -28,11 +28,11 @@ namespace Presentation.Models
             {
                 var result = await dataSyncService.DataSyncGetLastAsync();
                 // With no record from the last-sync lookup, falls back to the sync with the
-                // earliest CreateDate; it stays null if none exist.
+                // latest CreateDate; it stays null if none exist.
                 if(result == null)
                 {
                     var syncs = await dataSyncService.DataSyncGetAllAsync();
-                    result = syncs.OrderBy(ds => ds.CreateDate).FirstOrDefault();
+                    result = syncs.OrderByDescending(ds => ds.CreateDate).FirstOrDefault();
                 }
 
                 return result;
