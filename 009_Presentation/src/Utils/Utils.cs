@@ -97,8 +97,8 @@ namespace Presentation.Utils.Utils
             private static readonly object locker = new object();
 
             /// <summary>
-            /// This recycles the bitmap currently shown. It must not be drawn anywhere else
-            /// afterwards. The view always ends up showing the placeholder picture.
+            /// This recycles the bitmap currently shown, unless it is the placeholder. It must not be
+            /// drawn anywhere else afterwards. The view always ends up showing the placeholder picture.
             /// </summary>
             public static void ClearImageView(ImageView image)
             {
@@ -106,7 +106,8 @@ namespace Presentation.Utils.Utils
                 image.Visibility = ViewStates.Visible;
                 if (drawable != null)
                 {
-                    if(drawable.Bitmap != null)
+                    var placeholder = image.Context.GetDrawable(Resource.Drawable.itempicture) as BitmapDrawable;
+                    if(drawable.Bitmap != null && !drawable.Bitmap.Equals(placeholder?.Bitmap))
                     {
                         // Recycle frees the pixel memory right away instead of waiting for the
                         // garbage collector.

@@ -51,6 +51,11 @@ namespace Android.Content
             return Resources.GetString(resId);
         }
 
+        public Android.Graphics.Drawables.Drawable GetDrawable(int id)
+        {
+            return new Android.Graphics.Drawables.Drawable { ResourceId = id };
+        }
+
         public int GetColor(int id)
         {
             return Resources.GetColor(id);
