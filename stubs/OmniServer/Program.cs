@@ -1,4 +1,4 @@
-// Stand-in for the store's back-office web service that the repositories of 002 and 006 POST to:
+// Stand-in for the store's back-office web service that the repositories of MelriVik.Omni.Infrastructure.Data.Omniservice(.Inventory) POST to:
 // one route for each api name they send, answered from the data file named on the command line;
 // documents, worksheets, images, ASN scans and order picks the app sends are kept in memory, security checks printed.
 using System;

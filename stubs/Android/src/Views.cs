@@ -384,7 +384,7 @@ namespace Android.Views
             View view = withAttrs != null
                 ? (View)withAttrs.Invoke(new object[] { Context, attrs })
                 : (View)Activator.CreateInstance(type, Context);
-            // A binding's view (010's) is built through its JNI constructor, which sets nothing: the inflater gives it its context and attributes.
+            // A binding's view (Com.Solnerex.Viewpagerdotsindicator's) is built through its JNI constructor, which sets nothing: the inflater gives it its context and attributes.
             if (view.Context == null)
             {
                 view.Context = Context;
