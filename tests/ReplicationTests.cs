@@ -7,11 +7,13 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using MelriVik.Omni.Domain.DataModel.Base;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
+using MelriVik.Omni.Domain.DataModel.Base.Replication;
 using MelriVik.Omni.Domain.DataModel.Base.Setup;
 using MelriVik.Omni.Domain.DataModel.Inventory;
 using MelriVik.Omni.Domain.DataModel.Inventory.Barcode;
 using MelriVik.Omni.Domain.DataModel.Inventory.DataSyncs;
 using MelriVik.Omni.Domain.DataModel.Inventory.Menus.ActionItems;
+using MelriVik.Omni.Domain.DataModel.Inventory.Replication;
 using MelriVik.Omni.Domain.Services.Inventory.Customers;
 using MelriVik.Omni.Domain.Services.Inventory.DataSyncs;
 using MelriVik.Omni.Domain.Services.Inventory.Items;
@@ -163,6 +165,33 @@ namespace Tests
             Assert.True(row.InitialReplicationDone);
             Assert.Equal(server.Sample.Items.Skip(4).Count(i => !i.IsDeleted), row.Count);
             Assert.Equal(Rows("Items").Count, await new ItemService(new ItemRepository()).ItemsGetNumberOfAsync());
+        }
+
+        [Fact]
+        public async Task ALaterBatchRemovesDeletedOrderQuantitiesAndNewlyBlockedItems()
+        {
+            new Main("device").ReplicateMasterData("", Store, TerminalId, 5);
+            JsonElement orderQty = Rows("OrderQuantities")[0];
+            ReplItem item = server.Sample.Items[0];
+
+            // The next run's batch, which the stand-in's data does not carry: a deleted order quantity and a now blocked item.
+            new OrderQuantityImportRepository().Save(new List<ReplInvOrderQty> { new ReplInvOrderQty { ItemNo = Text(orderQty, "ItemNo"), VariantNo = Text(orderQty, "VariantNo"), IsDeleted = true } });
+            new ItemImportRepository().Save(new List<ReplItem> { new ReplItem { Id = item.Id, Description = item.Description, Blocked = 1 } });
+
+            Assert.Null(new OrderService(new OrderQuantityRepository()).GetItemOrderQuantity(Text(orderQty, "ItemNo"), Text(orderQty, "VariantNo")));
+            var items = new ItemService(new ItemRepository());
+            Assert.Equal("", (await items.ItemGetByIdAsync(item.Id)).Id);
+            Assert.Equal(Rows("Items").Count - 1, await items.ItemsGetNumberOfAsync());
+        }
+
+        [Fact]
+        public async Task ItemsAreStoredWithTheDescriptionTheyCameWith()
+        {
+            new ItemImportRepository().Save(new List<ReplItem> { new ReplItem { Id = "90001" }, new ReplItem { Id = "90002", Description = "Kid's T-shirt" } });
+
+            var items = new ItemService(new ItemRepository());
+            Assert.Equal("90001", (await items.ItemGetByIdAsync("90001")).Id);
+            Assert.Equal("Kid's T-shirt", (await items.ItemGetByIdAsync("90002")).Description);
         }
 
         [Fact]
