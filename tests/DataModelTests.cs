@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using MelriVik.Omni.Domain.DataModel.Base;
+using MelriVik.Omni.Domain.DataModel.Base.Retail;
 using MelriVik.Omni.Domain.DataModel.Inventory.ContextMenu;
 using MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders;
 using MelriVik.Omni.Domain.DataModel.Inventory.Documents;
@@ -101,6 +102,21 @@ namespace Tests
 
             var ex = Assert.Throws<LSOmniException>(() => order.BoxScanned(item, "B9", 1));
             Assert.Equal(StatusCode.PickingBoxNotFound, ex.StatusCode);
+        }
+
+        [Fact]
+        public void BoxScanInPiecesCountsAPartOfALineInBoxes()
+        {
+            var item = new InventoryItem("I1") { Barcode = new Barcode("B") { UnitOfMeasureId = "PCS" } };
+            item.ItemUOMs.Add(new UnitOfMeasure("PCS", 1m));
+            var order = PickingOrder(item);
+            var line = order.CustomerOrders[0].Lines[0];
+            line.UnitOfMeasureCode = "BOX";
+            line.Uom = new UnitOfMeasure("BOX", 6m);
+
+            order.BoxScanned(item, "B1", 3);
+
+            Assert.Equal(0.5m, line.EnteredQty);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using MelriVik.Omni.Domain.DataModel.Base.Log;
 using MelriVik.Omni.Domain.DataModel.Base.Retail;
@@ -146,6 +147,11 @@ namespace Tests
             var gs1 = (Gs1BarcodeResult)await service.ItemGetByBarcodeAsync(new BarcodeRepository(), new BarcodeMaskRepository(), new PriceRepository(), "S1", "0105701234567892");
             Assert.Equal("5701234567892", gs1.Barcode);
             Assert.Equal("I2", gs1.Item.Id);
+
+            // Scanners send a group separator before the first section.
+            var separated = (Gs1BarcodeResult)await service.ItemGetByBarcodeAsync(new BarcodeRepository(), new BarcodeMaskRepository(), new PriceRepository(), "S1", "\u001D0105701234567892");
+            Assert.Equal("05701234567892", separated.GlobalTradeItemNumber);
+            Assert.Equal("I2", separated.Item.Id);
         }
 
         [Fact]
@@ -177,9 +183,19 @@ namespace Tests
             Assert.Equal(InventoryErrorCode.RepositoryErrorSaveDocument, failed.ErrorCode);
             Assert.Null(await service.DocumentGetAsync(repository, "D2"));
 
+            // A send the server refuses keeps the document on the device.
+            Assert.False(await service.DocumentSendAndRemoveLocallyAsync(repository, document, "S1", "T1", "ST1", "", DispatchProxy.Create<IDocumentServerRepository, RefusingServer>()));
+            Assert.Equal(1, await service.DocumentGetNumberOfAsync(repository));
+
             await service.DocumentDeleteAsync(repository, document);
             Assert.Null(await service.DocumentGetAsync(repository, "D1"));
             Assert.Empty(await service.DocumentGetSavedListAsync(repository));
+        }
+
+        /// <summary>A back office that answers false to every call.</summary>
+        public class RefusingServer : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo targetMethod, object[] args) => false;
         }
 
         [Fact]
@@ -216,6 +232,33 @@ namespace Tests
             var refused = await Assert.ThrowsAsync<InventoryException>(() => service.WorkSheetAddItemAsync(maskRepository.MaskGetById("8"), new ItemRepository().ItemGetById("I1"), 1, ""));
             Assert.Equal(InventoryErrorCode.CannotAddLinesInWorksheet, refused.ErrorCode);
             Assert.Empty(maskRepository.MaskGetById("8").Journal.JournalLines);
+        }
+
+        [Fact]
+        public async Task CountingAreasOfAMask()
+        {
+            new InventoryMasksImportRepository().Save(new List<ReplInvMask>
+            {
+                new ReplInvMask { SeqNumber = "7", Description = "Count shelf", StoreId = "S1", EntryType = "5", Unit = "0", TypeOfEntering = "0", QuantityMethod = "0", AllowAddingLines = true },
+                new ReplInvMask { SeqNumber = "8", Description = "Count back", StoreId = "S1", EntryType = "5", Unit = "0", TypeOfEntering = "0", QuantityMethod = "0", AllowAddingLines = true }
+            });
+            new CountingAreaImportRepository().Save(new List<ReplInvCountingArea>
+            {
+                new ReplInvCountingArea { MaskId = "7", Area = "A1", Name = "Shelf" },
+                new ReplInvCountingArea { MaskId = "8", Area = "A1", Name = "Shelf" }
+            });
+            new ItemImportRepository().Save(new List<ReplItem> { new ReplItem { Id = "I1", Description = "Shirt", BaseUnitOfMeasure = "PCS" } });
+            new UnitOfMeasuresImportRepository().Save(new List<ReplItemUnitOfMeasure> { new ReplItemUnitOfMeasure { ItemId = "I1", Code = "PCS", QtyPerUnitOfMeasure = 1 } });
+            var maskRepository = new MaskRepository();
+            var service = new MaskService(maskRepository, new JournalRepository(), new JournalLineRepository());
+            await service.WorkSheetAddItemAsync(maskRepository.MaskGetById("7"), new ItemRepository().ItemGetById("I1"), 4, "A1");
+            await service.WorkSheetAddItemAsync(maskRepository.MaskGetById("8"), new ItemRepository().ItemGetById("I1"), 2, "A1");
+            var areas = new CountingAreaService(new CountingAreaRepository());
+
+            var area = areas.CountingAreaGetListByMaskId("7").Single();
+            Assert.Equal("1", area.ItemCount);
+            Assert.Equal("4", area.ItemQty);
+            Assert.Equal("Shelf", areas.CountingAreaSearch("7", "A1").Single().AreaName);
         }
 
         [Fact]
