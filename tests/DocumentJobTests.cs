@@ -37,6 +37,9 @@ namespace Tests
             Assert.Contains("+               TextView #item_current_qty \"1\"", app.Do("scan 5700030000005", "wait"));
             Assert.Contains("(no change)", app.Do("scan 5799999999999", "wait"));
 
+            // A quantity label of an item with variants keeps its quantity once the variant is picked.
+            Assert.Contains("#item_current_qty \"3\"", app.Do("scan 2320000030004", "wait", "tap 002 M RED", "wait", "screen"));
+
             Assert.Contains("== SelectDocumentActivity", app.Do("back", "tap No", "wait"));
         }
 
@@ -96,6 +99,17 @@ namespace Tests
             app.Do("tap TO2003", "tap Open", "wait", "tap overflow_menu", "tap Edit", "type orderLineDialogQty 2", "tap OK");
             Assert.Contains("== SelectDocumentActivity", app.Do("menu Send", "tap Yes", "wait"));
             Assert.Equal(3, Held("TO2003", "1").OutstandingQty);
+        }
+
+        [Fact]
+        public void NewReceiptVendorSearchWithoutMatchKeepsTheSearchBox()
+        {
+            app.SignIn();
+            Assert.Contains("\"Fashion House\"", app.Do("tap Receiving", "tap New receipt for vendor", "wait", "screen"));
+
+            string none = app.Do("type searchView zzz", "key searchView enter", "wait", "screen");
+            Assert.Contains("\"No vendors found\"", none);
+            Assert.Contains("SearchView #searchView \"zzz\"\n", none);
         }
 
         [Fact]

@@ -67,6 +67,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AsnSearchWithTheBackOfficeOutOfReachKeepsTheScreen()
+        {
+            app.SignIn();
+            app.Offline("tap ASN receiving", "wait", "tap OK");
+            string searched = app.Offline("type search_view ASN", "key search_view enter", "screen");
+            Assert.DoesNotContain("the app crashed", searched);
+            Assert.Contains("== AsnDocumentActivity", searched);
+        }
+
+        [Fact]
         public void AsnScansAreSavedOnLeavingByTheUpButton()
         {
             app.SignIn();
@@ -95,6 +105,12 @@ namespace Tests
             string detail = app.Do("camera 5700010000001", "menu Scan", "screen");
             Assert.Contains("== CustomerOrderItemDetailActivity", detail);
             Assert.Contains("\"Quantity: 0 / 1\"", detail);
+
+            // A box quantity over the limit is cleared and not counted, so OK takes the box back.
+            app.Do("tap BOX0001 (box)", "tap Edit quantity", "type txtCasesRequired 2000000");
+            Assert.Contains("\"Items left: 1\"", app.Do("screen"));
+            app.Do("tap OK");
+            Assert.DoesNotContain("-- window", app.Do("screen"));
         }
 
         [Fact]
