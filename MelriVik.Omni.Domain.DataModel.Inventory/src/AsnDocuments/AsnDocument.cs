@@ -153,7 +153,7 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.AsnDocuments
         {
             foreach (var item in Lines)
             {
-                if (item.EnteredQty > (decimal)0)
+                if (item.EnteredQty > 0)
                 {
                     return true;
                 }

@@ -145,7 +145,7 @@ namespace MelriVik.Omni.Domain.Services.Inventory.Items
             // Raw values are scaled by their decimal counts. For example, price 1234 with 2
             // decimals gives 12.34, and quantity 1500 with 3 decimals gives 1.5.
             masked.Price = res.Price / (decimal) Math.Pow(10, res.PriceDecimals);
-            masked.Qty = (decimal) res.Quantity / (decimal) Math.Pow(10, res.QuantityDecimals);
+            masked.Qty = res.Quantity / (decimal) Math.Pow(10, res.QuantityDecimals);
 
             // A label with a price but no quantity gets its quantity from the store's unit price:
             // 12.34 at 4.00 per unit gives 3.085. Without a positive unit price the quantity stays

@@ -49,7 +49,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataSyncing
                 // Must match the text form written by Save, i.e. the integer as a string, not the
                 // enum name.
                 cmd.Parameters.Add("@DATAUPDATETYPE", SqliteType.Text).Value = Convert.ToInt32(dataUpdateType).ToString();
-                return  GetList(connection, cmd, (DataConstructionPopulator<DataSync>)DataSyncPopulator).FirstOrDefault();
+                return  GetList(connection, cmd, DataSyncPopulator).FirstOrDefault();
             }
         }
 
@@ -62,7 +62,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataSyncing
             using (var cmd = connection.CreateCommand(sql))
             {
                 cmd.Parameters.Add("@CODE", SqliteType.Text).Value = code.ToString();
-                return GetList(connection, cmd, (DataConstructionPopulator<DataSync>)DataSyncPopulator).FirstOrDefault();
+                return GetList(connection, cmd, DataSyncPopulator).FirstOrDefault();
             }
         }
 
@@ -75,7 +75,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataSyncing
             const string sql = "Select * From " + TableName + " where LASTROWUPDATED=1";
             using (var cmd = connection.CreateCommand(sql))
             {
-                return GetList(connection, cmd, (DataConstructionPopulator<DataSync>)DataSyncPopulator).FirstOrDefault();
+                return GetList(connection, cmd, DataSyncPopulator).FirstOrDefault();
             }
         }
 
@@ -85,7 +85,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataSyncing
 
             using (var cmd = connection.CreateCommand(sql))
             {
-                return GetList(connection, cmd, (DataConstructionPopulator<DataSync>)DataSyncPopulator);
+                return GetList(connection, cmd, DataSyncPopulator);
             }
         }
 

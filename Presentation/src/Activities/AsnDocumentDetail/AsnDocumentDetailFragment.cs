@@ -757,7 +757,7 @@ namespace Presentation.Activities.AsnDocumentDetail
         {
             searchItems = null;
             searchView.SetQuery(string.Empty, false);
-            (searchView as View).RequestFocus();
+            searchView.RequestFocus();
             adapter.SetItems(document);
             UpdateFooterInformation();
             needsToSave = true;

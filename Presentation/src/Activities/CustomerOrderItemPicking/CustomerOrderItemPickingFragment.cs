@@ -65,7 +65,7 @@ namespace Presentation.Activities.CustomerOrderItemPicking
 
             HasOptionsMenu = true;
             if (!AppData.UseDebugSettings(Activity))
-                ((Activity)Activity).Title = this.GetString(Resource.String.title_customer_orders);
+                Activity.Title = this.GetString(Resource.String.title_customer_orders);
 
             View root = ViewUtils.Inflate(inflater, Resource.Layout.item_picking, null, true);
 
@@ -198,7 +198,7 @@ namespace Presentation.Activities.CustomerOrderItemPicking
 
             // The scanner must be initialized with the application before a MobileBarcodeScanner
             // is created.
-            MobileBarcodeScanner.Initialize(((Activity)Activity).Application);
+            MobileBarcodeScanner.Initialize(Activity.Application);
             var barcodeScanner = new MobileBarcodeScanner();
             Result result = await barcodeScanner.Scan(options);
             // A cancelled scan returns null or empty text and leaves the scan step unchanged.

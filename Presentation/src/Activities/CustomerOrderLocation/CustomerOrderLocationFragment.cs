@@ -72,7 +72,7 @@ namespace Presentation.Activities.CustomerOrderLocation
             {
                 // Whatever is typed is stored, including an empty string, and empty counts as not
                 // set.
-                AppData.CustomerPickingOrder.Boxes[customerPickingBoxLocation].Location = ((TextView)addCommentDialog.EditText).Text;
+                AppData.CustomerPickingOrder.Boxes[customerPickingBoxLocation].Location = addCommentDialog.EditText.Text;
                 adapter.SetItems(AppData.CustomerPickingOrder);
             }
         }

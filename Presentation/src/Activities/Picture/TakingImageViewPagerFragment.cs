@@ -178,7 +178,7 @@ namespace Presentation.Activities.Picture
                     decimal weight = GetWeightFromByteCount();
                     // For example, a 2000x1500 bitmap over 10,000,000 bytes gets weight 0.45,
                     // which gives 900x675.
-                    SharedImage.Bitmap = BitmapHelpers.GetResizedBitmap(SharedImage.Bitmap, Convert.ToInt32((decimal)SharedImage.Bitmap.Width * weight), Convert.ToInt32((decimal)SharedImage.Bitmap.Height * weight));       
+                    SharedImage.Bitmap = BitmapHelpers.GetResizedBitmap(SharedImage.Bitmap, Convert.ToInt32(SharedImage.Bitmap.Width * weight), Convert.ToInt32(SharedImage.Bitmap.Height * weight));       
 
                     PictureInfo pictureInfo = new PictureInfo();
                     // The order here matters. The list is appended first so the pager's Count
