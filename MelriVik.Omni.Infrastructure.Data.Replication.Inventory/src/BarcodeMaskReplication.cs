@@ -75,9 +75,9 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                     // with records still pending.
                     retryCount++;
 
-                } while (recordsRemaining > 0 && retryCount < 500);
+                } while (recordsRemaining > 0 && retryCount < FAILSAFE_LOOP_ITERATIONS);
 
-                if (recordsRemaining > 0 && retryCount >= 500)
+                if (recordsRemaining > 0 && retryCount >= FAILSAFE_LOOP_ITERATIONS)
                 {
                     throw new InventoryException(InventoryErrorCode.ReplicationFailedUnknown);
                 }

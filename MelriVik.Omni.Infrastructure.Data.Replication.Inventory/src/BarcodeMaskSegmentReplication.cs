@@ -72,11 +72,11 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
                     retryCount++;
 
-                } while (recordsRemaining > 0 && retryCount < 500);
+                } while (recordsRemaining > 0 && retryCount < FAILSAFE_LOOP_ITERATIONS);
 
                 // The loop ends at 500 batches. If data is still pending at that point, the run
                 // fails with an unknown-failure code instead of reporting success.
-                if (recordsRemaining > 0 && retryCount >= 500)
+                if (recordsRemaining > 0 && retryCount >= FAILSAFE_LOOP_ITERATIONS)
                 {
                     throw new InventoryException(InventoryErrorCode.ReplicationFailedUnknown);
                 }

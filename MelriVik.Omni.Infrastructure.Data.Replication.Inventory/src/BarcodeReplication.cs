@@ -71,9 +71,9 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
                     retryCounter++;
 
-                } while (recordsRemaining > 0 && retryCounter < 500);
+                } while (recordsRemaining > 0 && retryCounter < FAILSAFE_LOOP_ITERATIONS);
 
-                if (recordsRemaining > 0 && retryCounter >= 500)
+                if (recordsRemaining > 0 && retryCounter >= FAILSAFE_LOOP_ITERATIONS)
                 {
                     throw new InventoryException(InventoryErrorCode.ReplicationFailedUnknown);
                 }

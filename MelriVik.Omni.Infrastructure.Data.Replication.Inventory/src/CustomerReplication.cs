@@ -72,10 +72,10 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
                     retryCount++;
 
-                } while (recordsRemaining > 0 && retryCount < 500);
+                } while (recordsRemaining > 0 && retryCount < FAILSAFE_LOOP_ITERATIONS);
 
                 // Reaching the 500-batch cap with data pending is treated as a failure.
-                if (recordsRemaining > 0 && retryCount >= 500)
+                if (recordsRemaining > 0 && retryCount >= FAILSAFE_LOOP_ITERATIONS)
                 {
                     throw new InventoryException(InventoryErrorCode.ReplicationFailedUnknown);
                 }

@@ -70,12 +70,12 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                     // remains.
                     base.SaveToDataSync(DataSyncCode.ExtendedVariantValues, totalCount, TotalCount, lastRecordKey, string.Empty, dataUpdateType, recordsRemaining == 0);
                     cnt++;
-                } while (recordsRemaining > 0 && cnt < 500);
+                } while (recordsRemaining > 0 && cnt < FAILSAFE_LOOP_ITERATIONS);
 
                 // Stops after 500 batches so a server that never reports zero remaining cannot
                 // loop forever; hitting the cap is reported as an error rather than silent
                 // truncation.
-                if (recordsRemaining > 0 && !(cnt < 500))
+                if (recordsRemaining > 0 && !(cnt < FAILSAFE_LOOP_ITERATIONS))
                     throw new InventoryException(InventoryErrorCode.CounterException);
             }
             catch (DordaViaException)

@@ -62,11 +62,11 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                     // completion is flagged only when none remain.
                     base.SaveToDataSync(DataSyncCode.Gs1BarcodeMask, totalCount, TotalCount, lastRecordKey, string.Empty, dataUpdateType, recordsRemaining == 0);
                     cnt++;
-                } while (recordsRemaining > 0 && cnt < 500);
+                } while (recordsRemaining > 0 && cnt < FAILSAFE_LOOP_ITERATIONS);
 
                 // The 500-batch cap stops a runaway loop and is raised as an error if records
                 // still remain.
-                if (recordsRemaining > 0 && !(cnt < 500))
+                if (recordsRemaining > 0 && !(cnt < FAILSAFE_LOOP_ITERATIONS))
                     throw new InventoryException(InventoryErrorCode.CounterException);
             }
             catch (DordaViaException)

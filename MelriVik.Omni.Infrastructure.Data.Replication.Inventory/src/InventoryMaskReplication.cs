@@ -56,11 +56,11 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                     if (TotalCount == 0) TotalCount = data.Count + recordsRemaining;
                     base.SaveToDataSync(DataSyncCode.InventoryMask, totalCount, TotalCount, lastRecordKey, string.Empty, dataUpdateType, recordsRemaining == 0);
                     cnt++;
-                } while (recordsRemaining > 0 && cnt < 500);
+                } while (recordsRemaining > 0 && cnt < FAILSAFE_LOOP_ITERATIONS);
 
                 // Reaching 500 batches with records left is raised as an error rather than leaving
                 // a partial load reported as complete.
-                if (recordsRemaining > 0 && !(cnt < 500))
+                if (recordsRemaining > 0 && !(cnt < FAILSAFE_LOOP_ITERATIONS))
                     throw new InventoryException(InventoryErrorCode.CounterException);
 
             }

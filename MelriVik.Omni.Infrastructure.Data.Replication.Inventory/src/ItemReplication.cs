@@ -64,11 +64,11 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                     // only when nothing remains.
                     base.SaveToDataSync(DataSyncCode.Items, totalCount, TotalCount, lastRecordKey, string.Empty, dataUpdateType, recordsRemaining == 0);
                     cnt++;
-                } while (recordsRemaining > 0 && cnt < 500);
+                } while (recordsRemaining > 0 && cnt < FAILSAFE_LOOP_ITERATIONS);
 
                 // After 500 batches with records still left the run fails with a counter error
                 // instead of looping on.
-                if (recordsRemaining > 0 && !(cnt < 500))
+                if (recordsRemaining > 0 && !(cnt < FAILSAFE_LOOP_ITERATIONS))
                     throw new InventoryException(InventoryErrorCode.CounterException);
             }
             catch (DordaViaException)

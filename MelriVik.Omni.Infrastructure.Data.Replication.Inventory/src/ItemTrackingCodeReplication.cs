@@ -50,10 +50,10 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
                     // Progress is saved each batch; completion is flagged once nothing remains.
                     base.SaveToDataSync(DataSyncCode.ItemTrackingCode, totalCount, TotalCount, lastRecordKey, string.Empty, dataUpdateType, recordsRemaining == 0);
                     cnt++;
-                } while (recordsRemaining > 0 && cnt < 500);
+                } while (recordsRemaining > 0 && cnt < FAILSAFE_LOOP_ITERATIONS);
 
                 // Hitting the 500-batch cap with records left is raised as a counter error.
-                if (recordsRemaining > 0 && !(cnt < 500))
+                if (recordsRemaining > 0 && !(cnt < FAILSAFE_LOOP_ITERATIONS))
                     throw new InventoryException(InventoryErrorCode.CounterException);
             }
             catch (DordaViaException)

@@ -62,9 +62,9 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
                     repeat++;
                 }
-                while (repeat == 0 && repeat < 500);
+                while (repeat == 0 && repeat < FAILSAFE_LOOP_ITERATIONS);
 
-                if (repeat > 0 && repeat >= 500)  //too many loops, repeated 500 times
+                if (repeat > 0 && repeat >= FAILSAFE_LOOP_ITERATIONS)  //too many loops, repeated 500 times
                 {
                     throw new InventoryException(InventoryErrorCode.EndlessRepeatInReplication);
                 }

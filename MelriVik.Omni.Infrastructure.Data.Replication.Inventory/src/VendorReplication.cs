@@ -75,9 +75,9 @@ namespace MelriVik.Omni.Infrastructure.Data.Replication.Inventory
 
                     repeat++;
                 }
-                while (recordsRemaining > 0 && repeat < 500);
+                while (recordsRemaining > 0 && repeat < FAILSAFE_LOOP_ITERATIONS);
 
-                if (recordsRemaining > 0 && repeat >= 500)  //too many loops, repeated 500 times
+                if (recordsRemaining > 0 && repeat >= FAILSAFE_LOOP_ITERATIONS)  //too many loops, repeated 500 times
                 {
                     throw new InventoryException(InventoryErrorCode.EndlessRepeatInReplication);
                 }
