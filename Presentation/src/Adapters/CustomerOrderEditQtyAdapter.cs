@@ -5,6 +5,7 @@ using AndroidX.RecyclerView.Widget;
 using Google.Android.Material.TextField;
 using MelriVik.Omni.Domain.DataModel.Base.Utils;
 using MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders;
+using MelriVik.Omni.Domain.DataModel.Inventory.Utils;
 using Presentation.Utils.Utils;
 using System;
 using System.Collections.Generic;
@@ -109,7 +110,7 @@ namespace Presentation.Adapters
                 }
 
                 var value = DecimalUtils.ParseDecimal(Quantity.Text);
-                if (value > 1000000)
+                if (value > InventoryAppSettings.MaxQty)
                 {
                     Quantity.Text = string.Empty;
                     return;

@@ -9,6 +9,7 @@ using MelriVik.Omni.Domain.DataModel.Base.Utils;
 using MelriVik.Omni.Domain.DataModel.Inventory.AsnDocuments;
 using MelriVik.Omni.Domain.DataModel.Inventory.Barcode;
 using MelriVik.Omni.Domain.DataModel.Inventory.Items;
+using MelriVik.Omni.Domain.DataModel.Inventory.Utils;
 using ViewUtils = Presentation.Utils.Utils.ViewUtils;
 
 namespace Presentation.Dialogs
@@ -174,7 +175,7 @@ namespace Presentation.Dialogs
         {
             // A scanner's Enter, more than 10 characters or more than 1,000,000 units clears the
             // box.
-            if (qtyEditText.Text.EndsWith("\n") || qtyEditText.Text.Length > 10 || DecimalUtils.ParseDecimal(qtyEditText.Text) > 1000000)
+            if (qtyEditText.Text.EndsWith("\n") || qtyEditText.Text.Length > 10 || DecimalUtils.ParseDecimal(qtyEditText.Text) > InventoryAppSettings.MaxQty)
             {
                 qtyEditText.Text = string.Empty;
             }

@@ -14,6 +14,7 @@ using MelriVik.Omni.Domain.DataModel.Base;
 using MelriVik.Omni.Domain.DataModel.Base.Utils;
 using MelriVik.Omni.Domain.DataModel.Inventory.Barcode;
 using MelriVik.Omni.Domain.DataModel.Inventory.Masks;
+using MelriVik.Omni.Domain.DataModel.Inventory.Utils;
 using MelriVik.Omni.Domain.Services.Base;
 using MelriVik.Omni.Domain.Services.Inventory;
 using Java.Lang;
@@ -141,7 +142,7 @@ namespace Presentation.Dialogs
             }
             // Any value above 1,000,000 empties the field. For example, 1000001 is cleared while
             // 1000000 is kept.
-            if (DecimalUtils.ParseDecimal(qtyEditText.Text) > 1000000)
+            if (DecimalUtils.ParseDecimal(qtyEditText.Text) > InventoryAppSettings.MaxQty)
             {
                 qtyEditText.Text = string.Empty;
             }

@@ -13,6 +13,7 @@ using MelriVik.Omni.Domain.DataModel.Inventory.Barcode;
 using MelriVik.Omni.Domain.DataModel.Inventory.Documents;
 using MelriVik.Omni.Domain.DataModel.Inventory.Items;
 using MelriVik.Omni.Domain.DataModel.Inventory.Masks;
+using MelriVik.Omni.Domain.DataModel.Inventory.Utils;
 using Presentation.Utils;
 using Presentation.Utils.Utils;
 using String = Java.Lang.String;
@@ -289,7 +290,7 @@ namespace Presentation.Dialogs
             }
 
             //cannot issue more than 1,000,000 units
-            if (DecimalUtils.ParseDecimal(qtyEditText.Text) > new decimal(1000000))
+            if (DecimalUtils.ParseDecimal(qtyEditText.Text) > new decimal(InventoryAppSettings.MaxQty))
             {
                 qtyEditText.Text = string.Empty;
             }
