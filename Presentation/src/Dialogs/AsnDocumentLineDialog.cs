@@ -125,7 +125,7 @@ namespace Presentation.Dialogs
         public bool OnKey(View v, Keycode keyCode, KeyEvent e)
         {
             // 66 for default scanners, 160 for some Zebra scanners
-            if (e.Action == KeyEventActions.Up && (keyCode == Keycode.Enter || (int)keyCode == 160))
+            if (e.Action == KeyEventActions.Up && (keyCode == Keycode.Enter || keyCode == Keycode.NumpadEnter))
             {
                 OnClick(v);
                 return true;

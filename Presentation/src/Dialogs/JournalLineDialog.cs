@@ -163,7 +163,7 @@ namespace Presentation.Dialogs
             if (e.Action == KeyEventActions.Up)
             {
                 // 66 for default scanners, 160 for some Zebra scanners
-                if (keyCode == Keycode.Enter || (int) keyCode == 160)
+                if (keyCode == Keycode.Enter || keyCode == Keycode.NumpadEnter)
                 {
                     OnClick(v);
                     return true;
