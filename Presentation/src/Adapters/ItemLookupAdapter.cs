@@ -2,6 +2,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using MelriVik.Omni.Domain.DataModel.Inventory.Items;
+using Presentation.Utils;
 using Presentation.Utils.Utils;
 using System;
 using System.Collections.Generic;
@@ -33,10 +34,10 @@ namespace Presentation.Adapters
 
             // A full page of 50 means more may follow; a shorter page ends paging. Over 50 leaves
             // the flag unchanged, so growing lists keep their current state.
-            if (items.Count == 50)
+            if (items.Count == AppData.PageSize)
             {
                 CanLoadMoreItems = true;
-            } else if (items.Count < 50)
+            } else if (items.Count < AppData.PageSize)
             {
                 CanLoadMoreItems = false;
             }

@@ -843,7 +843,7 @@ namespace Presentation.Utils.Utils
                     // loadMore fires only when the last row is fully visible and its index is a
                     // multiple of 50. For example, with 51 rows, index 50 triggers it, and with 60
                     // rows it does not.
-                    if (pastVisiblesItems == totalItemCount && layoutManager.FindLastCompletelyVisibleItemPosition() % 50 == 0)
+                    if (pastVisiblesItems == totalItemCount && layoutManager.FindLastCompletelyVisibleItemPosition() % AppData.PageSize == 0)
                     {
                         loadMore?.Invoke();
                     }

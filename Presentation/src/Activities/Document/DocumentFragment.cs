@@ -666,17 +666,17 @@ namespace Presentation.Activities.Document
             // A count that is a multiple of 50 means the last page came back full, so another page
             // may exist. The next page index is the count divided by 50: with 100 results page 2
             // is requested, and with 120 nothing more is fetched.
-            if (searchItems == null || ((searchItems.Count % 50) != 0)) // Page count hardcoded in backend
+            if (searchItems == null || ((searchItems.Count % AppData.PageSize) != 0)) // Page count hardcoded in backend
             {
                 return;
             }
             if (!searchInProgress)
             {
                 searchInProgress = true;
-                List<InventoryItem> moreItems = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / 50, false);
+                List<InventoryItem> moreItems = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / AppData.PageSize, false);
                 // Any page shorter than 50 is taken as the last one, so the adapter stops asking
                 // for more.
-                if (moreItems.Count == 0 || moreItems.Count != 50)
+                if (moreItems.Count == 0 || moreItems.Count != AppData.PageSize)
                 {
                     itemLookupAdapter.CanLoadMoreItems = false;
                 }

@@ -251,16 +251,16 @@ namespace Presentation.Activities.ItemDocument
         {
             // Results come in pages of 50, so a total that is not a multiple of 50 means the last
             // page has arrived; e.g. 100 loaded asks for page 2, 120 stops.
-            if (searchItems == null || searchItems.Count % 50 != 0)
+            if (searchItems == null || searchItems.Count % AppData.PageSize != 0)
             {
                 return;
             }
             if (!searchInProgress)
             {
                 searchInProgress = true;
-                var moreSearchItems = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / 50, false);
+                var moreSearchItems = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / AppData.PageSize, false);
                 // A short or empty page ends paging in the adapter.
-                if (moreSearchItems.Count == 0 || moreSearchItems.Count != 50)
+                if (moreSearchItems.Count == 0 || moreSearchItems.Count != AppData.PageSize)
                 {
                     itemLookupAdapter.CanLoadMoreItems = false;
                 }

@@ -641,7 +641,7 @@ namespace Presentation.Activities.Journal
         /// </summary>
         private async void LoadMoreItems()
         {
-            if (searchItems == null || searchItems.Count % 50 > 0)
+            if (searchItems == null || searchItems.Count % AppData.PageSize > 0)
                 return;
 
             if (searchInProgress == false)
@@ -651,10 +651,10 @@ namespace Presentation.Activities.Journal
                 // The page index is the count divided by 50, so with 100 items already shown this
                 // asks for page 2. It reuses the query first submitted rather than any text typed
                 // into the search box since.
-                var moreResults = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / 50, false);
+                var moreResults = await itemModel.ItemSearch(currentQuery, false, searchItems.Count / AppData.PageSize, false);
                 // A page with fewer or more than 50 results is taken as the end. The adapter stops
                 // asking, but those results are still appended.
-                if ((moreResults.Count == 0) || (moreResults.Count != 50))
+                if ((moreResults.Count == 0) || (moreResults.Count != AppData.PageSize))
                 {
                     itemLookupAdapter.CanLoadMoreItems = false;
                 }

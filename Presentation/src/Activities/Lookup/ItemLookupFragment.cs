@@ -289,7 +289,7 @@ namespace Presentation.Activities.Lookup
         /// </summary>
         private async void LoadMoreItems()
         {
-            if (items.Count % 50 != 0)
+            if (items.Count % AppData.PageSize != 0)
             {
                 return;
             }
@@ -298,10 +298,10 @@ namespace Presentation.Activities.Lookup
             {
                 searchInProgress = true;
 
-                var moreItems = await itemModel.ItemSearch(currentQuery, false, items.Count / 50, false);
+                var moreItems = await itemModel.ItemSearch(currentQuery, false, items.Count / AppData.PageSize, false);
                 // A page with fewer than 50 results is the last one, so the adapter stops asking
                 // for more.
-                if (moreItems.Count == 0 || moreItems.Count != 50)
+                if (moreItems.Count == 0 || moreItems.Count != AppData.PageSize)
                 {
                     adapter.CanLoadMoreItems = false;
                 }
