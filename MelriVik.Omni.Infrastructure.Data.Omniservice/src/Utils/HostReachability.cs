@@ -76,8 +76,7 @@ namespace MelriVik.Omni.Infrastructure.Data.Omniservice.Utils
 
         static string Ping()
         {
-            Utils ut = new Utils();
-            return ut.PingServer();
+            return new Utils().PingServer();
         }
 
         public static string HostName = "http://service-host.example/LSOmniService/loyjson.svc";

@@ -39,8 +39,7 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.Items
             using (SqliteCommand cmd = connection.CreateCommand(sql))
             {
                 cmd.Parameters.Add(new SqliteParameter("@ITEMID", SqliteType.Text) { Value = itemId });
-                List<ExtendedVariant> exVaraints = GetList<ExtendedVariant>(connection, cmd, ExtendedVariantPopulator);
-                return exVaraints;
+                return GetList<ExtendedVariant>(connection, cmd, ExtendedVariantPopulator);
             }
         }
 

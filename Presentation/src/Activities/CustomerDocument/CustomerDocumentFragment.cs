@@ -37,8 +37,7 @@ namespace Presentation.Activities.CustomerDocument
 
         public static CustomerDocumentFragment NewInstance()
         {
-            CustomerDocumentFragment frag = new CustomerDocumentFragment();
-            return frag;
+            return new CustomerDocumentFragment();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

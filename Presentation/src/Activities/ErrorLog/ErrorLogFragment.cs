@@ -39,8 +39,7 @@ namespace Presentation.Activities.ErrorLog
 
         public static ErrorLogFragment NewInstance()
         {
-            var fragment = new ErrorLogFragment();
-            return fragment;
+            return new ErrorLogFragment();
         }
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

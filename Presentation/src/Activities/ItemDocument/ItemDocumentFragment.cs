@@ -59,9 +59,7 @@ namespace Presentation.Activities.ItemDocument
 
         public static ItemDocumentFragment NewInstance()
         {
-            var fragment = new ItemDocumentFragment();
-
-            return fragment;
+            return new ItemDocumentFragment();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -48,8 +48,7 @@ namespace Presentation.Activities.Journal
 
         public static JournalFragment NewInstance()
         {
-            var fragment = new JournalFragment();
-            return fragment;
+            return new JournalFragment();
         }
 
         private Mask mask;

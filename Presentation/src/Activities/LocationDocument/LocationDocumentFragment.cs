@@ -44,9 +44,7 @@ namespace Presentation.Activities.LocationDocument
 
         public static LocationDocumentFragment NewInstance()
         {
-            var fragment = new LocationDocumentFragment();
-
-            return fragment;
+            return new LocationDocumentFragment();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -55,8 +55,7 @@ namespace Presentation.Activities.Menu
 
         public static MenuFragment NewInstance()
         {
-            MenuFragment fragment = new MenuFragment();
-            return fragment;
+            return new MenuFragment();
         }
 
         /// <summary>

@@ -24,9 +24,7 @@ namespace Presentation.Activities.Utility
 
 		public static DataRetrievalFragment NewInstance()
         {
-            var fragment = new DataRetrievalFragment();
-
-            return fragment;
+            return new DataRetrievalFragment();
         }
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -43,9 +43,7 @@ namespace Presentation.Activities.Utility
 
         public static StoreSelectionFragment NewInstance()
         {
-            var fragment = new StoreSelectionFragment();
-
-            return fragment;
+            return new StoreSelectionFragment();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

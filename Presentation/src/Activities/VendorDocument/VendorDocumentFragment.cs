@@ -46,9 +46,7 @@ namespace Presentation.Activities.VendorDocument
 
         public static VendorDocumentFragment NewInstance()
         {
-            var fragment = new VendorDocumentFragment();
-
-            return fragment;
+            return new VendorDocumentFragment();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -606,8 +606,7 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
 
             if (line.Code.ToUpper() == "SPGCHECK")
             {
-                var spg = new ScanPayGoCheck();
-                return spg;
+                return new ScanPayGoCheck();
             }
             #endregion
 
