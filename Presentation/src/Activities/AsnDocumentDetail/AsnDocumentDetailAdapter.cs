@@ -84,90 +84,90 @@ namespace Presentation.Activities.AsnDocumentDetail
 
 			// The holder type and the item type are both checked, so a holder bound to the wrong
 			// kind of item is left unchanged.
-			if (holder is DocumentDetailViewHolder hol1 && item is AsnDocumentLine asnLine)
+			if (holder is DocumentDetailViewHolder lineHolder && item is AsnDocumentLine asnLine)
 			{
-				hol1.ItemTitle.Text = asnLine.Item.Description;
-				hol1.ItemQty.Text = string.Format(hol1.ItemQty.Context.GetString(Resource.String.TextValueX), asnLine.EnteredQty) ?? "";
-				hol1.ItemExpectedQty.Text = string.Format(hol1.ItemQty.Context.GetString(Resource.String.TextExpectedX), asnLine.RemainingQty) ?? "";
+				lineHolder.ItemTitle.Text = asnLine.Item.Description;
+				lineHolder.ItemQty.Text = string.Format(lineHolder.ItemQty.Context.GetString(Resource.String.TextValueX), asnLine.EnteredQty) ?? "";
+				lineHolder.ItemExpectedQty.Text = string.Format(lineHolder.ItemQty.Context.GetString(Resource.String.TextExpectedX), asnLine.RemainingQty) ?? "";
 
 				if (asnLine.Item.Variant == null)
 				{
-					hol1.ItemVariant.Text = string.Empty;
+					lineHolder.ItemVariant.Text = string.Empty;
 				}
 				else
 				{
-					hol1.ItemVariant.Text = asnLine.Item.Variant.ToString();
+					lineHolder.ItemVariant.Text = asnLine.Item.Variant.ToString();
 				}
 				if (!string.IsNullOrEmpty(asnLine.BatchLot))
 				{
-					hol1.ItemBatchLot.Text = string.Format(hol1.ItemBatchLot.Context.Resources.GetString(Resource.String.BatchLotValueX), asnLine.BatchLot);
-					hol1.ItemBatchLot.Visibility = ViewStates.Visible;
+					lineHolder.ItemBatchLot.Text = string.Format(lineHolder.ItemBatchLot.Context.Resources.GetString(Resource.String.BatchLotValueX), asnLine.BatchLot);
+					lineHolder.ItemBatchLot.Visibility = ViewStates.Visible;
 				}
 				else
 				{
-					hol1.ItemBatchLot.Visibility = ViewStates.Gone;
+					lineHolder.ItemBatchLot.Visibility = ViewStates.Gone;
 				}
 				// Year 1 is DateTime's default value, so it stands for "no expiry date set" and
 				// the field is hidden.
 				if (asnLine.ExpirationDate.Year != 1)
 				{
-					hol1.ItemExpirationDate.Text = string.Format(hol1.ItemExpirationDate.Context.Resources.GetString(Resource.String.ExpireValueX), asnLine.ExpirationDate.ToString("d"));
-					hol1.ItemExpirationDate.Visibility = ViewStates.Visible;
+					lineHolder.ItemExpirationDate.Text = string.Format(lineHolder.ItemExpirationDate.Context.Resources.GetString(Resource.String.ExpireValueX), asnLine.ExpirationDate.ToString("d"));
+					lineHolder.ItemExpirationDate.Visibility = ViewStates.Visible;
 				}
 				else
 				{
-					hol1.ItemExpirationDate.Visibility = ViewStates.Gone;
+					lineHolder.ItemExpirationDate.Visibility = ViewStates.Gone;
 				}
 			}
-			else if (holder is DocumentDetailGroupViewHolder hol && item is AsnDocumentBox asnDocument)
+			else if (holder is DocumentDetailGroupViewHolder boxHolder && item is AsnDocumentBox box)
 			{
-				hol.ItemNumber.Text = string.Format(hol.ItemNumber.Context.GetString(Resource.String.BoxX), asnDocument.BoxNumber);
+				boxHolder.ItemNumber.Text = string.Format(boxHolder.ItemNumber.Context.GetString(Resource.String.BoxX), box.BoxNumber);
 
 				// Only an exact zero box quantity shows NoQty; any other value, including a
 				// negative one, shows YesQty.
-				if (asnDocument.Qty == 0M)
+				if (box.Qty == 0M)
 				{
-					hol.ItemQty.Text = hol.ItemQty.Context.GetString(Resource.String.NoQty);
-					hol.ItemQty.SetTextColor(new Android.Graphics.Color(hol.ItemQty.Context.GetColor(Resource.Color.narvik)));
+					boxHolder.ItemQty.Text = boxHolder.ItemQty.Context.GetString(Resource.String.NoQty);
+					boxHolder.ItemQty.SetTextColor(new Android.Graphics.Color(boxHolder.ItemQty.Context.GetColor(Resource.Color.narvik)));
 				}
 				else
 				{
-					hol.ItemQty.Text = hol.ItemQty.Context.GetString(Resource.String.YesQty);
-					hol.ItemQty.SetTextColor(new Android.Graphics.Color(hol.ItemQty.Context.GetColor(Resource.Color.blue_faint)));
+					boxHolder.ItemQty.Text = boxHolder.ItemQty.Context.GetString(Resource.String.YesQty);
+					boxHolder.ItemQty.SetTextColor(new Android.Graphics.Color(boxHolder.ItemQty.Context.GetColor(Resource.Color.blue_faint)));
 				}
-				if (asnDocument.IsExpanded)
+				if (box.IsExpanded)
 				{
-					hol.ExpandImage.SetImageResource(Resource.Drawable.caret_up);
+					boxHolder.ExpandImage.SetImageResource(Resource.Drawable.caret_up);
 					SpannableStringBuilder style = new SpannableStringBuilder();
-					foreach (var line in asnDocument.documentLines)
+					foreach (var line in box.documentLines)
 					{
 						style.Append($" • {line.Item.Description}");
 						// The span starts after the description, so only the " - qty" part and the
 						// variant line are coloured granite.
 						int startIndex = style.Length();
-						string qty = " - " + string.Format(hol.Items.Context.GetString(Resource.String.TextValueX), line.RemainingQty) + Environment.NewLine;
+						string qty = " - " + string.Format(boxHolder.Items.Context.GetString(Resource.String.TextValueX), line.RemainingQty) + Environment.NewLine;
 						style.Append(qty);
-						style.SetSpan(new ForegroundColorSpan(new Android.Graphics.Color(hol.Items.Context.GetColor(Resource.Color.granite))), startIndex, startIndex + qty.Length, SpanTypes.ExclusiveExclusive);
+						style.SetSpan(new ForegroundColorSpan(new Android.Graphics.Color(boxHolder.Items.Context.GetColor(Resource.Color.granite))), startIndex, startIndex + qty.Length, SpanTypes.ExclusiveExclusive);
 
 						if (line.Item.Variant != null)
 						{
 							startIndex = style.Length();
 							string variant = $"   - {line.Item.Variant}{Environment.NewLine}";
 							style.Append(variant);
-							style.SetSpan(new ForegroundColorSpan(new Android.Graphics.Color(hol.Items.Context.GetColor(Resource.Color.granite))), startIndex, startIndex + variant.Length, SpanTypes.ExclusiveExclusive);
+							style.SetSpan(new ForegroundColorSpan(new Android.Graphics.Color(boxHolder.Items.Context.GetColor(Resource.Color.granite))), startIndex, startIndex + variant.Length, SpanTypes.ExclusiveExclusive);
 						}
 					}
-					hol.Items.TextFormatted = style;
+					boxHolder.Items.TextFormatted = style;
 					// Assigning Text drops the colour spans just set, so the expanded list shows
 					// without the granite colouring; the trim removes the trailing newline left by
 					// the last line.
-					hol.Items.Text = hol.Items.Text.TrimEnd();
+					boxHolder.Items.Text = boxHolder.Items.Text.TrimEnd();
 				}
 				else
 				{
-					hol.ExpandImage.SetImageResource(Resource.Drawable.caret_down);
+					boxHolder.ExpandImage.SetImageResource(Resource.Drawable.caret_down);
 					// A collapsed box shows only its line count, e.g. three lines give "3 Lines".
-					hol.Items.Text = ($"{asnDocument.documentLines.Count} Lines").TrimEnd();
+					boxHolder.Items.Text = ($"{box.documentLines.Count} Lines").TrimEnd();
 				}
 			}
 		}
