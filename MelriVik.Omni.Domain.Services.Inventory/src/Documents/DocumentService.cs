@@ -49,14 +49,14 @@ namespace MelriVik.Omni.Domain.Services.Inventory.Documents
         {          
             // The send result is captured before the local copy is deleted, so the caller still
             // learns whether the server accepted it.
-            bool b = iDocumentRepositoryWs.DocumentSend(document, storeId, termianlId, staffId, locationId);
+            bool sent = iDocumentRepositoryWs.DocumentSend(document, storeId, termianlId, staffId, locationId);
             // Runs only when the send returned true, so a rejected document is still kept on the
             // device; if DocumentSend throws, this line is skipped and the local copy stays.
-            if (b)
+            if (sent)
             {
                 documentRepository.DocumentDelete(document.Id);
             }
-            return b;
+            return sent;
         }
 
         public async Task<List<Document>> DocumentGetSavedListAsync(IDocumentRepository documentRepository)

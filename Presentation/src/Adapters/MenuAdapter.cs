@@ -94,14 +94,14 @@ namespace Presentation.Adapters
                 }
                 else if (item.ActionItem is MaskList)
                 {
-                    MaskList item2 = item.ActionItem as MaskList;
+                    MaskList maskList = item.ActionItem as MaskList;
                     // The icon depends on the mask type as resolved for the current terminal. Any
                     // type not listed falls back to the stock count icon.
-                    if (Mask.GetMaskType(item2.MaskType, AppData.Terminal) == MaskType.ItemList)
+                    if (Mask.GetMaskType(maskList.MaskType, AppData.Terminal) == MaskType.ItemList)
                         menuItemViewHolder.ItemIcon.SetImageResource(Resource.Mipmap.package);
-                    else if (Mask.GetMaskType(item2.MaskType, AppData.Terminal) == MaskType.ItemUpdt)
+                    else if (Mask.GetMaskType(maskList.MaskType, AppData.Terminal) == MaskType.ItemUpdt)
                         menuItemViewHolder.ItemIcon.SetImageResource(Resource.Mipmap.price_check);
-                    else if (Mask.GetMaskType(item2.MaskType, AppData.Terminal) == MaskType.CustomerUpdt)
+                    else if (Mask.GetMaskType(maskList.MaskType, AppData.Terminal) == MaskType.CustomerUpdt)
                         menuItemViewHolder.ItemIcon.SetImageResource(Resource.Mipmap.customer_check);
                     else
                         menuItemViewHolder.ItemIcon.SetImageResource(Resource.Mipmap.stock_count);

@@ -25,13 +25,13 @@ namespace Presentation.Activities.Picture
 
             if (savedInstanceState == null)
             {
-                var trackAwesomenessFragment = TakingImageViewPagerFragment.NewInstance();
+                var fragment = TakingImageViewPagerFragment.NewInstance();
                 // The activity's intent extras are handed on as-is, so the caller must supply
                 // "PictureLineNumber" and "PictureMaskId" for the fragment to read.
-                trackAwesomenessFragment.Arguments = (Intent.Extras);
+                fragment.Arguments = (Intent.Extras);
 
                 var trans = SupportFragmentManager.BeginTransaction();
-                trans.Replace(ContentId, trackAwesomenessFragment, TakingImageViewPagerTag);
+                trans.Replace(ContentId, fragment, TakingImageViewPagerTag);
                 trans.Commit();
             }
         }

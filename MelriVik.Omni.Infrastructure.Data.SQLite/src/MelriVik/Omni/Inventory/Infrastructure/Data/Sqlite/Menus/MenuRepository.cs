@@ -623,20 +623,20 @@ namespace MelriVik.Omni.Inventory.Infrastructure.Data.Sqlite.Menus
 		/// </summary>
 		private MenuHeader MenuHeaderGetById(String nodeId)
         {
-			MenuHeader dm = null;
+			MenuHeader menuHeader = null;
 			try
 			{
 				using (Connection conn = new Connection())
 				{
 					MenuHeaderProvider prov = new MenuHeaderProvider();
-					dm = prov.GetById(conn, nodeId);
+					menuHeader = prov.GetById(conn, nodeId);
 				}
 			}
 			catch (Exception ex)
 			{
 				throw new InventoryException(InventoryErrorCode.MenuHeaderGetByIdError, ex);
 			}
-			return dm;
+			return menuHeader;
         }
 
         #endregion
