@@ -40,18 +40,18 @@ namespace Presentation.Activities.SpgCheck
 
             //change color of the search icon
             ImageView searchMag = view.FindViewById<ImageView>(Resource.Id.search_mag_icon);
-            Drawable myIconS = DrawableCompat.Wrap(searchMag.Drawable);
-            DrawableCompat.SetTint(myIconS, new Color(ContextCompat.GetColor(Activity, Resource.Color.Primary)));
-            DrawableCompat.Unwrap(myIconS);
+            Drawable searchDrawable = DrawableCompat.Wrap(searchMag.Drawable);
+            DrawableCompat.SetTint(searchDrawable, new Color(ContextCompat.GetColor(Activity, Resource.Color.Primary)));
+            DrawableCompat.Unwrap(searchDrawable);
 
             //change color of the BARCODE icon
-            ImageView barcodeMag = view.FindViewById<ImageView>(Resource.Id.search_barcode);
-            Drawable myIconB = DrawableCompat.Wrap(barcodeMag.Drawable);
-            DrawableCompat.SetTint(myIconB, new Color(ContextCompat.GetColor(Activity, Resource.Color.Primary)));
-            DrawableCompat.Unwrap(myIconB);
+            ImageView barcodeIcon = view.FindViewById<ImageView>(Resource.Id.search_barcode);
+            Drawable barcodeDrawable = DrawableCompat.Wrap(barcodeIcon.Drawable);
+            DrawableCompat.SetTint(barcodeDrawable, new Color(ContextCompat.GetColor(Activity, Resource.Color.Primary)));
+            DrawableCompat.Unwrap(barcodeDrawable);
 
             //set icon listener
-            barcodeMag.SetOnClickListener(this);
+            barcodeIcon.SetOnClickListener(this);
 
             return view;
         }
