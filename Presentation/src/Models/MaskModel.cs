@@ -221,9 +221,9 @@ namespace Presentation.Models
             }
 
             bool success = false;
-            InventoryProgressDialog dialog1 = new InventoryProgressDialog(Context);
-            dialog1.SetMessage(Context.GetString(Resource.String.sending_data));
-            dialog1.Show();
+            InventoryProgressDialog progressDialog = new InventoryProgressDialog(Context);
+            progressDialog.SetMessage(Context.GetString(Resource.String.sending_data));
+            progressDialog.Show();
 
             try
             {
@@ -235,7 +235,7 @@ namespace Presentation.Models
             {
                 await HandleUIExceptionAsync(ex);
             }
-            dialog1.Dismiss();
+            progressDialog.Dismiss();
             return success;
         }
 

@@ -677,9 +677,9 @@ namespace Presentation.Activities.AsnDocumentDetail
             // dialog.
             if (AppData.Terminal.AsnQuantityMethod == AsnQuantityMethod.EachScan || AppData.Terminal.AsnQuantityMethod == AsnQuantityMethod.Normal)
             {
-                if (barcodeLookupResult is BarcodeMaskLookupResult barcodeMaskLookupResult1 && barcodeMaskLookupResult1.Qty > 0)
+                if (barcodeLookupResult is BarcodeMaskLookupResult barcodeMaskLookupResult && barcodeMaskLookupResult.Qty > 0)
                 {
-                    asnDocumentService.AddItemToDocument(document, item, boxNumber, barcodeMaskLookupResult1.Qty);
+                    asnDocumentService.AddItemToDocument(document, item, boxNumber, barcodeMaskLookupResult.Qty);
                     UpdateDocumentList();
                 }
                 else if (barcodeLookupResult is Gs1BarcodeResult gs1BarcodeResult)
@@ -704,15 +704,15 @@ namespace Presentation.Activities.AsnDocumentDetail
             }
             else
             {
-                if (barcodeLookupResult is BarcodeMaskLookupResult barcodeMaskLookupResult2 && barcodeMaskLookupResult2.Qty > 0)
+                if (barcodeLookupResult is BarcodeMaskLookupResult barcodeMaskLookupResult && barcodeMaskLookupResult.Qty > 0)
                 {
-                    asnDocumentService.AddItemToDocument(document, item, boxNumber, barcodeMaskLookupResult2.Qty);
+                    asnDocumentService.AddItemToDocument(document, item, boxNumber, barcodeMaskLookupResult.Qty);
                 }
-                else if (barcodeLookupResult is Gs1BarcodeResult gs1BarcodeResult2)
+                else if (barcodeLookupResult is Gs1BarcodeResult gs1BarcodeResult)
                 {
                     // GS1 lot and expiration date are kept on the new quantity even without a
                     // dialog.
-                    asnDocumentService.AddItemToDocument(document, item, boxNumber, AppData.Terminal.AsnQuickScanQty, gs1BarcodeResult2.LotNumber, gs1BarcodeResult2.ExpirationDate);
+                    asnDocumentService.AddItemToDocument(document, item, boxNumber, AppData.Terminal.AsnQuickScanQty, gs1BarcodeResult.LotNumber, gs1BarcodeResult.ExpirationDate);
                 }
                 else
                 {
