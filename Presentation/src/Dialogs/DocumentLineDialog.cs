@@ -290,7 +290,7 @@ namespace Presentation.Dialogs
             }
 
             //cannot issue more than 1,000,000 units
-            if (DecimalUtils.ParseDecimal(qtyEditText.Text) > new decimal(InventoryAppSettings.MaxQty))
+            if (DecimalUtils.ParseDecimal(qtyEditText.Text) > InventoryAppSettings.MaxQty)
             {
                 qtyEditText.Text = string.Empty;
             }
