@@ -117,6 +117,14 @@ namespace Tests
             order.BoxScanned(item, "B1", 3);
 
             Assert.Equal(0.5m, line.EnteredQty);
+
+            order.CustomerOrders[0].Lines.RemoveAt(1);
+            line.Quantity = 1;
+            line.EnteredQty = 0;
+            for (var piece = 0; piece < 6; piece++)
+                order.BoxScanned(item, "B1", 1);
+            Assert.Equal(1m, line.EnteredQty);
+            Assert.Throws<LSOmniException>(() => order.BoxScanned(item, "B1", 1));
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Collections.Generic;
 using MelriVik.Omni.Domain.DataModel.Inventory.Items;
@@ -312,15 +313,21 @@ namespace MelriVik.Omni.Domain.DataModel.Inventory.CustomerOrders
             if (customerOrderLine.EnteredQty >= customerOrderLine.Quantity)
                 throw new LSOmniException(StatusCode.PickingItemAlreadyPicked);
 
+            // A piece of a bigger unit is a repeating decimal (1/6 of a pack of 6), so the pieces
+            // that make up the line reach its quantity only after rounding.
+            var enteredQty = customerOrderLine.EnteredQty + quantity;
+            if (Math.Round(enteredQty, 10) == customerOrderLine.Quantity)
+                enteredQty = customerOrderLine.Quantity;
+
             // Overfilling the line is refused, so a scan never pushes EnteredQty past Quantity.
-            if (customerOrderLine.EnteredQty + quantity > customerOrderLine.Quantity)
+            if (enteredQty > customerOrderLine.Quantity)
                 throw new LSOmniException(StatusCode.PickingItemMoreThanOrdered);
 
             customerOrderLine.BoxNo = boxNumber;
             // A zero or negative quantity counts as one unit.
             if (quantity > 0)
             {
-                customerOrderLine.EnteredQty += quantity;
+                customerOrderLine.EnteredQty = enteredQty;
                 customerOrderLine.Picked = true;
             }
             else
