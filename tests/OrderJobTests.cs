@@ -92,6 +92,8 @@ namespace Tests
         {
             app.SignIn();
             Assert.Contains("\"CO0002\"", app.Do("tap Customer order picking", "screen"));
+            string byWeight = app.Do("menu Sort by weight", "screen");
+            Assert.True(byWeight.LastIndexOf("\"CO0002\"") < byWeight.LastIndexOf("\"CO0001\""));
             Assert.Contains("\"Items: 2\"", app.Do("tap CO0001"));
 
             app.Do("tap Pick");
@@ -111,6 +113,17 @@ namespace Tests
             Assert.Contains("\"Items left: 1\"", app.Do("screen"));
             app.Do("tap OK");
             Assert.DoesNotContain("-- window", app.Do("screen"));
+        }
+
+        [Fact]
+        public void CustomerOrderItemDetailTakesOnlyItsOwnItemAndAChosenVariant()
+        {
+            OpenPicking("CO0001");
+            app.Do("tap T-shirt");
+
+            Assert.Contains("#itemTitle \"T-shirt\"", app.Do("camera 5700010000001", "menu Scan", "wait", "screen"));
+            app.Do("camera 2320000030004", "menu Scan", "tap 002 M RED", "wait");
+            Assert.Contains("\"Quantity: 1 / 2\"", app.Do("camera BOX0002", "menu Scan", "wait", "screen"));
         }
 
         [Fact]

@@ -168,18 +168,21 @@ namespace Tests
         }
 
         [Fact]
-        public async Task ALaterBatchRemovesDeletedOrderQuantitiesAndNewlyBlockedItems()
+        public async Task ALaterBatchRemovesDeletedOrderQuantitiesVariantsAndNewlyBlockedItems()
         {
             new Main("device").ReplicateMasterData("", Store, TerminalId, 5);
             JsonElement orderQty = Rows("OrderQuantities")[0];
+            JsonElement variant = Rows("Variants")[0];
             ReplItem item = server.Sample.Items[0];
 
-            // The next run's batch, which the stand-in's data does not carry: a deleted order quantity and a now blocked item.
+            // The next run's batch, which the stand-in's data does not carry: a deleted order quantity, a deleted variant and a now blocked item.
             new OrderQuantityImportRepository().Save(new List<ReplInvOrderQty> { new ReplInvOrderQty { ItemNo = Text(orderQty, "ItemNo"), VariantNo = Text(orderQty, "VariantNo"), IsDeleted = true } });
+            new ItemVariantRegistrationsImportRepository().Save(new List<ReplItemVariantRegistration> { new ReplItemVariantRegistration { ItemId = Text(variant, "ItemId"), VariantId = Text(variant, "VariantId"), IsDeleted = true } });
             new ItemImportRepository().Save(new List<ReplItem> { new ReplItem { Id = item.Id, Description = item.Description, Blocked = 1 } });
 
             Assert.Null(new OrderService(new OrderQuantityRepository()).GetItemOrderQuantity(Text(orderQty, "ItemNo"), Text(orderQty, "VariantNo")));
             var items = new ItemService(new ItemRepository());
+            Assert.Equal(Rows("Variants").Count(v => Text(v, "ItemId") == Text(variant, "ItemId")) - 1, (await items.VariantGetListByItemIdAsync(Text(variant, "ItemId"))).Count);
             Assert.Equal("", (await items.ItemGetByIdAsync(item.Id)).Id);
             Assert.Equal(Rows("Items").Count - 1, await items.ItemsGetNumberOfAsync());
         }

@@ -70,11 +70,9 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
 
                         foreach (ReplItemVariantRegistration itemVariantRegistration in itemVariantRegistrationList)
                         {
-                            // Deletes by ItemId, so every variant registration of that item is
-                            // removed, not just the one in this record.
                             if (itemVariantRegistration.IsDeleted)
                             {
-                                Delete(itemVariantRegistration.ItemId, sqlConn);
+                                Delete(itemVariantRegistration.ItemId, itemVariantRegistration.VariantId, sqlConn);
                             }
                             else
                             {
@@ -102,14 +100,15 @@ namespace MelriVik.Omni.Infrastructure.Data.SQLite.Inventory.DataImport
         }
 
         /// <summary>
-        /// Matches on ITEMID alone; a null Id is bound as an empty string.
+        /// Removes one variant of an item. Null keys are matched as empty strings.
         /// </summary>
-        private void Delete(string Id, SqliteConnection conn)
+        private void Delete(string Id, string variantId, SqliteConnection conn)
         {
             using (SqliteCommand sqlCommand = conn.CreateCommand())
             {
-                sqlCommand.CommandText = "delete from ITEMVARIANTREGISTRATIONTABLE where ITEMID = @ITEMID";
+                sqlCommand.CommandText = "delete from ITEMVARIANTREGISTRATIONTABLE where ITEMID = @ITEMID and VARIANT = @VARIANT";
                 sqlCommand.Parameters.AddWithValue("@ITEMID", Id ?? string.Empty);
+                sqlCommand.Parameters.AddWithValue("@VARIANT", variantId ?? string.Empty);
                 sqlCommand.ExecuteNonQuery();
             }
         }

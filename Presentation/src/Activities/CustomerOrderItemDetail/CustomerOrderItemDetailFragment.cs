@@ -373,17 +373,16 @@ namespace Presentation.Activities.CustomerOrderItemDetail
                 await toneGenerator.PlaySoundAsync();
                 return;
             }
-            // Setting item before ItemSelected makes its id check compare the item with itself, so
-            // that check always passes on this path.
-            itemScanned = true;
-            item = barcodeLookupResult.Item;
-            UpdateItemInformation();
             ItemSelected(barcodeLookupResult.Item, barcodeLookupResult);
         }
 
+        /// <summary>
+        /// An item other than the one this screen was opened for is refused before it replaces
+        /// item.
+        /// </summary>
         private async void ItemSelected(InventoryItem selectedItem, BarcodeLookupResult lookupResult = null)
         {
-            if (selectedItem.Id != this.item.Id)
+            if (selectedItem.Id != itemId)
             {
                 await Task.Delay(200);
                 var toneGenerator = new ErrorToneGenerator();
@@ -393,6 +392,9 @@ namespace Presentation.Activities.CustomerOrderItemDetail
                 await toneGenerator.PlaySoundAsync();
                 return;
             }
+            itemScanned = true;
+            item = selectedItem;
+            UpdateItemInformation();
             // An item with variants but no resolved variant sends the user to the variant picker.
             // The result comes back through OnActivityResult.
             if (selectedItem.HasVariants && selectedItem.Variant == null)
@@ -428,8 +430,9 @@ namespace Presentation.Activities.CustomerOrderItemDetail
             if (requestCode == VariantScreenRequestCode && resultCode == (int)Result.Ok)
             {
                 var result = data.Extras.GetString("VariantId");
-                // The chosen variant must match the scanned item's variant. A mismatch gives the
-                // error feedback.
+                // The chosen variant must be one of the scanned item's variants. A variant that
+                // isn't found gives the error feedback.
+                item.Variant = await itemModel.VariantGetById(item.Id, result);
                 if (result == item.Variant?.Id)
                 {
                     itemScanned = true;

@@ -45,10 +45,14 @@ namespace Presentation.Activities.CustomerOrders
                 {
                     orders.AddRange(item.OrderBy(x => x.Id));
                 }
+                else if (sort == CustomerOrderSort.Weight)
+                {
+                    orders.AddRange(item.OrderBy(x => x.Weight));
+                }
                 else
                 {
                     // Within a day, orders are sorted by their full delivery time unless
-                    // order-number sort is chosen.
+                    // order-number or weight sort is chosen.
                     orders.AddRange(item.OrderBy(x => x.RequestedDeliveryDate));
                 }
             }
